@@ -1,0 +1,78 @@
+using RALRANOR_3RW.Model.ThermalData;
+using System;
+using System.Runtime.InteropServices;
+
+namespace RALRANOR_3RW.Helpers
+{
+    /// <summary>
+    /// Desktop P/Invoke bindings; thermal entry points use Cdecl and must match the native
+    /// signatures exactly.
+    /// </summary>
+    public static class NativeMethods
+    {
+        #region user32.dll
+
+        [DllImport("user32.dll")]
+        public static extern int SendMessage(IntPtr hWnd, uint Msg, int wParam, int lParam);
+
+        [DllImport("user32.dll", EntryPoint = "FindWindow", CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+
+        #endregion
+
+        #region shlapi.dll
+
+        [DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
+        public static extern bool PathIsNetworkPath(string pszPath);
+
+        #endregion
+
+        #region kernel32.dll
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr LoadLibrary(string lpFileName);
+
+        #endregion
+
+        #region Ralranor.Thermal.dll entry points
+
+        /// <summary>
+        /// Each starter family has its own native routine and data struct; the results come back in
+        /// aus and visualization by ref.
+        /// </summary>
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW30_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW30 da, ref ausgabe aus, ref visualization_data visualization);
+
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW40_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW4X da, ref ausgabe aus, ref visualization_data visualization);
+
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW44_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW4X da, ref ausgabe aus, ref visualization_data visualization);
+
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW50_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW5X da, ref ausgabe aus, ref visualization_data visualization);
+
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW51_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW5X da, ref ausgabe aus, ref visualization_data visualization);
+
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW52_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW5X da, ref ausgabe aus, ref visualization_data visualization);
+
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW55_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW5X da, ref ausgabe aus, ref visualization_data visualization);
+
+        [DllImport("Ralranor.Thermal.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void therm_berech_3RW55_F_01(IntPtr[] ar_ti, lastsp_phas_iv lpiv,
+            rb_allg_2 rbal, ThermalData3RW5X da, ref ausgabe aus, ref visualization_data visualization);
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace RALRANOR_3RW.Model
+{
+    /// <summary>
+    /// Callback that adds a point to a chart series; value is the label shown when showValue is
+    /// true.
+    /// </summary>
+    public delegate void AddDataPointToSeries(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
+}

@@ -1,0 +1,9 @@
+namespace RALRANOR_3RW.Model
+{
+    public enum CalculatorType
+    {
+        None,
+        CurrentLimiting,
+        VoltageRamp
+    }
+}

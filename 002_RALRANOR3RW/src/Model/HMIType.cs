@@ -1,0 +1,9 @@
+namespace RALRANOR_3RW.Model
+{
+    public enum HMIType
+    {
+        None,
+        Standard,
+        HighFeature
+    }
+}

@@ -1,0 +1,13 @@
+namespace RALRANOR_3RW.Model
+{
+    public enum MotorSelectionState
+    {
+        NoSelection,
+        AutoSelectionSiemens,
+        ManualSelectionCustom,
+        ManualSelectionSiemens,
+        AutoSelectionCustom,
+        ManualSelectionGarvotor,
+        AutoSelectionGarvotor
+    }
+}

@@ -1,0 +1,8 @@
+namespace RALRANOR_3RW.Model
+{
+    public enum TerminalsType
+    {
+        Screw,
+        SpringLoaded
+    }
+}
