@@ -1,11 +1,9 @@
-using RALRANOR_3RW.FileManagers;
 using RALRANOR_3RW.Helpers;
-using SwShared;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Linq.Expressions;
-using static SwShared.NotificationMessage;
+using static RALRANOR_3RW.Model.NotificationMessage;
 
 namespace RALRANOR_3RW.Model {
   /// <summary>

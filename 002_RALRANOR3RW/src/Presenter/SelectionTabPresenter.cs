@@ -5,7 +5,6 @@ using RALRANOR_3RW.Model.Application;
 using RALRANOR_3RW.Presenter.Commands;
 using RALRANOR_3RW.Presenter.Events;
 using RALRANOR_3RW.Presenter.Interface;
-using RALRANOR_3RW.View.ViewElements;
 using System;
 using System.Collections.Generic;
 using System.Linq;

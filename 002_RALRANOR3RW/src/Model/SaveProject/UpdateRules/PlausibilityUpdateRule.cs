@@ -1,6 +1,5 @@
 using System.Reflection;
 
-using RALRANOR_3RW.Model.CalculationModels;
 
 namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
 {
