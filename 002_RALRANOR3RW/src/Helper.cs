@@ -13,7 +13,7 @@ namespace RALRANOR_3RW
         /// <typeparam name="T">The type of value that is provided</typeparam>
         /// <param name="value">The value to convert into IEnumerable</param>
         /// <returns>An enumerable</returns>
-        public static IEnumerable<T> GetSingleValueAsEnumerable<T>(T value)
+        public static IEnumerable<T> GetSingleValueAsEnumerable<T>(this T value)
         {
             // Lazy iterator: the value is captured at call time but yielded only on enumeration,
             // and yielded again on every enumeration. A null value still gives one element.

@@ -286,7 +286,7 @@ namespace RALRANOR_3RW.Data
                 // must be marked "0" or hold a no-op value.
                 var hasSameOverloadClass = NoOpValue(component[MopIndex]) ||
                                            component[MopIndex] == (
-                                                starter.OverloadClass > OverloadClass.OverloadClass30 ?
+                                                starter.OverloadClass > OverloadClassType.Class_30 ?
                                                 IfOverloadClass30GetLine : "0");
 
                 return isSameFamily && isSameDeltaPosition && hasSameCoordinationType && hasSameOverloadClass && VoltageMatch(component, starter.SupplyVoltage);

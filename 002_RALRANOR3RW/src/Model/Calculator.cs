@@ -115,7 +115,7 @@ namespace RALRANOR_3RW.Model
             }
 
             if ((model.simulationType == SimulationType.BasedOnLoadClass) &&
-                (model.LoadClass == SEW_LoadClass.none))
+                (model.LoadClass == ReducedOverLoadClassType.Class_NotApplicable))
             {
                 return false;
             }

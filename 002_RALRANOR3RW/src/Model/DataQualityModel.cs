@@ -364,7 +364,7 @@ namespace RALRANOR_3RW.Model
 
             // Load-class mode ignores the load and inertia states and takes the plain mean of the
             // motor and class ratings.
-            if (SimulationType == SimulationType.NLoadClass)
+            if (SimulationType == SimulationType.BasedOnLoadClass)
             {
                 dataQuality += motorRules[MotorSelectionState]().Value;
                 dataQuality += loadClassRules[LoadClassSelectionState]().Value;
@@ -558,7 +558,7 @@ namespace RALRANOR_3RW.Model
         {
             // In load-class mode the load message comes from the class state, and
             // LoadSelectionState is ignored.
-            if (SimulationType == SimulationType.NLoadClass)
+            if (SimulationType == SimulationType.BasedOnLoadClass)
             {
                 return loadClassRules[LoadClassSelectionState](culture).Message;
             }

@@ -100,7 +100,7 @@ namespace RALRANOR_3RW.Model
             MetricSystem metricSystem,
             string unit,
             double defaultValue,
-            double[] possibleValues
+            params double[] possibleValues
         )
         {
             this.metricSystem = metricSystem;

@@ -407,8 +407,9 @@ namespace RALRANOR_3RW.Model
         /// </summary>
         /// <param name="initialLoad">The initial load that will be used for creating this instance.</param>
         /// <param name="generateNewGuid">Determines whether a new guid should be generated for this instance</param>
+        /// <param name="keepNotifications">Determines whether the notifications of the initial load are kept</param>
         /// <exception cref="ArgumentNullException">initialLoad</exception>
-        public Load(Load initialLoad, bool generateNewGuid = false)
+        public Load(Load initialLoad, bool generateNewGuid = false, bool keepNotifications = true)
         {
             if (initialLoad == null)
             {
@@ -416,6 +417,10 @@ namespace RALRANOR_3RW.Model
             }
 
             this.CopyFrom(initialLoad);
+            if (!keepNotifications)
+            {
+                this.ClearNotifications();
+            }
 
             if (generateNewGuid)
             {

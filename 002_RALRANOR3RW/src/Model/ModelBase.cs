@@ -418,13 +418,29 @@ namespace RALRANOR_3RW.Model
             PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propName));
         }
 
-        protected bool SetField<TValue>(ref TValue field, TValue value, string propName)
+        /// <summary>
+        /// Raises PropertyChanged for the property named by an expression such as () =&gt; this.Prop.
+        /// </summary>
+        protected void OnPropertyChanged<TValue>(Expression<Func<TValue>> property)
+        {
+            this.OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Without a name, the calling property's name is used.
+        /// </summary>
+        protected bool SetField<TValue>(ref TValue field, TValue value, [System.Runtime.CompilerServices.CallerMemberName] string propName = null)
         {
             // Setting an equal value returns false and raises no PropertyChanged.
             if (EqualityComparer<TValue>.Default.Equals(field, value)) return false;
             field = value;
             this.OnPropertyChanged(propName);
             return true;
+        }
+
+        protected bool SetField<TValue>(ref TValue field, TValue value, Expression<Func<TValue>> property)
+        {
+            return SetField(ref field, value, ((MemberExpression)property.Body).Member.Name);
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace RALRANOR_3RW.Model
 
             // Only the power in the source's own unit system is taken as given. The other one is
             // derived from it (1 kW = 1.34102209 hp).
-            if (initialMotor.Metric == MetricSystem.Metric)
+            if (initialMotor.Metric == MetricSystem.SI)
             {
                 this.RatedPowerInHp = this.RatedPowerInKW * 1.34102209;
             }

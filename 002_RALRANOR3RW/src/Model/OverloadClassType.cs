@@ -21,12 +21,21 @@ namespace RALRANOR_3RW.Model
         Class_30E
     }
 
+    /// <summary>
+    /// The classes after Class_30E are the failsafe load classes; they map to no thermal overload
+    /// class.
+    /// </summary>
     public enum ReducedOverLoadClassType
     {
         Class_NotApplicable,
         Class_10A,
         Class_10E,
         Class_20E,
-        Class_30E
+        Class_30E,
+        Class_current,
+        Class_easy,
+        Class_normal,
+        Class_hard,
+        Class_special
     }
 }

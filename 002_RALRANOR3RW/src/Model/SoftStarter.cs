@@ -1495,9 +1495,9 @@ namespace RALRANOR_3RW.Model
                 // Imperial values are converted at 3.2808399 ft per metre and then truncated: 2000
                 // m gives 6561 ft.
                 softStarterCompareObj.general.maxSupportedAltitude = new PropertyDetail(
-                    (int) (maxSupportedAltitude * (metricSystem == MetricSystem.SMS ? 1 : 3.28083990)),
+                    (int) (maxSupportedAltitude * (metricSystem == MetricSystem.SI ? 1 : 3.28083990)),
                     LocalizationHelper.GetString("Max_Supported_Altitude_Text", null) +
-                    (metricSystem == MetricSystem.SMS ? " [m]" : " [ft]"));
+                    (metricSystem == MetricSystem.SI ? " [m]" : " [ft]"));
 
                 softStarterCompareObj.general.maxSupportedStartingTime = new PropertyDetail(MaxSupportedStartingTime,
                     LocalizationHelper.GetString("Max_Supported_Starting_Time_Text", null) + " [s]"); //&n73
@@ -1524,7 +1524,7 @@ namespace RALRANOR_3RW.Model
                 softStarterCompareObj.general.ambientTemperature = new PropertyDetail(
                     GetAmbientTemperature((int) AmbientTemperature, metricSystem),
                     LocalizationHelper.GetString("Ambient_Temperature_Description", null) +
-                    (metricSystem == MetricSystem.SMS ? " [°C]" : " [°F]"));
+                    (metricSystem == MetricSystem.SI ? " [°C]" : " [°F]"));
             }
         }
 

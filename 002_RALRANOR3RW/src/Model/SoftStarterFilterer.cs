@@ -229,7 +229,7 @@ namespace RALRANOR_3RW.Model
         {
             get
             {
-                if (additional.StoppingMode == StoppingMode.None)
+                if (additional.StoppingMode == StoppingMode.CoastDown)
                 {
                     return 0;
                 }
@@ -388,7 +388,7 @@ namespace RALRANOR_3RW.Model
 
         bool ModelStateIsNotValid()
         {
-            if (calculationModel.simulationType == SimulationType.ForMotor)
+            if (calculationModel.simulationType == SimulationType.BasedOnLoadClass)
             {
                 return double.IsNaN(calculationModel.RealStartingTime) | calculationModel.HasErrors();
 
@@ -406,7 +406,7 @@ namespace RALRANOR_3RW.Model
         bool AdditionalFunctionsParameteresAreInvalid()
         {
             bool result = false;
-            if (AdditionalFunctions.StoppingMode != StoppingMode.None)
+            if (AdditionalFunctions.StoppingMode != StoppingMode.CoastDown)
             {
                 result = double.IsNaN(AdditionalFunctions.RampDownTime) || AdditionalFunctions.RampDownTime == 0;
             }
@@ -500,14 +500,15 @@ namespace RALRANOR_3RW.Model
         /// <summary>
         /// Raises the relative starting current just far enough that at least one device passes the
         /// filter. Each UpdateProperty is expected to re-run the filtering that refills
-        /// FilteredSoftStarters. It only does so in current-limiting mode, when not simulating for
-        /// a motor, and when the user has not set the value by hand. The flag stops Filter from
-        /// starting this search again while it runs.
+        /// FilteredSoftStarters. It only does so in current-limiting mode, when not simulating on
+        /// a load class (there the starting time is fixed, so more current only adds heat), and
+        /// when the user has not set the value by hand. The flag stops Filter from starting this
+        /// search again while it runs.
         /// </summary>
         private bool AdjustRelStartingCurrentToFilterAtleastOneStarter()
         {
             IsAdjustingRelStartingCurrent = true;
-            if (calculationModel.simulationType == SimulationType.ForMotor)
+            if (calculationModel.simulationType == SimulationType.BasedOnLoadClass)
             {
                 IsAdjustingRelStartingCurrent = false;
                 return false;

@@ -280,7 +280,7 @@ namespace RALRANOR_3RW.Model
 
         private bool HasStoppingPhase(SoftStarter starter)
         {
-            return starter.AdditionalFunctions.StoppingMode != StoppingMode.Freewheel;
+            return starter.AdditionalFunctions.StoppingMode != StoppingMode.CoastDown;
         }
 
         /// <summary>
@@ -357,9 +357,9 @@ namespace RALRANOR_3RW.Model
         }
         private void SetOverloadClassType(SoftStarter starter)
         {
-            if (model.simulationType == SimulationType.Theoretical && overloadClassExpected == OverloadClassType.Class_30)
+            if (model.simulationType == SimulationType.BasedOnLoadClass && overloadClassExpected == OverloadClassType.Class_30)
             {
-                // In a theoretical simulation that expects class 30, _3RW55 and _3RW5F are set to
+                // In a load-class simulation that expects class 30, _3RW55 and _3RW5F are set to
                 // class 30 directly. Every other family takes the class from the last DLL result.
                 starter.OverloadClass = (starter.Family == SoftStarterFamily._3RW55 || starter.Family == SoftStarterFamily._3RW5F) ? OverloadClassType.Class_30 : resultStruct.OverloadClass;
             }

@@ -253,15 +253,15 @@ namespace RALRANOR_3RW.Presenter
         public void OkButtonClicked()
         {
             // Outside validate mode, pending notices are shown first and the dialog stays open. In
-            // validate mode the result is Yes rather than Ok, so callers can tell an automatic
-            // confirm apart.
+            // validate mode the result is Wait rather than Ok: SelectAdditionalFunctionsCommand
+            // publishes the change and opens the dialog again, so each change applies at once.
             if (inputModel.HasNotifications && !shouldValidate)
             {
                 OnNotificationRaised(new NotificationRaisedEventArgs { Notification = inputModel });
             }
             else
             {
-                result = new FormResult<AdditionalFunctions>(shouldValidate ? ResultState.Yes : ResultState.Ok,
+                result = new FormResult<AdditionalFunctions>(shouldValidate ? ResultState.Wait : ResultState.Ok,
                     inputModel.AsAdditionalFunction());
                 view.CloseForm();
             }

@@ -197,8 +197,9 @@ namespace RALRANOR_3RW.Presenter.Interface
     {
         void AcceptVisitor(IPresenterVisitor visitor);
         /// <summary>
-        /// reportModelOnly limits the visit to what the report needs.
+        /// isStarterSelectionDone lets a presenter give its state as if the starter selection were
+        /// finished (the report model asks for it).
         /// </summary>
-        void AcceptVisitorForReportModel(IPresenterVisitor visitor, bool reportModelOnly);
+        void AcceptVisitorForReportModel(IPresenterVisitor visitor, bool isStarterSelectionDone);
     }
 }

@@ -105,20 +105,20 @@ namespace RALRANOR_3RW.Presenter
             // Update simulation type
             qualityModel.SimulationType = eventData.SimulationType;
 
-            // An INVALID overload class counts as no selection, whether or not a starting time was
-            // computed.
-            if (eventData.OverLoadClassType == OverLoadClassType.INVALID)
+            // A NotApplicable overload class counts as no selection, whether or not a starting time
+            // was computed.
+            if (eventData.OverLoadClassType == ReducedOverLoadClassType.Class_NotApplicable)
             {
                 // If it is an invalid overload, mark the selection of overload class to false
                 qualityModel.LoadClassSelectionState = LoadClassSelectionState.NoSelection;
             }
             else
             {
-                // Mark the selection of overload class as invalid when the real starting time
-                // could not be computed, otherwise as valid.
+                // The class counts as selected without a starting time when the real starting time
+                // could not be computed, otherwise as selected with one.
                 qualityModel.LoadClassSelectionState = eventData.IsRealStartingTimeNaN
-                    ? LoadClassSelectionState.IsInvalid
-                    : LoadClassSelectionState.IsValid;
+                    ? LoadClassSelectionState.ClassSelectionWithoutStartingtime
+                    : LoadClassSelectionState.ClassSelectionWithStartingTime;
             }
 
             // Compute the new data quality
@@ -157,8 +157,8 @@ namespace RALRANOR_3RW.Presenter
             }
             else
             {
-                // NoLoad is the only predefined type that counts as no selection.
-                qualityModel.LoadSelectionState = selectedLoadType == LoadType.NoLoad
+                // None is the only predefined type that counts as no selection.
+                qualityModel.LoadSelectionState = selectedLoadType == LoadType.None
                     ? LoadSelectionState.NoSelection
                     : LoadSelectionState.PredefinedLoadSelection;
             }
@@ -188,20 +188,20 @@ namespace RALRANOR_3RW.Presenter
                     // Manual selection, or select as per rated, i.e. user input based on
                     // manufacturer 
                     qualityModel.MotorSelectionState = selectedMotor.IsUserDefined
-                        ? MotorSelectionState.ManuallySelectUserMotor
+                        ? MotorSelectionState.ManualSelectionCustom
                         : selectedMotor.Manufacturer == "Siemens"
-                            ? MotorSelectionState.ManuallySelectSiemensMotor
-                            : MotorSelectionState.ManuallySelectNotSiemensMotor;
+                            ? MotorSelectionState.ManualSelectionSiemens
+                            : MotorSelectionState.ManualSelectionGarvotor;
                 }
                 else
                 {
                     // Determine manufacturer - or proceed with the user defined state
                     qualityModel.MotorSelectionState =
                         selectedMotor.IsUserDefined
-                            ? MotorSelectionState.AutomaticallySelectUserMotor
+                            ? MotorSelectionState.AutoSelectionCustom
                             : selectedMotor.Manufacturer == "Siemens"
-                                ? MotorSelectionState.AutomaticallySelectSiemensMotor
-                                : MotorSelectionState.AutomaticallySelectNotSiemensMotor;
+                                ? MotorSelectionState.AutoSelectionSiemens
+                                : MotorSelectionState.AutoSelectionGarvotor;
 
                     // user enters a specified value of rated input (if manual)
                     // rated input corresponding value from the database

@@ -175,12 +175,12 @@ namespace RALRANOR_3RW.Presenter
             if (valueDictionary.All(x => x.Key != supply.Voltage.ToStringCultureSpecific()))
             {
                 // When the current voltage is not allowed at this altitude, it falls back to the
-                // minimum allowed voltage. The notice reports the allowed min/max range and the
-                // altitude unit.
-                supply.UpdateProperty(s => s.Voltage, supply.VoltageLimitAtAltitude.minimuVoltage);
+                // voltage limit (Item1), the highest voltage allowed above the altitude limit
+                // (Item2). The notice reports both and the altitude unit.
+                supply.UpdateProperty(s => s.Voltage, supply.VoltageLimitAtAltitude.Item1);
                 notification.AddNotification(NotificationMessage.VoltageChangedAutomatically(
-                     supply.VoltageLimitAtAltitude.minimuVoltage.ToStringCultureSpecific(),
-                      supply.VoltageLimitAtAltitude.maximumVoltage.ToStringCultureSpecific(),
+                     supply.VoltageLimitAtAltitude.Item1.ToStringCultureSpecific(),
+                      supply.VoltageLimitAtAltitude.Item2.ToStringCultureSpecific(),
                       env.GetUnit(e => e.Altitude)));
 
             }
@@ -228,7 +228,7 @@ namespace RALRANOR_3RW.Presenter
             var selectedDefaults = view.IsSI ? defaultsSI : defaultsASMS;
             // A fresh ApplicationDefaults for the selected metric supplies the factory values.
             // Only the shown set is reset and the other unit system is untouched.
-            var defaultsOfSelectedMetric = new ApplicationDefaults(view.IsSI ? MetricSystem.SI : MetricSystem.ASM);
+            var defaultsOfSelectedMetric = new ApplicationDefaults(view.IsSI ? MetricSystem.SI : MetricSystem.ASMS);
 
             // Scaled values are copied so that UpdateProperty receives them in the same form the
             // view edits use.

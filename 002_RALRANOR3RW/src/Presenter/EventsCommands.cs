@@ -367,7 +367,7 @@ namespace RALRANOR_3RW.Presenter
                                        starter.MaxNumStartsPerHour,
                                        LocalizationHelper.GetDescription(starter.VisualOverloadClassType),
                                        Convert.ToInt32(starter.GetScaledValue(s => s.ThermalLoadPercentage)),
-                                       starter.OverloadClass != SoftStartersOverLoadClass.None,
+                                       starter.OverloadClass != OverloadClassType.Class_NotApplicable,
                                        starter.HasAdditionalFan,
                                        starter.Family,
                                        starter.IsInsideDelta);

@@ -22,9 +22,9 @@ namespace RALRANOR_3RW.Presenter
 
         protected void ShowHelpImp(HelpFileTopic topicId)
         {
-            // NoTopic maps to a null topic id; any other topic is passed as its enum number in
+            // None maps to a null topic id; any other topic is passed as its enum number in
             // text, e.g. a value of 12 becomes "12".
-            string topicIdString = topicId == HelpFileTopic.NoTopic ? null : ((int)topicId).ToString();
+            string topicIdString = topicId == HelpFileTopic.None ? null : ((int)topicId).ToString();
             // The callback passed here does nothing.
             applicationController.Execute<ShowHelpFileCommandData>(new ShowHelpFileCommandData(() => { }, topicIdString));
         }

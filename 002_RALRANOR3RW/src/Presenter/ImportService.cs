@@ -72,7 +72,7 @@ namespace RALRANOR_3RW.Presenter
                     formResult = await creationService.CreateItem(FormType.Import, item, coupledItemSpeed);
 
                     // Success requires both OK and non-null data; a cancelled or empty form fails.
-                    if (formResult.State == ResultState.OK && formResult.Data != null)
+                    if (formResult.State == ResultState.Ok && formResult.Data != null)
                     {
                         // No extra message is returned here because the user has already seen the
                         // conflict notice.

@@ -195,7 +195,8 @@ namespace RALRANOR_3RW.Presenter
 
         /// <summary>
         /// A blank motor takes its poles, frequency and supply voltage from the initial motor. Its
-        /// efficiency class defaults to IE2 when the initial motor is SI and to Hp otherwise.
+        /// efficiency class defaults to IE2 when the initial motor is SI and otherwise to its NEMA
+        /// counterpart, NEMA Energy Efficient.
         /// </summary>
         private void NewMotorInput(MetricSystem metric)
         {
@@ -205,7 +206,7 @@ namespace RALRANOR_3RW.Presenter
                 Frequency = initialMotor.Frequency,
                 SupplyVoltage = initialMotor.SupplyVoltage,
                 VoltageRange = new Collection<double>(new[] { initialMotor.SupplyVoltage }),
-                EfficiencyType = initialMotor.Metric == MetricSystem.SI ? EfficiencyClassType.IE2 : EfficiencyClassType.Hp
+                EfficiencyType = initialMotor.Metric == MetricSystem.SI ? EfficiencyClassType.IE2 : EfficiencyClassType.NEMAEnergyEfficient
             };
         }
 

@@ -1108,8 +1108,8 @@ namespace RALRANOR_3RW.Presenter
 
             var isFailsafeRelated = starter.AdditionalFunctions.IsSafetyFunctionalityActive;
             // "2 x " comes back only when safety is active, the family is not 3RW5F and
-            // SafetyLevel is not NONE. For 3RW5F it is always empty, so the preFix used in the
-            // failsafe branch is empty too.
+            // SafetyLevel is not FailsafeBypassOFF. For 3RW5F it is always empty, so the preFix
+            // used in the failsafe branch is empty too.
             var multiplier = GetMultiplier(starter, isFailsafeRelated);
 
             string preFix;
@@ -1136,8 +1136,9 @@ namespace RALRANOR_3RW.Presenter
             var suffixlineFailsafe = starter.IsInsideDelta && !string.IsNullOrWhiteSpace(contactors[1]) ? "BypassOrFailsafe_Contactor_InsideTheDelta" : string.Empty;
 
 
-            // The failsafe path needs 3RW5F, active safety and a SafetyLevel other than NONE. In
-            // that case a single IEC contactor replaces both repository entries.
+            // The failsafe path needs 3RW5F, active safety and a SafetyLevel other than
+            // FailsafeBypassOFF. In that case a single IEC contactor replaces both repository
+            // entries.
             if (IsFailsafeContactorRequired(starter))
             {
                 var failSafeContactorRepo = new FailsafeContactorRepository();
@@ -1157,7 +1158,7 @@ namespace RALRANOR_3RW.Presenter
         {
             return starter.AdditionalFunctions.IsSafetyFunctionalityActive &&
                    starter.Family == Model.SoftStarterFamily._3RW5F &&
-                   starter.AdditionalFunctions.SafetyLevel != Model.SafetyLevelType.NONE;
+                   starter.AdditionalFunctions.SafetyLevel != Model.SafetyLevel.FailsafeBypassOFF;
         }
 
         private static string GetMultiplier(Model.SoftStarter starter, bool isFailsafeRelated)
@@ -1169,7 +1170,7 @@ namespace RALRANOR_3RW.Presenter
 
             var multiplier = starter.Family == Model.SoftStarterFamily._3RW5F ? string.Empty : "2 x ";
 
-            return starter.AdditionalFunctions.SafetyLevel != Model.SafetyLevelType.NONE ? multiplier : string.Empty;
+            return starter.AdditionalFunctions.SafetyLevel != Model.SafetyLevel.FailsafeBypassOFF ? multiplier : string.Empty;
         }
 
         /// <summary>
@@ -1212,7 +1213,7 @@ namespace RALRANOR_3RW.Presenter
             }
             else if (starter.AdditionalFunctions.IsSafetyFunctionalityActive && starter.Family == Model.SoftStarterFamily._3RW5F)
             {
-                if (starter.AdditionalFunctions.SafetyLevel == Model.SafetyLevelType.NONE)
+                if (starter.AdditionalFunctions.SafetyLevel == Model.SafetyLevel.FailsafeBypassOFF)
                 {
                     if (isAtexCertRequired && starter.IsInsideDelta)
                     {
@@ -1264,7 +1265,7 @@ namespace RALRANOR_3RW.Presenter
             // safety counts, whatever its SafetyLevel.
             var isSafetyRelated = starter.AdditionalFunctions.IsSafetyFunctionalityActive &&
                                   (starter.Family != Model.SoftStarterFamily._3RW5F ||
-                                   starter.AdditionalFunctions.SafetyLevel != Model.SafetyLevelType.NONE);
+                                   starter.AdditionalFunctions.SafetyLevel != Model.SafetyLevel.FailsafeBypassOFF);
 
             contactorsDetails.Add("ExternalBypassOrFailsafeOperation", starter.AdditionalFunctions.ExternalBypassOperation || isSafetyRelated ? "true" : "false");
 
@@ -1332,12 +1333,13 @@ namespace RALRANOR_3RW.Presenter
         }
         public void OrderButtonClicked()
         {
-            // Missing settings are treated as Mobile. Mobile orders every queued article number,
-            // and the HashSet means each is ordered at most once. Other platforms order only
-            // FinalMLFB, and nothing when it is empty.
-            switch (applicationSettings?.ApplicationPlatform ?? Model.Application.Platform.Mobile)
+            // Missing settings are treated as mobile (Android). The mobile platforms order every
+            // queued article number, and the HashSet means each is ordered at most once. Other
+            // platforms order only FinalMLFB, and nothing when it is empty.
+            switch (applicationSettings?.ApplicationPlatform ?? Model.Application.RalranorApplicationPlatform.Android)
             {
-                case Model.Application.Platform.Mobile:
+                case Model.Application.RalranorApplicationPlatform.Android:
+                case Model.Application.RalranorApplicationPlatform.iOS:
                     mlfbCalculator.CalculateAccessoryMLFB(filterer.SelectedSoftStarter);
                     orderList.ToList().ForEach(item => applicationController.Execute(new OrderSoftStarterCommandData(item)));
 

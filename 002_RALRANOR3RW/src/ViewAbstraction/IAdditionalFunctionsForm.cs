@@ -60,7 +60,7 @@ namespace RALRANOR_3RW.ViewAbstraction
         /// <summary>
         /// Rebuilds the stopping mode list; the flag is meant to exclude the DC braking entry.
         /// </summary>
-        void UpdateStoppingModeItems(IEnumerable<KeyValuePair<string, string>> values, bool isDcBrakingDisabled);
+        void UpdateStoppingModeItems(IEnumerable<KeyValuePair<string, string>> values, bool isDcBrakingDisabled = false);
         void InitCommunicationModule(IEnumerable<KeyValuePair<string, string>> values);
 
         bool ATEXCertification { get; set; }

@@ -19,7 +19,7 @@ namespace RALRANOR_3RW.ViewAbstraction
 
         void SetDataUnits(string speedUnit, string torqueUnit);
 
-        void AddDataPointToLoadTorqueCurve(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
+        void AddDataPointToLoadTorqueCurve(double xValue, double yValue, bool showMarker = false, bool showValue = false, string value = "");
         void ClearCurve();
 
         void UpdateCurveTypeOptions(IEnumerable<KeyValuePair<string, string>> values);

@@ -106,7 +106,7 @@ namespace RALRANOR_3RW.ViewAbstraction
 
 
         void ClearLoadTorqueCurve();
-        void AddDataPointToLoadTorqueCurve(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
+        void AddDataPointToLoadTorqueCurve(double xValue, double yValue, bool showMarker = false, bool showValue = false, string value = "");
 
         void ClearFocus();
         /// <summary>

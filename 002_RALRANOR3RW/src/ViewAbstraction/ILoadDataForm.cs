@@ -25,7 +25,7 @@ namespace RALRANOR_3RW.ViewAbstraction
         bool IsRatedPowerValueBeingTyped { get; set; }
         bool IsMetricSystemSI { get; set; }
 
-        void AddDataPointToLoadTorqueCurve(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
+        void AddDataPointToLoadTorqueCurve(double xValue, double yValue, bool showMarker = false, bool showValue = false, string value = "");
         void UpdateCurveTypeOptions(IEnumerable<KeyValuePair<string, string>> values);
  
         void SetTextBoxProperties(Expression<Func<ILoadDataForm, string>> selector, int scale);

@@ -55,12 +55,12 @@ namespace RALRANOR_3RW.ViewAbstraction
         /// Each start/run/stop-cycle phase gets its own series method; the optional label text
         /// defaults to an empty string.
         /// </summary>
-        void AddDataPointToFirstStartingPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
-        void AddDataPointToOperationalPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
-        void AddDataPointToStoppingPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
-        void AddDataPointToOffPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
-        void AddDataPointToSecondStartingPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
-        void AddDataPointToOnPeriodPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue, string value = "");
+        void AddDataPointToFirstStartingPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue = false, string value = "");
+        void AddDataPointToOperationalPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue = false, string value = "");
+        void AddDataPointToStoppingPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue = false, string value = "");
+        void AddDataPointToOffPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue = false, string value = "");
+        void AddDataPointToSecondStartingPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue = false, string value = "");
+        void AddDataPointToOnPeriodPhaseSeriesSoftStartCycle(double xValue, double yValue, bool showMarker, bool showValue = false, string value = "");
         /// <summary>
         /// Phase labels take already formatted time text, not numbers.
         /// </summary>

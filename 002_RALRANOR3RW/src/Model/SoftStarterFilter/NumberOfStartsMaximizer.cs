@@ -51,8 +51,8 @@ namespace RALRANOR_3RW.Model.SoftStarterFilter
 
         /// <summary>
         /// Tries each on-period from min + 1 to max. It stops once starts per hour fall, after the
-        /// best value has been seen four times, or when a run without additional functions changes
-        /// the overload class.
+        /// best value has been seen four times, or when a load-class run changes the overload
+        /// class (the class filter keeps only the class asked for).
         /// </summary>
         private void FindMaximumStartsPerHourInRange(SoftStarter starter, int min, int max, int maximumStartsPerHour)
         {
@@ -67,7 +67,7 @@ namespace RALRANOR_3RW.Model.SoftStarterFilter
                 {
                     continue;
                 }
-                if (calculationModel.simulationType == SimulationType.SimulationWithoutAdditionalFunction && starter.OverloadClass != noOverloadClassChange)
+                if (calculationModel.simulationType == SimulationType.BasedOnLoadClass && starter.OverloadClass != noOverloadClassChange)
                 {
                     // Steps back to the last on-period that kept the overload class and validates
                     // again, so the starter's values match that period.

@@ -3,12 +3,12 @@ namespace RALRANOR_3RW.Model.SoftStarterRecommendedSettings
     public class LimitingTorqueSetting : RecommendedSetting
     {
         /// <summary>
-        /// A 150 % current limit is recommended only for 3RW55/3RW5F, with additional functions on,
+        /// A 150 % current limit is recommended only for 3RW55/3RW5F, outside load-class simulation,
         /// and where the load has a torque recommendation.
         /// </summary>
         protected override string CurrentLimitingSetting()
         {
-            if (calcModel.simulationType == SimulationType.SimulationWithoutAdditionalFunction)
+            if (calcModel.simulationType == SimulationType.BasedOnLoadClass)
             {
                 return "";
             }

@@ -44,7 +44,7 @@ namespace RALRANOR_3RW.Model.SoftStarterRecommendedSettings
 
         protected override string CurrentLimitingSetting()
         {
-            if (calcModel.simulationType == SimulationType.SimulationWithoutAdditionalFunction)
+            if (calcModel.simulationType == SimulationType.BasedOnLoadClass)
             {
                 return "";
             }

@@ -51,7 +51,7 @@ namespace RALRANOR_3RW.Presenter.Commands
             FormResult<T> result = await creationService.CreateItem(commandData.Type, commandData.InitialItem, commandData.CoupledItemSpeed, commandData.IsSelectedOnDataTab);
 
             // A cancelled form or a null result publishes nothing.
-            if (result.State == ResultState.OK && result.Data != null)
+            if (result.State == ResultState.Ok && result.Data != null)
             {
                 // A copy is published as a new item, not an update of its source.
                 if (commandData.Type == FormType.CreateNew || commandData.Type == FormType.CreateCopy)

@@ -46,7 +46,7 @@ namespace RALRANOR_3RW.Presenter.Commands
             do
             {
                 result = await editService.GetCurve(commandData.InputCurve);
-                if (result.State == ResultState.OK || result.State == ResultState.Wait)
+                if (result.State == ResultState.Ok || result.State == ResultState.Wait)
                 {
                     // A null curve is not published, but a Wait state still keeps the loop going.
                     if (result.Data != null)

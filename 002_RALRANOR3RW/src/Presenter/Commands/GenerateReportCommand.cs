@@ -480,7 +480,7 @@ namespace RALRANOR_3RW.Presenter.Commands
             // itself.
             if (!calculationCompleted)
             {
-                if (calculationModel.LoadClass == ReducedOverLoadClassType.None &&
+                if (calculationModel.LoadClass == ReducedOverLoadClassType.Class_NotApplicable &&
                     calculationModel.simulationType == SimulationType.BasedOnLoadClass)
                 {
                     calculationModel.AddNotification(
@@ -871,7 +871,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 ? ""
                 : additionalFunctions.DisplayConnectionCable.GetDescription(reportModel.Culture);
 
-            starterDto.HMIType = additionalFunctions.HMIType == HMIType.NotSelected
+            starterDto.HMIType = additionalFunctions.HMIType == HMIType.None
                 ? ""
                 : additionalFunctions.HMIType.GetDescription(reportModel.Culture);
 
@@ -883,7 +883,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 starterDto.ATEXCertificationRequired = IsAtexCertRequired(selectedSoftStarter);
             }
 
-            starterDto.CommunicationModule = additionalFunctions.CommunicationModule == CommunicationModule.NotSelected
+            starterDto.CommunicationModule = additionalFunctions.CommunicationModule == CommunicationModule.None
                 ? ""
                 : additionalFunctions.CommunicationModule.GetDescription(reportModel.Culture);
 
@@ -897,11 +897,11 @@ namespace RALRANOR_3RW.Presenter.Commands
                 additionalFunctions.StoppingMode == StoppingMode.ReverseBraking;
 
             starterDto.AlternativeStoppingFunction = additionalFunctions.AlternativeStoppingFunction;
-            // NaN is shown as "--- s". NoCurrent stopping shows nothing. Other values are rounded
+            // NaN is shown as "--- s". CoastDown stopping shows nothing. Other values are rounded
             // to one decimal, with halves rounded away from zero.
             starterDto.RampDownTime = double.IsNaN(starterFilterer.RampDownTime)
                 ? "--- s"
-                : additionalFunctions.StoppingMode == StoppingMode.NoCurrent
+                : additionalFunctions.StoppingMode == StoppingMode.CoastDown
                     ? ""
                     : Math.Round(starterFilterer.RampDownTime, 1, MidpointRounding.AwayFromZero)
                       .ToStringCultureSpecific() + " s";
@@ -1086,7 +1086,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 selectedType,
                 calculationModel.Supply.Voltage);
 
-            feederDto.SCCRType = selectedType == SCCRType.NotSelected
+            feederDto.SCCRType = selectedType == SCCRType.None
                 ? ""
                 : selectedType.GetDescription(reportModel.Culture);
 
@@ -1340,7 +1340,7 @@ namespace RALRANOR_3RW.Presenter.Commands
         private bool LoadClassSelected()
         {
             return calculationModel.simulationType == SimulationType.BasedOnLoadClass &&
-                   calculationModel.LoadClass != ReducedOverLoadClassType.None &&
+                   calculationModel.LoadClass != ReducedOverLoadClassType.Class_NotApplicable &&
                    !double.IsNaN(calculationModel.RealStartingTime);
         }
 

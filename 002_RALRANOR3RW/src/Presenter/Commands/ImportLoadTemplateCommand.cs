@@ -65,7 +65,7 @@ namespace RALRANOR_3RW.Presenter.Commands
 
             FormResult<Load> result = await creationService.CreateItem(FormType.CreateNew, load, commandData.MotorRatedSpeed, false);
 
-            if(result.State == FormState.Saved && result.Data != null)
+            if(result.State == ResultState.Ok && result.Data != null)
             {
                 EventAggregator.Instance.Publish(new ItemCreated<Load>(result.Data));
             }

@@ -103,7 +103,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 var input = this.CreateMotorInputFromTemplateData(list);
                 importResult = this.service.ImportMotorWithoutForm(input, commandData.InitialItem);
                 // A failed row does not stop the loop; the remaining rows are still imported.
-                if (importResult is null || importResult.State != ViewResult.OK || importResult?.Data is null)
+                if (importResult is null || importResult.State != ResultState.Ok || importResult?.Data is null)
                 {
                     result = false;
                 }
@@ -111,7 +111,7 @@ namespace RALRANOR_3RW.Presenter.Commands
 
             // Only the last created motor is announced, and only if every row imported without
             // failure.
-            if (result && importResult != null && importResult.State == ViewResult.OK && importResult?.Data != null)
+            if (result && importResult != null && importResult.State == ResultState.Ok && importResult?.Data != null)
             {
                 EventAggregator.Instance.Publish(new ItemCreated<Motor>(importResult.Data));
             }

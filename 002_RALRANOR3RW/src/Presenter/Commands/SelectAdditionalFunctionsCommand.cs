@@ -27,7 +27,7 @@ namespace RALRANOR_3RW.Presenter.Commands
             do
             {
                 formResult = await selectionService.GetAdditionalFunctions(commandData.InitialSelection, commandData.RampUpTime, commandData.ShouldValidate, isFirstTimeOpening);
-                if (formResult.State == ResultState.OK || formResult.State == ResultState.Wait)
+                if (formResult.State == ResultState.Ok || formResult.State == ResultState.Wait)
                 {
                     EventAggregator.Instance.Publish(new AdditionalFunctionsSelected(formResult.Data));
                 }

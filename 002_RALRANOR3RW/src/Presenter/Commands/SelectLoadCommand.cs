@@ -22,7 +22,7 @@ namespace RALRANOR_3RW.Presenter.Commands
         private async Task ExecuteAsync(SelectLoadCommandData commandData)
         {
             var load = await selectionFormPresenter.GetLoad(commandData.InputLoad, commandData.MotorSpeed);
-            if (load.State == ResultState.OK && load.Data != null)
+            if (load.State == ResultState.Ok && load.Data != null)
             {
                 commandData.UpdateLoad(load.Data);
             }

@@ -22,7 +22,7 @@ namespace RALRANOR_3RW.Presenter.Commands
         private async Task ExecuteAsync(SelectMotorManualCommandData manualCommandData)
         {
             var motor = await this.motorSelectionService.GetMotor(manualCommandData.SupplyData, manualCommandData.ViewMotor, manualCommandData.SelectorExpression);
-            if (motor.State == ResultState.OK && motor.Data != null)
+            if (motor.State == ResultState.Ok && motor.Data != null)
             {
                 manualCommandData.UpdateMotor(motor.Data);
             }

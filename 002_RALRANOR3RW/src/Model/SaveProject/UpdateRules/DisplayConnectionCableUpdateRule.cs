@@ -3,7 +3,8 @@ using System.Linq;
 namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
 {
     /// <summary>
-    /// For 01.06–01.09 saves with an external display, an undefined cable defaults to Round0Point5.
+    /// For 01.06–01.09 saves with an external display, an undefined cable (None, the value of the
+    /// field those saves lack) defaults to Round0Point5.
     /// </summary>
     public class DisplayConnectionCableUpdateRule : SaveModelUpdateRule
     {
@@ -21,7 +22,7 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
                     var filterer = model.Filterer;
                     var addFunctions = filterer.AdditionalFunctions;
 
-                    if (addFunctions.ExternalDisplay && addFunctions.DisplayConnectionCable == DisplayConnectionCable.Undefined)
+                    if (addFunctions.ExternalDisplay && addFunctions.DisplayConnectionCable == DisplayConnectionCable.None)
                     {
                         addFunctions.DisplayConnectionCable = DisplayConnectionCable.Round0Point5;
                         // Written back because AdditionalFunctions may be a value copy.

@@ -28,7 +28,7 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
                 () =>
                 {
                     var momentOfInertiaEstimator = new MomentOfInertiaEstimationService(model.CalculationModel.Motor, load);
-                    if (load.MomentOfInertiaEstimatorType != MomentOfInertiaEstimatorType.NoMomentOfInertiaEstimator)
+                    if (load.MomentOfInertiaEstimatorType != MomentOfInertiaEstimatorType.None)
                     {
                         load.MomentOfInertia = momentOfInertiaEstimator.EstimationResult;
                     }

@@ -20,19 +20,19 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
             {
                 // Only when both protocols are set is the user notified, because one of the two
                 // selections is dropped. Profinet wins.
-                if (GetPropertyValue(_AF, nameof(AdditionalFunctions.Profinet)) && GetPropertyValue(_AF, nameof(AdditionalFunctions.ProfibusDp)))
+                if (GetPropertyValue(_AF, "Profinet") && GetPropertyValue(_AF, "ProfibusDp"))
                 {
                     _AF.CommunicationModule = CommunicationModule.ProfinetHighFeature;
                     model.Filterer.AdditionalFunctions = _AF;
                     return NotificationMessage.MultipleAccessorySelectionRuleNotice;
                 }
-                else if (GetPropertyValue(_AF, nameof(AdditionalFunctions.ProfibusDp)))
+                else if (GetPropertyValue(_AF, "ProfibusDp"))
                 {
                     _AF.CommunicationModule = CommunicationModule.ProfibusDp;
                     model.Filterer.AdditionalFunctions = _AF;
                     return NotificationMessage.Empty;
                 }
-                else if (GetPropertyValue(_AF, nameof(AdditionalFunctions.Profinet)))
+                else if (GetPropertyValue(_AF, "Profinet"))
                 {
                     _AF.CommunicationModule = CommunicationModule.ProfinetHighFeature;
                     model.Filterer.AdditionalFunctions = _AF;

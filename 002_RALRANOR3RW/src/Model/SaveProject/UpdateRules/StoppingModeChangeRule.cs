@@ -22,7 +22,7 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
             {
                 AdditionalFunctions _AF = model.Filterer.AdditionalFunctions;
 
-                if (GetPropertyValue(_AF, nameof(AdditionalFunctions.SoftStopping)) || GetPropertyValue(_AF, nameof(AdditionalFunctions.PumpStopping)) || GetPropertyValue(_AF, nameof(AdditionalFunctions.DCBraking)))
+                if (GetPropertyValue(_AF, "SoftStopping") || GetPropertyValue(_AF, "PumpStopping") || GetPropertyValue(_AF, "DCBraking"))
                 {
                     return NotificationMessage.StoppingModeUpdateRuleNotice;
                 }
