@@ -62,19 +62,19 @@ namespace RALRANOR_3RW.Presenter
 
         public void HandleMotorCreation(ItemCreated<Motor> eventData)
         {
-            ShowChangedCustomMotor(eventData.CreatedItem, NotificationMessage.CreatedCustomMotorWillNotBeSeenOnSelection);
+            ShowChangedCustomMotor(eventData.CreatedItem);
         }
 
         public void HandleMotorUpdate(ItemUpdated<Motor> eventData)
         {
-            ShowChangedCustomMotor(eventData.Item, NotificationMessage.EditedCustomMotorWillNotBeSeenOnSelection);
+            ShowChangedCustomMotor(eventData.Item);
         }
 
         /// <summary>
-        /// A motor made for another frequency, voltage or number of poles is not listed, so the
-        /// user is told why it does not show up.
+        /// A motor saved for another frequency, voltage or number of poles is not listed; the motor
+        /// data form has already told the user that those values differ from the dialog's.
         /// </summary>
-        void ShowChangedCustomMotor(Motor motor, NotificationMessage notListedMessage)
+        void ShowChangedCustomMotor(Motor motor)
         {
             // Until GetMotor has run there is no supply to filter by and no list to refresh.
             if (supplyData == null)
@@ -85,10 +85,7 @@ namespace RALRANOR_3RW.Presenter
             LoadMotors();
             view.ActiveTab = CustomMotorsTab;
             ShowActiveTab();
-            if (!HighlightMotor(motor))
-            {
-                RaiseNotificationMessage(notListedMessage);
-            }
+            HighlightMotor(motor);
         }
 
         public async Task<FormResult<Motor>> GetMotor(Supply supply, Motor motor, Expression<Func<Motor, double>> selectorExpression)
@@ -214,16 +211,16 @@ namespace RALRANOR_3RW.Presenter
         /// The highlight is applied only when the motor is in the shown list; otherwise the
         /// selection is cleared instead of pointing at a key the list does not show.
         /// </summary>
-        bool HighlightMotor(Motor toBeHighlighted)
+        void HighlightMotor(Motor toBeHighlighted)
         {
             if (shownMotors.Any(s => s.OrderNo == toBeHighlighted.OrderNo))
             {
                 view.SelectedMotors = Helper.GetSingleValueAsEnumerable(toBeHighlighted.PrimaryKey);
-                return true;
             }
-
-            view.SelectedMotors = Array.Empty<string>();
-            return false;
+            else
+            {
+                view.SelectedMotors = Array.Empty<string>();
+            }
         }
 
         /// <summary>
