@@ -94,8 +94,10 @@ namespace Ralranor.Tests
             Assert.NotNull(Pushed(app.Send("Update.DataTab.TorqueAtRatedSpeed", "80"), "DataTab.LoadTorqueCurve", "series"));
         }
 
-        [Fact]
-        public void ALoadClassSimulationListsTheStartersOfTheClass()
+        [Theory]
+        [InlineData("Class_10A", "Class 10A")]
+        [InlineData("Class_30E", "Class 30E")]
+        public void ALoadClassSimulationListsTheStartersOfTheClass(string loadClass, string overloadClass)
         {
             using var app = StartWithMotorAndPump(out _);
 
@@ -103,11 +105,11 @@ namespace Ralranor.Tests
             Assert.Contains(Notifications(output), n => n.Type == "Information");
             Assert.Equal(Load.PredefinedLoadTypes.Single(l => l.LoadType == LoadType.None).Id.ToString(), Pushed(output, "DataTab.LoadType"));
             app.Send("ResetAdditionalFunctions", "true");
-            output = app.Send("Update.DataTab.SelectedLoadClass", "Class_10A");
+            output = app.Send("Update.DataTab.SelectedLoadClass", loadClass);
 
             var starters = Pushed(output, "SelectionTab.Starters", "rows").Value.EnumerateArray().ToList();
             Assert.NotEmpty(starters);
-            Assert.All(starters, s => Assert.Equal("Class 10A", s.GetProperty("overloadClass").GetString()));
+            Assert.All(starters, s => Assert.Equal(overloadClass, s.GetProperty("overloadClass").GetString()));
             Assert.Equal("8", Pushed(app.Send("Update.DataTab.StartingTime", "8"), "GraphTab.RealStartingTime"));
         }
 

@@ -338,6 +338,8 @@ namespace RALRANOR_3RW.Model {
 
         private void InitLoadTypeSimulation() {
             Load = Load.PredefinedLoadTypes.Single(s => s.LoadType == LoadType.None);
+            // A load class left from the load-class simulation would still limit the thermal check.
+            LoadClass = ReducedOverLoadClassType.Class_NotApplicable;
 
             SOSTRelStartingCurrent = 4;
         }

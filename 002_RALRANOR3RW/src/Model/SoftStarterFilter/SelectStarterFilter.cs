@@ -53,10 +53,10 @@ namespace RALRANOR_3RW.Model.SoftStarterFilter
             // Captured and rewritten by the Select lambda below, so this state carries from one
             // size to the next and holds only within a single enumeration.
             var expectedMinimumMaxStartsPerHour = 0;
-            // The overload class starts from the load class mapping in load-type simulation and
-            // from Class_5 otherwise; after each accepted size it becomes that starter's own
-            // class.
-            var expectedOverloadClass = calculationModel.simulationType == SimulationType.BasedOnLoadType ?
+            // The overload class starts from the load class mapping in load-class simulation, the
+            // only mode that validates here, and OverloadClassFilter then keeps that class; after
+            // each accepted size it becomes that starter's own class.
+            var expectedOverloadClass = calculationModel.simulationType == SimulationType.BasedOnLoadClass ?
                 GetThermalOverloadClassMapping(calculationModel.LoadClass) :
                 OverloadClassType.Class_5;
 
