@@ -35,6 +35,7 @@ namespace Ralranor.Tests
         private readonly BlockingCollection<string> lines = new BlockingCollection<string>();
         private readonly StringBuilder log = new StringBuilder();
         private int callbacks;
+        private IDictionary<string, string> environment;
 
         private AppHost(Process process, string storage)
         {
@@ -77,6 +78,21 @@ namespace Ralranor.Tests
                 new XDocument(new XElement("map", preferences.Select(p => new XElement("string", new XAttribute("name", p.Key), p.Value)))).Save(file);
             }
 
+            return Launch(storage, environment);
+        }
+
+        /// <summary>
+        /// Ends the app (its input closed, as when Android stops it) and starts it again on the same
+        /// device storage, so that its settings and files are kept; this host is done with then.
+        /// </summary>
+        public AppHost Restart()
+        {
+            Stop();
+            return Launch(Storage, environment);
+        }
+
+        private static AppHost Launch(string storage, IDictionary<string, string> environment)
+        {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll"))
             {
                 RedirectStandardInput = true,
@@ -90,7 +106,7 @@ namespace Ralranor.Tests
                 start.Environment[variable.Key] = variable.Value;
             }
 
-            var app = new AppHost(Process.Start(start), storage);
+            var app = new AppHost(Process.Start(start), storage) { environment = environment };
             app.Started = app.ReadUntil(line => line == "var RalranorEngineReady = true;");
             return app;
         }
@@ -179,13 +195,18 @@ namespace Ralranor.Tests
         /// </summary>
         public void Dispose()
         {
+            Stop();
+            Directory.Delete(Storage, true);
+        }
+
+        private void Stop()
+        {
             process.StandardInput.Close();
             if (!process.WaitForExit((int)Timeout.TotalMilliseconds))
             {
                 process.Kill(true);
             }
             process.Dispose();
-            Directory.Delete(Storage, true);
         }
 
         /// <summary>

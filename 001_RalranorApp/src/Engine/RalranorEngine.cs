@@ -226,7 +226,11 @@ namespace Ralranor.Engine
         /// </summary>
         public void ResetAdditionalFunctions(string simulationBasedOnLoadClass)
         {
-            Run(() => selectionTabPresenter.ResetAdditionalFunctions(simulationBasedOnLoadClass));
+            Run(() =>
+            {
+                selectionTabPresenter.ResetAdditionalFunctions(simulationBasedOnLoadClass);
+                CloseAdditionalFunctionsAfterReset();
+            });
         }
 
         public void OnMotorSummaryClicked()
@@ -279,6 +283,11 @@ namespace Ralranor.Engine
         /// a simulation) their presenters on them and the commands that open them (issue 9).
         /// </summary>
         partial void CreateDialogs();
+
+        /// <summary>
+        /// Closes the additional functions dialog that the reset opened on its way (issue 9).
+        /// </summary>
+        partial void CloseAdditionalFunctionsAfterReset();
 
         /// <summary>
         /// The same for the report tab, its runner and the hooks the report needs (issue 10).
@@ -465,6 +474,8 @@ namespace Ralranor.Engine
         /// The presenters on the models of the simulation. The data quality listens to what the
         /// data tab publishes from its constructor on, so it comes first; the selection tab
         /// filters in its constructor, so it comes after the data tab has put the defaults in.
+        /// Without defaults the models are those of an opened project, which the data tab
+        /// presenter took itself, so it stays.
         /// </summary>
         private void CreatePresenters(ApplicationDefaults defaults)
         {
@@ -472,14 +483,17 @@ namespace Ralranor.Engine
             calculationModel.CalculationHappened += (sender, e) => calculationHappened = true;
 
             dataQualityPresenter = new DataQualityPresenter(dataQualityView, calculationModel.Supply, qualityModel);
-            dataTabPresenter = new DataTabPresenter(dataTabView, calculationModel, defaults, customLoadRepository, applicationController);
+            if (defaults != null)
+            {
+                dataTabPresenter = new DataTabPresenter(dataTabView, calculationModel, defaults, customLoadRepository, applicationController);
+                ShowNotificationsOf(dataTabPresenter);
+            }
             graphTabPresenter = new GraphTabPresenter(graphTabView, calculationModel);
             selectionTabPresenter = new SelectionTabPresenter(selectionTabView, filterer, container, settings);
             selectionTabPresenter.FilterHappened += (sender, e) => filterHappened = true;
 
             visitablePresenters = new List<IVisitablePresenter> { dataTabPresenter, graphTabPresenter, selectionTabPresenter, dataQualityPresenter };
             ShowNotificationsOf(dataQualityPresenter);
-            ShowNotificationsOf(dataTabPresenter);
             ShowNotificationsOf(graphTabPresenter);
             ShowNotificationsOf(selectionTabPresenter);
 

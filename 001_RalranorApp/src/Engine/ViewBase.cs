@@ -60,7 +60,8 @@ namespace Ralranor.Engine
 
         /// <summary>
         /// Stores what the presenter gives a text box on the element the selector names: the sign,
-        /// the decimal digits (or their calculator) and the change action an update runs.
+        /// the decimal digits (or their calculator) and the change action an update runs. Without
+        /// an action (the data forms give none) the field keeps the handler its view gave it.
         /// </summary>
         protected void StoreTextBoxProperties(LambdaExpression selector, bool sign, int scale, Action action, DecimalScaleNumberCalculator calculatorFunction = null)
         {
@@ -68,7 +69,7 @@ namespace Ralranor.Engine
             element.Sign = sign;
             element.AllowedDecimalDigits = scale;
             element.CalculateAllowedDecimalDigits = calculatorFunction;
-            element.Changed = action;
+            element.Changed = action ?? element.Changed;
         }
 
         protected static bool IsChecked(InputElementBase element)
@@ -91,7 +92,10 @@ namespace Ralranor.Engine
             return viewName + "." + member;
         }
 
-        private T Add<T>(T element, string labelKey) where T : InputElementBase
+        /// <summary>
+        /// Registers an element made by the view itself (its id "View.Member").
+        /// </summary>
+        protected T Add<T>(T element, string labelKey) where T : InputElementBase
         {
             element.Label = LocalizationHelper.GetString(labelKey);
             elements.Add(element.Id.Substring(viewName.Length + 1), element);

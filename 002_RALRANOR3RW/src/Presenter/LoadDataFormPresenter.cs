@@ -93,8 +93,9 @@ namespace RALRANOR_3RW.Presenter
             var isInCreateNewMode = formType == FormType.CreateNew;
 
             // Work on a copy so cancelling leaves the caller's load untouched; an imported load
-            // starts without the source's notifications.
-            inputLoad = new Load(initialLoad, keepNotifications: !isInImportMode);
+            // starts without the source's notifications. A new load or a copy gets an id of its
+            // own, which the repository requires; an edited or imported load keeps its id.
+            inputLoad = new Load(initialLoad, generateNewGuid: !isInEditMode && !isInImportMode, keepNotifications: !isInImportMode);
 
             if (isInCreateNewMode)
                 NewLoadInitialConfiguration();
@@ -386,7 +387,7 @@ namespace RALRANOR_3RW.Presenter
         private void ResetInputLoad(MetricSystem metric)
         {
             var isInImportMode = formType == FormType.Import;
-            inputLoad = new Load(new Load(metric), keepNotifications: !isInImportMode);
+            inputLoad = new Load(new Load(metric), generateNewGuid: true, keepNotifications: !isInImportMode);
             NewLoadInitialConfiguration();
         }
 

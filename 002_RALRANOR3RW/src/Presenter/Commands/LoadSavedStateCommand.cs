@@ -143,9 +143,13 @@ namespace RALRANOR_3RW.Presenter.Commands
             return string.Compare(saveVersion, applicationSettings.SaveVersion, StringComparison.InvariantCulture) < 0;
         }
 
+        /// <summary>
+        /// Event handlers are not followed: they lead back into the model (the filterer listens
+        /// to the calculation model it holds) and the search would not end.
+        /// </summary>
         protected bool HasErrors(object obj)
         {
-            var fieldsToCheck = from f in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) where !f.GetValue(obj).IsPrimate() select f;
+            var fieldsToCheck = from f in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) where !f.GetValue(obj).IsPrimate() && !(f.GetValue(obj) is Delegate) select f;
             foreach (var field in fieldsToCheck)
             {
                 if (field.GetValue(obj) is Notification notification && notification.NotificationMessages != null && notification.HasErrors()) return true;
