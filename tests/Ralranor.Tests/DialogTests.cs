@@ -90,7 +90,7 @@ namespace Ralranor.Tests
         [Fact]
         public void MotorsAreImportedFromATemplate()
         {
-            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, MotorRow("Motor A", "AC-1", "Design A", 50), MotorRow("Motor B", "AC-2", "Design B/C/E", 50));
+            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, MotorRow("Motor A", "AC-1", "Design A", 50.0), MotorRow("Motor B", "AC-2", "Design B/C/E", 50.0));
             using var app = AppHost.Start(environment: new Dictionary<string, string> { ["ANDROID_PICK_FILE"] = template });
             app.Call("UIReady");
             app.Send("Update.DataTab.SelectMotor");
@@ -261,7 +261,7 @@ namespace Ralranor.Tests
         /// <summary>
         /// A motor of the template: 7.5 kW, 400 V, 1460 rpm.
         /// </summary>
-        internal static object[] MotorRow(string name, string orderNo, string design, double frequency)
+        internal static object[] MotorRow(string name, string orderNo, string design, object frequency)
         {
             return new object[] { null, null, name, "Acme", orderNo, design, 49.1, 2.3, 3.0, 85.0, 2.0, 30.0, 14.2, 7.0, 7.5, frequency, 400.0, 1460.0, 0.035, "IE3" };
         }
@@ -283,18 +283,24 @@ namespace Ralranor.Tests
     /// </summary>
     public class DialogRuleTests
     {
-        [Fact]
-        public void ABadTemplateRowIsListedAndNoMotorIsImported()
+        /// <summary>
+        /// A frequency that is no option, or no number at all.
+        /// </summary>
+        [Theory]
+        [InlineData(55.0)]
+        [InlineData("fifty")]
+        public void ABadTemplateRowIsListedAndNoMotorIsImported(object frequency)
         {
-            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, DialogTests.MotorRow("Motor A", "AC-1", "Design A", 50), DialogTests.MotorRow("Motor B", "AC-2", "Design A", 55));
+            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, DialogTests.MotorRow("Motor A", "AC-1", "Design A", 50.0), DialogTests.MotorRow("Motor B", "AC-2", "Design A", frequency));
             using var app = AppHost.Start(environment: new Dictionary<string, string> { ["ANDROID_PICK_FILE"] = template });
             app.Call("UIReady");
             app.Send("Update.DataTab.SelectMotor");
 
             var output = app.Send("Update.MotorSelectionForm.Import");
 
-            var error = Assert.Single(DialogTests.Rows(output, "MotorSelectionForm.ImportErrors"));
-            Assert.Equal("Motor B", error.GetProperty("motorName").GetString());
+            var errors = DialogTests.Rows(output, "MotorSelectionForm.ImportErrors");
+            Assert.Contains("Frequency", errors[0].GetProperty("errorMessage").GetString());
+            Assert.All(errors, error => Assert.Equal("Motor B", error.GetProperty("motorName").GetString()));
             Assert.Contains(Notifications(output), n => n.Type == "Error" && n.Message.Contains("Motor B"));
             app.Send("Update.MotorSelectionForm.ActiveTab", "2");
             Assert.Empty(DialogTests.Rows(app.Elements(), "MotorSelectionForm.Motors"));

@@ -309,7 +309,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 !this.IsRatedSpeedValid(
                     dataList[2]?.ToString() ?? string.Empty,
                     dataList[17],
-                    Convert.ToDouble(dataList[15])))
+                    dataList[15].AsDouble()))
             {
                 result = false;
             }
