@@ -34,12 +34,12 @@ namespace Ralranor.Engine
 
         public void UpdateTemperatureOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Update(temperature, unit, values);
+            SetOptions(temperature, unit, values);
         }
 
         public void UpdateAltitudeOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Update(altitude, unit, values);
+            SetOptions(altitude, unit, values);
         }
 
         public string Temperature
@@ -56,12 +56,12 @@ namespace Ralranor.Engine
 
         public void UpdateFrequencyOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Update(frequency, unit, values);
+            SetOptions(frequency, unit, values);
         }
 
         public void UpdateVoltageOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Update(voltage, unit, values);
+            SetOptions(voltage, unit, values);
         }
 
         public string Frequency
@@ -100,12 +100,6 @@ namespace Ralranor.Engine
         {
             get => IsChecked(isSI);
             set => isSI.Value = CheckValue(value);
-        }
-
-        private static void Update(InputElementBase element, string unit, IEnumerable<KeyValuePair<string, string>> values)
-        {
-            element.Unit = unit;
-            element.Options = values.ToArray();
         }
     }
 }

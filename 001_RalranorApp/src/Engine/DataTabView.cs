@@ -82,12 +82,12 @@ namespace Ralranor.Engine
 
         public void InitTemperature(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Init(temperature, unit, values);
+            SetOptions(temperature, unit, values);
         }
 
         public void InitAltitude(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Init(altitude, unit, values);
+            SetOptions(altitude, unit, values);
         }
 
         public string Temperature
@@ -104,17 +104,17 @@ namespace Ralranor.Engine
 
         public void InitFrequency(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Init(frequency, unit, values);
+            SetOptions(frequency, unit, values);
         }
 
         public void InitVoltage(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Init(voltage, unit, values);
+            SetOptions(voltage, unit, values);
         }
 
         public void InitRelStartingCurrentLimitList(string v, IEnumerable<KeyValuePair<string, string>> values)
         {
-            Init(relStartingCurrentLimit, v, values);
+            SetOptions(relStartingCurrentLimit, v, values);
         }
 
         public string Frequency
@@ -419,12 +419,6 @@ namespace Ralranor.Engine
         public void SetTextBoxProperties(Expression<Func<IDataTabControl, string>> selector, bool sign, int scale, Action action, DecimalScaleNumberCalculator calculatorFunction = null)
         {
             StoreTextBoxProperties(selector, sign, scale, action, calculatorFunction);
-        }
-
-        private static void Init(InputElementBase element, string unit, IEnumerable<KeyValuePair<string, string>> values)
-        {
-            element.Unit = unit;
-            element.Options = values.ToArray();
         }
     }
 }

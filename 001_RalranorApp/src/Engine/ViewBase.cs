@@ -82,6 +82,15 @@ namespace Ralranor.Engine
             return isChecked ? "true" : "false";
         }
 
+        /// <summary>
+        /// A choice of numbers in a unit: the option keys are the numbers as the presenter formats them.
+        /// </summary>
+        protected static void SetOptions(InputElementBase element, string unit, IEnumerable<KeyValuePair<string, string>> values)
+        {
+            element.Unit = unit;
+            element.Options = values.ToArray();
+        }
+
         protected static string Text(int value)
         {
             return value.ToString(CultureInfo.InvariantCulture);

@@ -1,50 +1,26 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace RALRANOR_3RW.Model.ThermalData
 {
     /// <summary>
-    /// The inputs and outputs of one thermal call for a 3RW40 or 3RW44, written to and read from one file
-    /// each in a folder.
+    /// The inputs and outputs of one thermal call for a 3RW40 or 3RW44.
     /// </summary>
-    public class ParameterContainerFor3RW40_44 : IThermalDllParameterContainer
+    public class ParameterContainerFor3RW40_44 : ParameterContainerBase
     {
         public ParameterContainerFor3RW40_44(IEnumerable<Tuple<double, double>> arTi, lastsp_phas_iv lpiv, rb_allg_2 rbal, ThermalData3RW4X da, ausgabe aus, visualization_data visualization)
+            : base(arTi, lpiv, rbal, da, aus, visualization)
         {
-            ArTi = arTi;
-            Lpiv = lpiv;
-            Rbal = rbal;
-            Da = da;
-            Aus = aus;
-            Visualization = visualization;
         }
 
-        public IEnumerable<Tuple<double, double>> ArTi { get; set; }
-        public lastsp_phas_iv Lpiv { get; set; }
-        public rb_allg_2 Rbal { get; set; }
-        public object Da { get; set; }
-        public ausgabe Aus { get; set; }
-        public visualization_data Visualization { get; set; }
-
-        public void Serialize(string folderPath)
+        protected override void SerializeDa(string path)
         {
-            FileSerializer.Serialize_arTi(ArTi, Path.Combine(folderPath, "ar_ti.csv"));
-            FileSerializer.Serialize_lpiv(Lpiv, Path.Combine(folderPath, "lpiv.csv"));
-            FileSerializer.Serialize_rbal(Rbal, Path.Combine(folderPath, "rbal.csv"));
-            FileSerializer.Serialize_dat4x((ThermalData3RW4X)Da, Path.Combine(folderPath, "da.csv"));
-            FileSerializer.Serialize_aus(Aus, Path.Combine(folderPath, "aus.csv"));
-            FileSerializer.Serialize_visualization(Visualization, Path.Combine(folderPath, "visualization.csv"));
+            FileSerializer.Serialize_dat4x((ThermalData3RW4X)Da, path);
         }
 
-        public void Deserialize(string folderPath)
+        protected override object DeserializeDa(string path)
         {
-            ArTi = FileSerializer.Deserialize_arTi(Path.Combine(folderPath, "ar_ti.csv"));
-            Lpiv = FileSerializer.Deserialize_lpiv(Path.Combine(folderPath, "lpiv.csv"));
-            Rbal = FileSerializer.Deserialize_rbal(Path.Combine(folderPath, "rbal.csv"));
-            Da = FileSerializer.Deserialize_dat4x(Path.Combine(folderPath, "da.csv"));
-            Aus = FileSerializer.Deserialize_aus(Path.Combine(folderPath, "aus.csv"));
-            Visualization = FileSerializer.Deserialize_visualization(Path.Combine(folderPath, "visualization.csv"));
+            return FileSerializer.Deserialize_dat4x(path);
         }
     }
 }
