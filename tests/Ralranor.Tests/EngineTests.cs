@@ -99,7 +99,7 @@ namespace Ralranor.Tests
         [InlineData("Class_30E", "Class 30E")]
         public void ALoadClassSimulationListsTheStartersOfTheClass(string loadClass, string overloadClass)
         {
-            using var app = StartWithMotorAndPump(out _);
+            using var app = StartWithMotorAndPump(out var loadTypeStarters);
 
             var output = app.Send("Update.DataTab.IsSimulationBasedOnLoadClass", "true");
             Assert.Contains(Notifications(output), n => n.Type == "Information");
@@ -111,6 +111,11 @@ namespace Ralranor.Tests
             Assert.NotEmpty(starters);
             Assert.All(starters, s => Assert.Equal(overloadClass, s.GetProperty("overloadClass").GetString()));
             Assert.Equal("8", Pushed(app.Send("Update.DataTab.StartingTime", "8"), "GraphTab.RealStartingTime"));
+
+            // Back in the load-type simulation the load class no longer limits the thermal check.
+            app.Send("Update.DataTab.IsSimulationBasedOnLoadClass", "false");
+            app.Send("ResetAdditionalFunctions", "false");
+            Assert.Equal(loadTypeStarters, Starters(app.Send("Update.DataTab.LoadType", PumpId)));
         }
 
         [Fact]
