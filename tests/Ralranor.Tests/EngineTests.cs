@@ -168,6 +168,7 @@ namespace Ralranor.Tests
             var output = app.Send("Update.SelectionTab.SelectedStarterId", id);
             Assert.StartsWith("3RW5524-", Pushed(output, "SelectionTab.FinalMLFB"));
             Assert.Equal("3RW5524", app.Call("GetStarterInfo", id).GetProperty("general").GetProperty("model").GetProperty("value").GetString());
+            Assert.All(app.Element("SelectionTab.Starters").GetProperty("rows").EnumerateArray(), s => Assert.Equal(JsonValueKind.Object, app.Call("GetStarterInfo", s.GetProperty("id").GetString()).ValueKind));
 
             // The ids are new after every filter.
             app.Send("Update.DataTab.Temperature", "50");

@@ -30,11 +30,18 @@ namespace Ralranor.Tests
             Assert.Equal(saved, File.ReadAllBytes(file));
         }
 
+        /// <summary>
+        /// A large fan starts so long that the opened list has starters below the cap of starts
+        /// per hour, which the thermal check runs on again.
+        /// </summary>
         [Fact]
         public void AnOpenedProjectBringsBackItsEntriesItsStarterAndItsUserDefinedMotor()
         {
-            using var saving = StartWithMotorAndPump(out _);
-            saving.Send("Update.DataTab.Temperature", "50");
+            using var saving = AppHost.Start();
+            saving.Call("UIReady");
+            saving.Send("Update.DataTab.RatedPower", "11");
+            saving.Send("Update.DataTab.LoadType", Load.PredefinedLoadTypes.Single(l => l.LoadType == LoadType.LargeVentilatorFanBlower).Id.ToString());
+            var starters = Starters(saving.Send("Update.DataTab.Temperature", "50"));
             saving.Send("Update.SelectionTab.SelectedStarterId", StarterId(saving, "3RW5524"));
             saving.Send("Update.ReportTab.ProjectName", "Pumps");
             var entries = Values(saving);
@@ -51,6 +58,7 @@ namespace Ralranor.Tests
             var output = app.Send("Update.ProjectFile.Open");
 
             Assert.Contains("presentersReset", AppHost.Events(output));
+            Assert.Equal(starters, Starters(output));
             var motor = entries["DataTab.MotorLabel"];
             entries["DataTab.MotorLabel"] = motor + " (user-defined)";
             Assert.Equal(entries, Values(app));

@@ -49,7 +49,8 @@ namespace Ralranor.Tests
             using var repository = new SoftStarterRepository(WriteCatalogue(SoftStarterCatalogue));
             var starters = repository.GetSoftStarters().ToList();
 
-            Assert.Equal(Enum.GetValues<SoftStarterFamily>().OrderBy(f => f),
+            // 3RW44 starters are met only in old projects, which keep them as they were saved.
+            Assert.Equal(Enum.GetValues<SoftStarterFamily>().Where(f => f != SoftStarterFamily._3RW44).OrderBy(f => f),
                 starters.Select(s => s.Family).Distinct().OrderBy(f => f));
             // Every 3RW40 below size 48 is listed once more with the additional fan, and no other.
             var small3RW40 = starters.Where(s => s.Family == SoftStarterFamily._3RW40 && s.Size < 48 && !s.HasAdditionalFan);

@@ -58,7 +58,7 @@ namespace Ralranor.Tests
         {
             int MaximumStartsPerHour(double loadInertia, double ambient)
             {
-                var starter = Starter("3RW4422");
+                var starter = Starter("3RW4026");
                 Assert.True(Validate(starter, loadInertia, ambient).Passed);
                 return starter.MaxNumStartsPerHour;
             }
@@ -66,7 +66,7 @@ namespace Ralranor.Tests
             int reference = MaximumStartsPerHour(1, 40);
             // Three times the inertia takes about three times as long to start.
             Assert.True(MaximumStartsPerHour(3, 40) < reference);
-            Assert.True(MaximumStartsPerHour(1, 60) < reference);
+            Assert.True(MaximumStartsPerHour(1, 50) < reference);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Ralranor.Tests
         {
             // One start an hour at the default on-period of 60 % leaves 2160 s for the start, the
             // run and a ramp-down of an hour.
-            var (passed, validator) = Validate(Starter("3RW4422"), 1, 40, rampDownTime: 3600);
+            var (passed, validator) = Validate(Starter("3RW4026"), 1, 40, rampDownTime: 3600);
 
             Assert.False(passed);
             // The stand-in's return code for a cycle that does not fit, as against overheating (1).
