@@ -184,7 +184,10 @@ namespace Ralranor.Tests
 
             var output = app.Send("Update.Engine.OpenApplicationDefaults");
             Assert.True(Opened(output, "ApplicationsDefaultsForm"));
-            Assert.Equal("400", Value(app.Elements(), "DataTabDefaults.Voltage"));
+            var defaults = app.Elements();
+            Assert.Equal("400", Value(defaults, "DataTabDefaults.Voltage"));
+            Assert.Equal(new[] { "°C -10", "m 1000" }, new[] { "Temperature", "Altitude" }.Select(m => defaults.Single(e => e.GetProperty("id").GetString() == "DataTabDefaults." + m))
+                .Select(e => e.GetProperty("unit").GetString() + " " + e.GetProperty("options")[0].GetProperty("key").GetString()));
             app.Send("Update.DataTabDefaults.Frequency", "60");
             app.Send("Update.DataTabDefaults.Voltage", "460");
             app.Send("Update.DataTabDefaults.IsRatedCurrentSelection", "true");

@@ -18,6 +18,13 @@ namespace Ralranor.Engine
         private readonly InputElementBase isRatedCurrentSelection;
         private readonly InputElementBase isSI;
 
+        /// <summary>
+        /// The unit and options of each select per unit system (true: SI): the presenter fills
+        /// them for both systems before it shows one, and IsSI shows those of its own.
+        /// </summary>
+        private readonly Dictionary<(InputElementBase Element, bool IsSI), (string Unit, KeyValuePair<string, string>[] Values)> options =
+            new Dictionary<(InputElementBase Element, bool IsSI), (string Unit, KeyValuePair<string, string>[] Values)>();
+
         public DataTabDefaultsControlView(RalranorEngine engine) : base(engine, "DataTabDefaults")
         {
             isSI = Field(nameof(IsSI), "check", null, () => Presenter.MetricSelectionChanged());
@@ -34,12 +41,12 @@ namespace Ralranor.Engine
 
         public void UpdateTemperatureOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            SetOptions(temperature, unit, values);
+            Keep(temperature, unit, values);
         }
 
         public void UpdateAltitudeOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            SetOptions(altitude, unit, values);
+            Keep(altitude, unit, values);
         }
 
         public string Temperature
@@ -56,12 +63,12 @@ namespace Ralranor.Engine
 
         public void UpdateFrequencyOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            SetOptions(frequency, unit, values);
+            Keep(frequency, unit, values);
         }
 
         public void UpdateVoltageOptions(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            SetOptions(voltage, unit, values);
+            Keep(voltage, unit, values);
         }
 
         public string Frequency
@@ -81,7 +88,7 @@ namespace Ralranor.Engine
         /// </summary>
         public void UpdateLoadTypeOptions(IEnumerable<KeyValuePair<string, string>> values)
         {
-            loadType.Options = values.ToArray();
+            Keep(loadType, null, values);
         }
 
         public string LoadType
@@ -99,7 +106,20 @@ namespace Ralranor.Engine
         public bool IsSI
         {
             get => IsChecked(isSI);
-            set => isSI.Value = CheckValue(value);
+            set
+            {
+                isSI.Value = CheckValue(value);
+                foreach (var kept in options.Where(o => o.Key.IsSI == value))
+                {
+                    SetOptions(kept.Key.Element, kept.Value.Unit, kept.Value.Values);
+                }
+            }
+        }
+
+        private void Keep(InputElementBase element, string unit, IEnumerable<KeyValuePair<string, string>> values)
+        {
+            options[(element, IsSI)] = (unit, values.ToArray());
+            SetOptions(element, unit, options[(element, IsSI)].Values);
         }
     }
 }
