@@ -56,20 +56,24 @@ namespace Ralranor.Tests
             app.Send("Update.ReportTab.CustomerCompany", "Müller & Söhne");
             app.Send("Update.ReportTab.ProjectDate", "2024-02-03");
             Assert.DoesNotContain(AppHost.Pushes(app.Send("Update.ReportTab.ReportLanguage", "de")), p => p.Id == "Engine.Notifications");
-            app.Send("Update.ReportTab.CoordinationType", "Type1");
+            app.Send("Update.ReportTab.CoordinationType", "Type2");
 
             var report = app.Call("GetReportContent").GetString();
             Assert.StartsWith("<!DOCTYPE html><html lang=\"de\">", report);
             Assert.Contains("Pump station &lt;North&gt;", report);
             Assert.Contains("M&#252;ller &amp; S&#246;hne", report);
             Assert.Contains("2024", report);
-            Assert.Contains("Feeder components (IEC), coordination type 1", report);
+            Assert.Contains("Feeder components (IEC), coordination type 2", report);
 
             // UL switches IEC off.
-            Assert.Equal("None", Pushed(app.Send("Update.ReportTab.SCCRType", "Standard"), "ReportTab.CoordinationType"));
+            Assert.Equal("None", Pushed(app.Send("Update.ReportTab.SCCRType", "High"), "ReportTab.CoordinationType"));
             report = app.Call("GetReportContent").GetString();
-            Assert.Contains("Feeder components (UL), Standard SCCR", report);
+            Assert.Contains("Feeder components (UL), High SCCR", report);
             Assert.DoesNotContain("(IEC)", report);
+
+            // "None" for IEC, which is off already, leaves UL as it is.
+            app.Send("Update.ReportTab.CoordinationType", "None");
+            Assert.Contains("Feeder components (UL), High SCCR", app.Call("GetReportContent").GetString());
         }
 
         [Fact]

@@ -35,6 +35,12 @@ namespace Ralranor.Engine
         private bool isCoordinationType2Enabled = true;
         private DateTime lastProjectDate;
 
+        /// <summary>
+        /// The IEC and UL switches: on while the presenter shows a choice other than "None".
+        /// </summary>
+        private bool isIEC;
+        private bool isUL;
+
         public ReportTabView(RalranorEngine engine) : base(engine, "ReportTab")
         {
             HeaderText(nameof(ProjectName));
@@ -47,8 +53,8 @@ namespace Ralranor.Engine
                 }
             }
             reportLanguage = Field(nameof(ReportLanguage), "select", null, () => Presenter.ReportLanguageChange());
-            coordinationType = Field(nameof(CoordinationType), "select", null, () => Presenter.CoordinationTypeValueChanged());
-            sccrType = Field(nameof(SCCRType), "select", null, () => Presenter.SCCRTypeValueChanged());
+            coordinationType = Field(nameof(CoordinationType), "select", null, () => Pick(coordinationType, isIEC, () => Presenter.CoordinationTypeValueChanged()));
+            sccrType = Field(nameof(SCCRType), "select", null, () => Pick(sccrType, isUL, () => Presenter.SCCRTypeValueChanged()));
             sccrType.Options = Options.Of<SCCRType>().ToArray();
             UpdateCoordinationTypeOptions();
             Button("GenerateReport", () => Presenter.GenerateReport());
@@ -191,13 +197,21 @@ namespace Ralranor.Engine
         public CoordinationType CoordinationType
         {
             get => Enum.Parse<CoordinationType>(coordinationType.Value);
-            set => coordinationType.Value = value.ToString();
+            set
+            {
+                coordinationType.Value = value.ToString();
+                isIEC = value != CoordinationType.None;
+            }
         }
 
         public SCCRType SCCRType
         {
             get => Enum.Parse<SCCRType>(sccrType.Value);
-            set => sccrType.Value = value.ToString();
+            set
+            {
+                sccrType.Value = value.ToString();
+                isUL = value != SCCRType.None;
+            }
         }
 
         public string ReportLanguage
@@ -246,11 +260,34 @@ namespace Ralranor.Engine
         }
 
         /// <summary>
-        /// The IEC and UL switches are the CoordinationType and SCCRType choices themselves, "None"
-        /// being off, so the values the presenter sets next show which applies.
+        /// The IEC and UL switches are the CoordinationType and SCCRType choices themselves: a side
+        /// that is off shows "None".
         /// </summary>
         public void SetFeederMainComponentToggle(bool isIEC, bool isUL)
         {
+            this.isIEC = isIEC;
+            this.isUL = isUL;
+            coordinationType.Value = isIEC ? coordinationType.Value : nameof(CoordinationType.None);
+            sccrType.Value = isUL ? sccrType.Value : nameof(SCCRType.None);
+        }
+
+        /// <summary>
+        /// The presenter takes a change of a side that is off for its switch and puts back the
+        /// choice it remembers; the pick is then given again to the side now on, so that the one
+        /// the user made is in force. "None" picked for a side that is off changes nothing.
+        /// </summary>
+        private static void Pick(InputElementBase element, bool isOn, Action changed)
+        {
+            var picked = element.Value;
+            if (isOn || picked != nameof(CoordinationType.None))
+            {
+                changed();
+            }
+            if (element.Value != picked)
+            {
+                element.Value = picked;
+                changed();
+            }
         }
 
         /// <summary>
