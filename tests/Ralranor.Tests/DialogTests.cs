@@ -80,6 +80,7 @@ namespace Ralranor.Tests
             Assert.Equal(new[] { "AC-7.5", "AC-7.6" }, Keys(EnterMotor(app, "AC-7.6", "14.2"), "MotorSelectionForm.Motors", "orderNo"));
 
             app.Send("Update.MotorSelectionForm.Edit");
+            Assert.Contains(Notifications(EnterMotor(app, "AC-7.5", "15.1")), n => n.Type == "Error" && n.Message.Contains("already exists"));
             var edited = EnterMotor(app, "AC-7.6", "15.1");
             Assert.Contains(15.1, Rows(edited, "MotorSelectionForm.Motors").Select(m => m.GetProperty("ratedCurrent").GetDouble()));
 
@@ -134,7 +135,8 @@ namespace Ralranor.Tests
             var name = copy.Single(n => n != "Fan A");
             app.Send("Update.LoadSelectionForm.SelectedCustomLoads", JsonSerializer.Serialize(new[] { name }));
             app.Send("Update.LoadSelectionForm.Edit");
-            Assert.Contains(980, Rows(EnterLoad(app, null, "980"), "LoadSelectionForm.Loads").Select(l => l.GetProperty("ratedSpeed").GetDouble()));
+            Assert.Contains(Notifications(EnterLoad(app, "Fan A", "980")), n => n.Type == "Error" && n.Message.Contains("already exists"));
+            Assert.Contains(980, Rows(EnterLoad(app, name, "980"), "LoadSelectionForm.Loads").Select(l => l.GetProperty("ratedSpeed").GetDouble()));
 
             app.Send("Update.LoadSelectionForm.Delete");
             Assert.Equal(new[] { "Fan A" }, Keys(app.Send("Update.UserInteraction.Yes"), "LoadSelectionForm.Loads", "designation"));

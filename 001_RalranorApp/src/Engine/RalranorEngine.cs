@@ -69,7 +69,7 @@ namespace Ralranor.Engine
         private readonly List<InputElementBase> changedElements = new List<InputElementBase>();
         /// <summary>
         /// The notifications raised in the call, by source, with the warnings and information each
-        /// raise carried; null when none was raised.
+        /// raise carried and the errors of its last raise; null when none was raised.
         /// </summary>
         private List<(Notification Source, List<NotificationMessage> Notices)> raisedNotifications;
         private bool calculationHappened;
@@ -522,8 +522,10 @@ namespace Ralranor.Engine
         /// <summary>
         /// The notifications element shows what the presenters raised in the last call that raised
         /// any, in the active language: the errors of each source as they stand when the call ends
-        /// (a model raised with an error may be put right later in the same call), and the
-        /// warnings and information as they were raised (some are shown once and then removed).
+        /// and as its last raise carried them (a model raised with an error may be put right and
+        /// raised again later in the same call; a presenter may raise an error and remove it at
+        /// once, to show it once), and the warnings and information as they were raised (some are
+        /// shown once and then removed).
         /// </summary>
         private void OnNotificationRaised(object sender, NotificationRaisedEventArgs e)
         {
@@ -534,7 +536,8 @@ namespace Ralranor.Engine
                 raised = (e.Notification, new List<NotificationMessage>());
                 raisedNotifications.Add(raised);
             }
-            raised.Notices.AddRange(e.Notification.NotificationMessages.Where(m => m.Type != NotificationType.Error && !raised.Notices.Contains(m)));
+            raised.Notices.RemoveAll(m => m.Type == NotificationType.Error);
+            raised.Notices.AddRange(e.Notification.NotificationMessages.Where(m => m.Type == NotificationType.Error || !raised.Notices.Contains(m)));
         }
     }
 }
