@@ -91,7 +91,9 @@ namespace Ralranor.Tests
         [Fact]
         public void MotorsAreImportedFromATemplate()
         {
-            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, MotorRow("Motor A", "AC-1", "Design A", 50.0), MotorRow("Motor B", "AC-2", "Design B/C/E", 50.0));
+            // A blank row ends the motors; the note below it is no motor.
+            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, MotorRow("Motor A", "AC-1", "Design A", 50.0), MotorRow("Motor B", "AC-2", "Design B/C/E", 50.0),
+                new object[0], new object[] { "Values in SI units" });
             using var app = AppHost.Start(environment: new Dictionary<string, string> { ["ANDROID_PICK_FILE"] = template });
             app.Call("UIReady");
             app.Send("Update.DataTab.SelectMotor");

@@ -32,11 +32,12 @@ namespace Ralranor.Engine
         public bool IsMinimumRequiredExcelInstalled => true;
 
         /// <summary>
-        /// Every row; a row without any value comes as an empty one, which ends the import.
+        /// The rows up to the first without any value, which ends the import (a formatted but
+        /// empty row, or the gap before a note below the motors).
         /// </summary>
         public IEnumerable<object> GetMotorData(string filePath)
         {
-            return ReadRows(filePath, MotorColumns).Select(row => row.All(cell => cell == null) ? new List<object>() : row).ToList();
+            return ReadRows(filePath, MotorColumns).TakeWhile(row => row.Any(cell => cell != null)).ToList();
         }
 
         /// <summary>
