@@ -280,32 +280,32 @@ namespace Ralranor.Engine
 
         /// <summary>
         /// Creates and registers the views of the dialogs the first time, then (at every start of
-        /// a simulation) their presenters on them and the commands that open them (issue 9).
+        /// a simulation) their presenters on them and the commands that open them.
         /// </summary>
         partial void CreateDialogs();
 
         /// <summary>
-        /// Closes the additional functions dialog that the reset opened on its way (issue 9).
+        /// Closes the additional functions dialog that the reset opened on its way.
         /// </summary>
         partial void CloseAdditionalFunctionsAfterReset();
 
         /// <summary>
-        /// The same for the report tab, its runner and the hooks the report needs (issue 10).
+        /// The same for the report tab, its runner and the hooks the report needs.
         /// </summary>
         partial void CreateReport();
 
         /// <summary>
-        /// Gives the HTML of the report page (issue 10).
+        /// Gives the HTML of the report page.
         /// </summary>
         partial void BuildReportContent(ref string content);
 
         /// <summary>
-        /// The same for saving and opening projects, the language and the unit system (issue 11).
+        /// The same for saving and opening projects, the language and the unit system.
         /// </summary>
         partial void CreateProject();
 
         /// <summary>
-        /// Takes up the saved simulation state (issue 11).
+        /// Takes up the saved simulation state.
         /// </summary>
         partial void LoadSavedState();
 

@@ -501,9 +501,8 @@ namespace RALRANOR_3RW.Model
         /// Raises the relative starting current just far enough that at least one device passes the
         /// filter. Each UpdateProperty is expected to re-run the filtering that refills
         /// FilteredSoftStarters. It only does so in current-limiting mode, when not simulating on
-        /// a load class (there the starting time is fixed, so more current only adds heat), and
-        /// when the user has not set the value by hand. The flag stops Filter from starting this
-        /// search again while it runs.
+        /// a load class, and when the user has not set the value by hand. The flag stops Filter
+        /// from starting this search again while it runs.
         /// </summary>
         private bool AdjustRelStartingCurrentToFilterAtleastOneStarter()
         {
