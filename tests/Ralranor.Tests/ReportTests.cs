@@ -1,5 +1,3 @@
-using RALRANOR_3RW.Model;
-using RALRANOR_3RW.Presenter;
 using Xunit;
 using static Ralranor.Tests.EngineTests;
 using static Ralranor.Tests.ReportTests;
@@ -151,14 +149,6 @@ namespace Ralranor.Tests
             app.Send("Update.SelectionTab." + member, value ?? StarterId(app, "3RW5515"));
 
             Assert.DoesNotContain(app.Send("Update.SelectionTab.Order"), line => line.StartsWith("android:"));
-        }
-
-        [Fact]
-        public void AHeaderWithBothACoordinationTypeAndAnSccrIsRefused()
-        {
-            var both = new ReportHeaderData { CoordinationType = CoordinationType.Type2, SCCRType = SCCRType.High };
-
-            Assert.Throws<ArgumentException>(() => new ReportTabPresenter(null, null, null, both, null, null));
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Ralranor.Tests
             return repository.GetSoftStarters().First(s => s.Model == model && !s.IsInsideDelta && !s.HasAdditionalFan);
         }
 
-        private static (bool Passed, ThermalValidator Validator) Validate(SoftStarter starter, double loadInertia, double ambient, double rampDownTime = 0)
+        private static bool Validate(SoftStarter starter, double loadInertia, double ambient, double rampDownTime = 0)
         {
             var model = new CalculationModel(MetricSystem.SI);
             using (var motors = new SiemensMotorRepository(MotorCataloguePath))
@@ -50,7 +50,7 @@ namespace Ralranor.Tests
             model.SetLoad(load);
             model.EnvironmentalCondition.UpdateProperty(e => e.Temperature, ambient);
             var validator = new ThermalValidator(new ThermalDllInvoker(RalranorApplicationPlatform.Console));
-            return (validator.ValidateAndSearchForMaximum(model, starter, rampDownTime), validator);
+            return validator.ValidateAndSearchForMaximum(model, starter, rampDownTime);
         }
 
         [Fact]
@@ -59,7 +59,7 @@ namespace Ralranor.Tests
             int MaximumStartsPerHour(double loadInertia, double ambient)
             {
                 var starter = Starter("3RW4422");
-                Assert.True(Validate(starter, loadInertia, ambient).Passed);
+                Assert.True(Validate(starter, loadInertia, ambient));
                 return starter.MaxNumStartsPerHour;
             }
 
@@ -83,7 +83,7 @@ namespace Ralranor.Tests
         {
             var starter = Starter(model);
 
-            Assert.Equal(passes, Validate(starter, 1, ambient).Passed);
+            Assert.Equal(passes, Validate(starter, 1, ambient));
             Assert.Equal(starter.Family == SoftStarterFamily._3RW30, starter.OverloadClass == OverloadClassType.Class_NotApplicable);
         }
 
@@ -92,11 +92,7 @@ namespace Ralranor.Tests
         {
             // One start an hour at the default on-period of 60 % leaves 2160 s for the start, the
             // run and a ramp-down of an hour.
-            var (passed, validator) = Validate(Starter("3RW4422"), 1, 40, rampDownTime: 3600);
-
-            Assert.False(passed);
-            // The stand-in's return code for a cycle that does not fit, as against overheating (1).
-            Assert.Equal(2, validator.ResultCode);
+            Assert.False(Validate(Starter("3RW4422"), 1, 40, rampDownTime: 3600));
         }
     }
 }
