@@ -80,6 +80,7 @@ namespace Ralranor.Tests
             Assert.Equal(new[] { "AC-7.5", "AC-7.6" }, Keys(EnterMotor(app, "AC-7.6", "14.2"), "MotorSelectionForm.Motors", "orderNo"));
 
             app.Send("Update.MotorSelectionForm.Edit");
+            Assert.Contains(Notifications(EnterMotor(app, "AC-7.5", "15.1")), n => n.Type == "Error" && n.Message.Contains("already exists"));
             var edited = EnterMotor(app, "AC-7.6", "15.1");
             Assert.Contains(15.1, Rows(edited, "MotorSelectionForm.Motors").Select(m => m.GetProperty("ratedCurrent").GetDouble()));
 
@@ -90,7 +91,9 @@ namespace Ralranor.Tests
         [Fact]
         public void MotorsAreImportedFromATemplate()
         {
-            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, MotorRow("Motor A", "AC-1", "Design A", 50.0), MotorRow("Motor B", "AC-2", "Design B/C/E", 50.0));
+            // A blank row ends the motors; the note below it is no motor.
+            var template = Xlsx.Write(new object[] { 2.0, "2.0" }, MotorRow("Motor A", "AC-1", "Design A", 50.0), MotorRow("Motor B", "AC-2", "Design B/C/E", 50.0),
+                new object[0], new object[] { "Values in SI units" });
             using var app = AppHost.Start(environment: new Dictionary<string, string> { ["ANDROID_PICK_FILE"] = template });
             app.Call("UIReady");
             app.Send("Update.DataTab.SelectMotor");
@@ -134,7 +137,8 @@ namespace Ralranor.Tests
             var name = copy.Single(n => n != "Fan A");
             app.Send("Update.LoadSelectionForm.SelectedCustomLoads", JsonSerializer.Serialize(new[] { name }));
             app.Send("Update.LoadSelectionForm.Edit");
-            Assert.Contains(980, Rows(EnterLoad(app, null, "980"), "LoadSelectionForm.Loads").Select(l => l.GetProperty("ratedSpeed").GetDouble()));
+            Assert.Contains(Notifications(EnterLoad(app, "Fan A", "980")), n => n.Type == "Error" && n.Message.Contains("already exists"));
+            Assert.Contains(980, Rows(EnterLoad(app, name, "980"), "LoadSelectionForm.Loads").Select(l => l.GetProperty("ratedSpeed").GetDouble()));
 
             app.Send("Update.LoadSelectionForm.Delete");
             Assert.Equal(new[] { "Fan A" }, Keys(app.Send("Update.UserInteraction.Yes"), "LoadSelectionForm.Loads", "designation"));
@@ -184,7 +188,10 @@ namespace Ralranor.Tests
 
             var output = app.Send("Update.Engine.OpenApplicationDefaults");
             Assert.True(Opened(output, "ApplicationsDefaultsForm"));
-            Assert.Equal("400", Value(app.Elements(), "DataTabDefaults.Voltage"));
+            var defaults = app.Elements();
+            Assert.Equal("400", Value(defaults, "DataTabDefaults.Voltage"));
+            Assert.Equal(new[] { "°C -10", "m 1000" }, new[] { "Temperature", "Altitude" }.Select(m => defaults.Single(e => e.GetProperty("id").GetString() == "DataTabDefaults." + m))
+                .Select(e => e.GetProperty("unit").GetString() + " " + e.GetProperty("options")[0].GetProperty("key").GetString()));
             app.Send("Update.DataTabDefaults.Frequency", "60");
             app.Send("Update.DataTabDefaults.Voltage", "460");
             app.Send("Update.DataTabDefaults.IsRatedCurrentSelection", "true");
