@@ -151,8 +151,8 @@ namespace Ralranor.Tests
 
             // 100 starts an hour at 70 % on: 25.2 s on, of which the start takes about 9 s, and 10.8 s off.
             app.Send("Update.SelectionTab.OnPeriod", "70");
-            output = app.Send("Update.SelectionTab.SelectedStarterId", app.Element("SelectionTab.SelectedStarterId").GetProperty("value").GetString());
-            var phases = new[] { "StartingPhase", "OperationalPhase", "OffPhase" }.Select(phase => double.Parse(Pushed(output, "SelectionTab.SoftStartCycle" + phase + "Label"))).ToList();
+            var elements = app.Elements();
+            var phases = new[] { "StartingPhase", "OperationalPhase", "OffPhase" }.Select(phase => double.Parse(Value(elements, "SelectionTab.SoftStartCycle" + phase + "Label"))).ToList();
             Assert.Equal(25.2, phases[0] + phases[1], 2);
             Assert.Equal(10.8, phases[2]);
             Assert.Equal(9, phases[0], 0);

@@ -36,6 +36,7 @@ namespace Ralranor.Tests
             using var saving = StartWithMotorAndPump(out _);
             saving.Send("Update.DataTab.Temperature", "50");
             saving.Send("Update.SelectionTab.SelectedStarterId", StarterId(saving, "3RW5524"));
+            saving.Send("Update.SelectionTab.TerminalsType", "SpringLoaded");
             saving.Send("Update.ReportTab.ProjectName", "Pumps");
             var entries = Values(saving);
             var file = Save(saving, "pumps");

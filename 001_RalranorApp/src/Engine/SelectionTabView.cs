@@ -41,6 +41,7 @@ namespace Ralranor.Engine
         private readonly InputElementBase isContactorMandatory;
         private readonly InputElementBase finalMLFB;
         private readonly ActionElement order;
+        private SelectionTabPresenter presenter;
 
         public SelectionTabView(RalranorEngine engine) : base(engine, "SelectionTab")
         {
@@ -85,7 +86,19 @@ namespace Ralranor.Engine
             order = Button("Order", () => Presenter.OrderButtonClicked());
         }
 
-        public SelectionTabPresenter Presenter { get; set; }
+        /// <summary>
+        /// A presenter built on the view loads it until its InitView ends, so the starter it starts
+        /// with (that of an opened project, with its options) is its own, not a new choice.
+        /// </summary>
+        public SelectionTabPresenter Presenter
+        {
+            get => presenter;
+            set
+            {
+                presenter = value;
+                LoadingElement = true;
+            }
+        }
 
         public void InsertUnitIntoRatedCurrentHeader(string ratedCurrentUnit = "")
         {
@@ -193,10 +206,27 @@ namespace Ralranor.Engine
             subHeaders.Value = safetyLevel;
         }
 
+        /// <summary>
+        /// As a selection list raises its change when its selected row is set, another starter
+        /// the presenter picks after a filter takes the path of a choice of the user (the cycle,
+        /// the contactors of the article numbers, the order list). While the presenter loads the
+        /// list it keeps its own starter under a new id.
+        /// </summary>
         public string SelectedStarterId
         {
             get => selectedStarterId.Value;
-            set => selectedStarterId.Value = value;
+            set
+            {
+                if (value == selectedStarterId.Value)
+                {
+                    return;
+                }
+                selectedStarterId.Value = value;
+                if (!LoadingElement)
+                {
+                    Presenter.SoftStarterSelectionChanged();
+                }
+            }
         }
 
         public void EnableSoftStartCycleCurve()
