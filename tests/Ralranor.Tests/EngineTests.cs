@@ -188,7 +188,8 @@ namespace Ralranor.Tests
             Assert.Contains("newSimulation", AppHost.Events(output));
             Assert.Equal("0", Pushed(output, "DataQuality.DataQualityPercentage"));
             var elements = app.Elements();
-            Assert.Equal(new[] { "", "", "" }, new[] { "DataTab.RatedPower", "DataTab.MotorLabel", "SelectionTab.FinalMLFB" }.Select(e => Value(elements, e)));
+            Assert.Equal(new[] { "", "", "", "", "" }, new[] { "DataTab.RatedPower", "DataTab.MotorLabel", "SelectionTab.FinalMLFB", "SelectionTab.SelectedStarterId", "SelectionTab.SoftStartCycleStartingPhaseLabel" }.Select(e => Value(elements, e)));
+            Assert.Empty(elements.Single(e => e.GetProperty("id").GetString() == "SelectionTab.ContactorsListDetails").GetProperty("options").EnumerateArray());
             Assert.Equal(2, elements.Single(e => e.GetProperty("id").GetString() == "SelectionTab.SoftStartCycleCurve").GetProperty("series")[0].GetProperty("points").GetArrayLength());
         }
 

@@ -26,6 +26,11 @@ namespace Ralranor.Engine
         /// </summary>
         private readonly Dictionary<string, object> originals = new Dictionary<string, object>();
 
+        /// <summary>
+        /// A copy of the element as the engine had started (KeepStart), which Reset brings back.
+        /// </summary>
+        private InputElementBase start;
+
         public InputElementBase(string id, string kind, bool readOnly)
         {
             Id = id;
@@ -112,6 +117,24 @@ namespace Ralranor.Engine
                 value = newValue;
                 Changed?.Invoke();
             });
+        }
+
+        internal void KeepStart()
+        {
+            start = (InputElementBase)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// Sets every property back to its value at start, for a presenter built on the element's
+        /// view again; the changes are told as any others. The points of a chart are no property:
+        /// the engine clears them.
+        /// </summary>
+        internal void Reset()
+        {
+            foreach (var property in GetType().GetProperties().Where(p => p.CanWrite))
+            {
+                property.SetValue(this, property.GetValue(start));
+            }
         }
 
         /// <summary>

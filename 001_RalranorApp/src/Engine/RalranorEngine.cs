@@ -41,6 +41,7 @@ namespace Ralranor.Engine
         private readonly ISimulationState simulationState = new SimulationState();
 
         private readonly List<InputElementBase> elements = new List<InputElementBase>();
+        private readonly List<ViewBase> views = new List<ViewBase>();
         private readonly object[] elementSet;
         private readonly DataQualityView dataQualityView;
         private readonly DataTabView dataTabView;
@@ -123,6 +124,7 @@ namespace Ralranor.Engine
             Register(notifications);
 
             Run(StartSimulation);
+            elements.ForEach(element => element.KeepStart());
             // The page's bridge registers the elements once, so the set is fixed from here on.
             elementSet = elements.ToArray<object>();
         }
@@ -315,6 +317,11 @@ namespace Ralranor.Engine
             elements.Add(element);
         }
 
+        internal void Register(ViewBase view)
+        {
+            views.Add(view);
+        }
+
         internal void Enlist(InputElementBase element)
         {
             changedElements.Add(element);
@@ -504,13 +511,17 @@ namespace Ralranor.Engine
 
         /// <summary>
         /// Presenters never unsubscribe, and the event aggregator is one for the process, so its
-        /// subscriptions go before presenters are built anew. A presenter draws on a new view, so
-        /// the charts are emptied for it (the soft start cycle is drawn without clearing first).
+        /// subscriptions go before presenters are built anew. A presenter draws on a new view and
+        /// writes only part of it, so the elements of the views presenters are built on go back to
+        /// how they were at start, and the charts are emptied (the soft start cycle is drawn
+        /// without clearing first). The questions and messages and the project file are no
+        /// presenter's view.
         /// </summary>
         private void ResetPresenters()
         {
             EventAggregator.Instance.Clear();
             filterer.Unsubscribe();
+            views.Where(view => !(view is UserInteraction || view is ProjectFileView)).SelectMany(view => view.Elements).ToList().ForEach(element => element.Reset());
             elements.OfType<ChartElement>().ToList().ForEach(chart => chart.Clear());
         }
 

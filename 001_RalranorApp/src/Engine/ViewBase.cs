@@ -20,7 +20,10 @@ namespace Ralranor.Engine
         {
             this.engine = engine;
             this.viewName = viewName;
+            engine.Register(this);
         }
+
+        internal IEnumerable<InputElementBase> Elements => elements.Values;
 
         /// <summary>
         /// A field of the given kind; its label is the text of labelKey in the active language.
