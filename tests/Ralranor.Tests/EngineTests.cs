@@ -180,6 +180,8 @@ namespace Ralranor.Tests
             using var app = AppHost.Start();
             app.Call("UIReady");
             Assert.Equal("0", app.Element("DataQuality.DataQualityPercentage").GetProperty("value").GetString());
+            // The simulation is one of a load type before any calculation.
+            Assert.DoesNotContain("load class", app.Element("DataQuality.InfoMessage").GetProperty("rows").GetRawText());
             var motor = int.Parse(Pushed(app.Send("Update.DataTab.RatedPower", "7.5"), "DataQuality.DataQualityPercentage"));
             var load = int.Parse(Pushed(app.Send("Update.DataTab.LoadType", PumpId), "DataQuality.DataQualityPercentage"));
             Assert.True(load > motor && motor > 0);
@@ -190,6 +192,7 @@ namespace Ralranor.Tests
             var elements = app.Elements();
             Assert.Equal(new[] { "", "", "", "", "" }, new[] { "DataTab.RatedPower", "DataTab.MotorLabel", "SelectionTab.FinalMLFB", "SelectionTab.SelectedStarterId", "SelectionTab.SoftStartCycleStartingPhaseLabel" }.Select(e => Value(elements, e)));
             Assert.Empty(elements.Single(e => e.GetProperty("id").GetString() == "SelectionTab.ContactorsListDetails").GetProperty("options").EnumerateArray());
+            Assert.DoesNotContain("load class", elements.Single(e => e.GetProperty("id").GetString() == "DataQuality.InfoMessage").GetProperty("rows").GetRawText());
             Assert.Equal(2, elements.Single(e => e.GetProperty("id").GetString() == "SelectionTab.SoftStartCycleCurve").GetProperty("series")[0].GetProperty("points").GetArrayLength());
         }
 

@@ -489,6 +489,9 @@ namespace Ralranor.Engine
             calculationModel.CalculationHappened += calculationModel.PublishSimulationDetailsForDataQuality;
             calculationModel.CalculationHappened += (sender, e) => calculationHappened = true;
 
+            // The data quality learns the simulation type from each calculation; until the first
+            // one it shows that of the calculation model.
+            qualityModel.SimulationType = calculationModel.simulationType;
             dataQualityPresenter = new DataQualityPresenter(dataQualityView, calculationModel.Supply, qualityModel);
             if (defaults != null)
             {
