@@ -151,8 +151,8 @@ namespace Ralranor.Tests
 
             // 100 starts an hour at 70 % on: 25.2 s on, of which the start takes about 9 s, and 10.8 s off.
             app.Send("Update.SelectionTab.OnPeriod", "70");
-            output = app.Send("Update.SelectionTab.SelectedStarterId", app.Element("SelectionTab.SelectedStarterId").GetProperty("value").GetString());
-            var phases = new[] { "StartingPhase", "OperationalPhase", "OffPhase" }.Select(phase => double.Parse(Pushed(output, "SelectionTab.SoftStartCycle" + phase + "Label"))).ToList();
+            var elements = app.Elements();
+            var phases = new[] { "StartingPhase", "OperationalPhase", "OffPhase" }.Select(phase => double.Parse(Value(elements, "SelectionTab.SoftStartCycle" + phase + "Label"))).ToList();
             Assert.Equal(25.2, phases[0] + phases[1], 2);
             Assert.Equal(10.8, phases[2]);
             Assert.Equal(9, phases[0], 0);
@@ -181,6 +181,8 @@ namespace Ralranor.Tests
             using var app = AppHost.Start();
             app.Call("UIReady");
             Assert.Equal("0", app.Element("DataQuality.DataQualityPercentage").GetProperty("value").GetString());
+            // The simulation is one of a load type before any calculation.
+            Assert.DoesNotContain("load class", app.Element("DataQuality.InfoMessage").GetProperty("rows").GetRawText());
             var motor = int.Parse(Pushed(app.Send("Update.DataTab.RatedPower", "7.5"), "DataQuality.DataQualityPercentage"));
             var load = int.Parse(Pushed(app.Send("Update.DataTab.LoadType", PumpId), "DataQuality.DataQualityPercentage"));
             Assert.True(load > motor && motor > 0);
@@ -189,7 +191,9 @@ namespace Ralranor.Tests
             Assert.Contains("newSimulation", AppHost.Events(output));
             Assert.Equal("0", Pushed(output, "DataQuality.DataQualityPercentage"));
             var elements = app.Elements();
-            Assert.Equal(new[] { "", "", "" }, new[] { "DataTab.RatedPower", "DataTab.MotorLabel", "SelectionTab.FinalMLFB" }.Select(e => Value(elements, e)));
+            Assert.Equal(new[] { "", "", "", "", "" }, new[] { "DataTab.RatedPower", "DataTab.MotorLabel", "SelectionTab.FinalMLFB", "SelectionTab.SelectedStarterId", "SelectionTab.SoftStartCycleStartingPhaseLabel" }.Select(e => Value(elements, e)));
+            Assert.Empty(elements.Single(e => e.GetProperty("id").GetString() == "SelectionTab.ContactorsListDetails").GetProperty("options").EnumerateArray());
+            Assert.DoesNotContain("load class", elements.Single(e => e.GetProperty("id").GetString() == "DataQuality.InfoMessage").GetProperty("rows").GetRawText());
             Assert.Equal(2, elements.Single(e => e.GetProperty("id").GetString() == "SelectionTab.SoftStartCycleCurve").GetProperty("series")[0].GetProperty("points").GetArrayLength());
         }
 

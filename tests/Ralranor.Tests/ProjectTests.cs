@@ -43,6 +43,7 @@ namespace Ralranor.Tests
             saving.Send("Update.DataTab.LoadType", Load.PredefinedLoadTypes.Single(l => l.LoadType == LoadType.LargeVentilatorFanBlower).Id.ToString());
             var starters = Starters(saving.Send("Update.DataTab.Temperature", "50"));
             saving.Send("Update.SelectionTab.SelectedStarterId", StarterId(saving, "3RW5524"));
+            saving.Send("Update.SelectionTab.TerminalsType", "SpringLoaded");
             saving.Send("Update.ReportTab.ProjectName", "Pumps");
             var entries = Values(saving);
             var file = Save(saving, "pumps");
