@@ -103,6 +103,7 @@ namespace Ralranor.Tests
             Assert.Equal(new[] { "AC-1", "AC-2" }, Keys(output, "MotorSelectionForm.Motors", "orderNo"));
             Assert.Equal("2", Pushed(output, "MotorSelectionForm.ActiveTab"));
             Assert.Empty(Rows(app.Elements(), "MotorSelectionForm.ImportErrors"));
+            Assert.DoesNotContain(Rows(app.Elements(), "Engine.Notifications"), n => n.GetProperty("message").GetString() == "");
             File.Delete(template);
         }
 

@@ -383,6 +383,7 @@ namespace Ralranor.Engine
             {
                 notifications.Rows = raisedNotifications
                     .SelectMany(r => r.Source.NotificationMessages.Where(m => m.Type == NotificationType.Error).Concat(r.Notices))
+                    .Where(m => m.NotificationId != NotificationMessage.Empty.NotificationId)
                     .Select(m => (object)new { m.Message, Type = m.Type.ToString(), m.FieldId })
                     .Distinct()
                     .ToArray();
