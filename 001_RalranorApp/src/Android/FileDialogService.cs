@@ -28,7 +28,8 @@ namespace Ralranor.App.Android
                 // Called from JsHandler, so we are blocking with Task.Wait().
                 var toFilter = new string[1] { filter };
                 // Blocks the bridge worker thread until picking ends. A cancelled pick leaves
-                // filepath at its previous value.
+                // filepath empty.
+                filepath = string.Empty;
                 PickAndShow(toFilter).Wait();
                 return filepath;
             }
