@@ -77,12 +77,23 @@ namespace Ralranor.App.Shared
                 if (element.RegisterUpdateAsync)
                 {
                     // Async updates run on a dedicated STA thread; if UpdateValue throws,
-                    // SetResult is never reached and the task never completes.
+                    // the task completes with that exception.
                     RegisterFunction("Update." + element.Id, (l) =>
                     {
                         var tcs = new TaskCompletionSource<object>();
 
-                        var taskThread = new Thread(() => { element.UpdateValue(l); tcs.SetResult(element); });
+                        var taskThread = new Thread(() =>
+                        {
+                            try
+                            {
+                                element.UpdateValue(l);
+                                tcs.SetResult(element);
+                            }
+                            catch (Exception ex)
+                            {
+                                tcs.SetException(ex);
+                            }
+                        });
                         taskThread.SetApartmentState(ApartmentState.STA);
                         taskThread.Start();
 
