@@ -246,8 +246,8 @@ namespace RALRANOR_3RW.Data
                                                           starter.AdditionalFunctions.StoppingMode == StoppingMode.DynamicBraking ||
                                                           starter.AdditionalFunctions.StoppingMode == StoppingMode.ReverseBraking;
 
-            // This call uses the default isNoneNoOp true, so it may return the raw Iq cell of the
-            // article row when neither MSP Iq flag is "1".
+            // This call uses the default isNoneNoOp true, so it may return the MSP Iq cell of the
+            // component row when neither MSP Iq flag is "1".
             arrayResult[0] = IqForMotorStarterProtector(possibleComponents, articleNumbers, starter.SupplyVoltage);
             arrayResult[1] = IqForAllFuses(possibleComponents, articleNumbers, starter.SupplyVoltage);
             arrayResult[2] = MotorStarterProtector(possibleComponents, articleNumbers, starter.SupplyVoltage, requireCLassSF, isStoppingModeReverseBrakingOrDCBraking);
@@ -418,9 +418,8 @@ namespace RALRANOR_3RW.Data
         {
             if ((FilterIqText(componentArray[MspIqIndex]) != "1" && FilterIqText(componentArray[MspWithScfIqIndex]) != "1") && isNoneNoOp)
             {
-                // Column 15 of the article row is read here, indexed with the component-row
-                // constant.
-                return articleNumbers[MspIqIndex];
+                // The MSP Iq column of the component row is read here.
+                return FilterIqText(componentArray[MspIqIndex]);
             }
 
             if (voltage <= Constants.Voltage400)
