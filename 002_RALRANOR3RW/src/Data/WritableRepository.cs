@@ -189,21 +189,27 @@ namespace RALRANOR_3RW.Data
             using (var mutexInitRepository = new System.Threading.Mutex(false, "WritableRepository"))
             {
                 mutexInitRepository.WaitOne();
-                if (string.IsNullOrWhiteSpace(dbFilePath)) 
-                    throw new ArgumentNullException(nameof(dbFilePath));
                 try
                 {
-                    InitRepository(dbFilePath);
+                    if (string.IsNullOrWhiteSpace(dbFilePath)) 
+                        throw new ArgumentNullException(nameof(dbFilePath));
+                    try
+                    {
+                        InitRepository(dbFilePath);
+                    }
+                    catch (DbFileException exception)
+                    {
+                        // The rethrown exception copies message, file name and inner exception and
+                        // passes true for this writable repository.
+                        throw new DbFileException(exception.Message, true, exception.FileName, exception.InnerException);
+                    }
+                    CreateDocument();
+                    HandleMultipleInstances();
                 }
-                catch (DbFileException exception)
+                finally
                 {
-                    // The rethrown exception copies message, file name and inner exception and
-                    // passes true for this writable repository.
-                    throw new DbFileException(exception.Message, true, exception.FileName, exception.InnerException);
+                    mutexInitRepository.ReleaseMutex();
                 }
-                CreateDocument();
-                HandleMultipleInstances();
-                mutexInitRepository.ReleaseMutex();
             }
         }
 
