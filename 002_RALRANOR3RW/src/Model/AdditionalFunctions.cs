@@ -231,8 +231,8 @@ namespace RALRANOR_3RW.Model
                 hashCode = ( hashCode * 397 ) ^ this.IsSafetyFunctionalityActive.GetHashCode();
                 hashCode = ( hashCode * 397 ) ^ this.ExternalBypassOperation.GetHashCode();
 
-                // Ramp-down time is mixed in for every mode except coast-down.
-                if ( this.StoppingMode != StoppingMode.CoastDown )
+                // Ramp-down time is mixed in for every mode except coast-down and reverse braking.
+                if ( this.StoppingMode != StoppingMode.CoastDown && this.StoppingMode != StoppingMode.ReverseBraking )
                 {
                     hashCode = ( hashCode * 397 ) ^ this.RampDownTime.GetHashCode();
                 }
