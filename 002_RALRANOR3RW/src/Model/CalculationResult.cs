@@ -50,8 +50,8 @@ namespace RALRANOR_3RW.Model
             {
                 throw new ArgumentNullException("info");
             }
-            double[] timeArray = (double[])info.GetValue("<TimeValues>k__BackingField", typeof(double[]));
-            TimeValues = timeArray.ToList();
+            object timeData = info.GetValue("<TimeValues>k__BackingField", typeof(object));
+            TimeValues = timeData as List<double> ?? ((double[])timeData).ToList();
             SOSTCurrentOverSpeedCurve = (Curve)info.GetValue("<SOSTCurrentOverSpeedCurve>k__BackingField", typeof(Curve));
             SOSTTorqueOverSpeedCurve = (Curve)info.GetValue("<SOSTTorqueOverSpeedCurve>k__BackingField", typeof(Curve));
             RealStartingTime = (double)info.GetValue("<RealStartingTime>k__BackingField", typeof(double));
