@@ -87,38 +87,43 @@ namespace RALRANOR_3RW.Model
 		/// <returns>An instance of the curve that we want, with the pre loaded points</returns>
 		public static Curve GetCurve(CurveType type)
 		{
-			// Every call for a type returns the same shared instance, so points added to it
-			// through AddPoint are seen by every later caller.
+			// Every call for a type returns a new copy of the shared instance, so points added
+			// to it through AddPoint are not seen by later callers.
 			if (type == CurveType.None)
-				return EmptyCurve;
+				return EmptyCurve.Copy();
 
 			if (type == CurveType.InverseProportional)
-				return InverseProportionalCurve;
+				return InverseProportionalCurve.Copy();
 
 			if (type == CurveType.Quadratic)
-				return QuadraticCurve;
+				return QuadraticCurve.Copy();
 
 			if (type == CurveType.Linear)
-				return LinearCurve;
+				return LinearCurve.Copy();
 
 			if (type == CurveType.Constant)
-				return ConstantCurve;
+				return ConstantCurve.Copy();
 
 			if (type == CurveType.Pump)
-				return PumpCurve;
+				return PumpCurve.Copy();
 
 			if (type == CurveType.Mill)
-				return MillCurve;
+				return MillCurve.Copy();
 
 			if (type == CurveType.Crusher)
-				return CrusherCurve;
+				return CrusherCurve.Copy();
 
 			if (type == CurveType.CompressorOpenValve)
-				return CompressorOpenValveCurve;
+				return CompressorOpenValveCurve.Copy();
 
 			// Custom and any type not listed above give null, so callers must check the result
 			// before use.
 			return null;
+		}
+
+		private Curve Copy()
+		{
+			return new Curve(this.CurveType, this.points, this.points.Count);
 		}
 
 		/// <summary>
