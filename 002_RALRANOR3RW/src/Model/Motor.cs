@@ -657,8 +657,7 @@ namespace RALRANOR_3RW.Model {
     public override int GetHashCode() {
       unchecked {
         // Uses only a subset of the fields compared in Equals, which is fine because equal objects
-        // still produce equal hashes. VoltageRange contributes its reference hash, not its
-        // contents.
+        // still produce equal hashes. VoltageRange contributes a hash of its contents, in order.
         int hashCode = base.GetHashCode();
         hashCode = (hashCode * 397) ^ IsUserDefined.GetHashCode();
         hashCode = (hashCode * 397) ^ NumberOfPoles.GetHashCode();
@@ -668,7 +667,7 @@ namespace RALRANOR_3RW.Model {
         hashCode = (hashCode * 397) ^ (OrderNo != null ? OrderNo.GetHashCode() : 0);
         hashCode = (hashCode * 397) ^ Id.GetHashCode();
         hashCode = (hashCode * 397) ^ (Manufacturer != null ? Manufacturer.GetHashCode() : 0);
-        hashCode = (hashCode * 397) ^ (VoltageRange != null ? VoltageRange.GetHashCode() : 0);
+        hashCode = (hashCode * 397) ^ (VoltageRange != null ? VoltageRange.Aggregate(0, (h, v) => (h * 397) ^ v.GetHashCode()) : 0);
         hashCode = (hashCode * 397) ^ (DOLCurrentOverSpeedCurve != null ? DOLCurrentOverSpeedCurve.GetHashCode() : 0);
         hashCode = (hashCode * 397) ^ (DOLTorqueOverSpeedCurve != null ? DOLTorqueOverSpeedCurve.GetHashCode() : 0);
         return hashCode;
