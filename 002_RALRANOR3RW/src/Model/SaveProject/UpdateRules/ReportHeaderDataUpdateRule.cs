@@ -55,8 +55,8 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         private void CheckField(Expression<Func<ReportHeaderData, string>> propertySelector)
         {
             string value = headerData.GetStringValue(propertySelector);
-            // The limit is always read from ProjectName, whatever field is being checked.
-            int limit = headerData.GetMaxCharacterLimit(s => s.ProjectName);
+            // The limit is read from the field being checked.
+            int limit = headerData.GetMaxCharacterLimit(propertySelector);
 
             // Null or empty values are left as they are. Example: with a limit of 10, a value of
             // 12 characters keeps its first 10.
