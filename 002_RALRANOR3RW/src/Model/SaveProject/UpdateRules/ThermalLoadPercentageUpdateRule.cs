@@ -22,9 +22,12 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
                     starter.OnPeriod = Convert.ToInt32(model.Filterer.OnPeriod);
                 }
 
-                // Throws if no starter is selected.
-                model.Filterer.SelectedSoftStarter.MinimumStartsPerHour = Convert.ToInt32(model.Filterer.MinimumStartsPerHour);
-                model.Filterer.SelectedSoftStarter.OnPeriod = Convert.ToInt32(model.Filterer.OnPeriod);
+                // Skipped if no starter is selected.
+                if (model.Filterer.SelectedSoftStarter != null)
+                {
+                    model.Filterer.SelectedSoftStarter.MinimumStartsPerHour = Convert.ToInt32(model.Filterer.MinimumStartsPerHour);
+                    model.Filterer.SelectedSoftStarter.OnPeriod = Convert.ToInt32(model.Filterer.OnPeriod);
+                }
 
                 return NotificationMessage.Empty;
             };
