@@ -21,6 +21,6 @@ public static class UpdatedGarvotorMotorList
             "1TL0001-0EC42-1",
             "1TL0001-1AC42-1",
             "1TL0001-1BC22-1",
-            "1TL 0001-1CC02-1",
+            "1TL0001-1CC02-1",
         };
 }
