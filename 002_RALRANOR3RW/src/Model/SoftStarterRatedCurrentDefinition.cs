@@ -158,7 +158,13 @@ namespace RALRANOR_3RW.Model
         }
         private string GetRatedPowerMemberName(SoftStarterFamily family, int ambientTemperature, OverloadClassType overloadClass)
         {
-            return string.Join("_", new[] { "I", RatedPowerMemberNameClassPart(family, overloadClass), RatedPowerMemberNameTemperaturePart(family, ambientTemperature) });
+            string classPart = RatedPowerMemberNameClassPart(family, overloadClass);
+            string temperaturePart = RatedPowerMemberNameTemperaturePart(family, ambientTemperature);
+            if (classPart == "IEC")
+            {
+                temperaturePart = temperaturePart.TrimEnd('C');
+            }
+            return string.Join("_", new[] { "I", classPart, temperaturePart });
         }
         private string RatedPowerMemberNameClassPart(SoftStarterFamily family, OverloadClassType overloadClass)
         {
@@ -181,8 +187,8 @@ namespace RALRANOR_3RW.Model
             // reads the 60 values. Values between the steps, such as 42, are not rounded, so they
             // produce a name with no matching member.
             int capped_ambientTemperature = Math.Min(Math.Max(ambientTemperature, 40), 60);
-            // The IEC members carry no "C" suffix, but the CL members do. The suffix has to follow
-            // the family choice that was made in the class part.
+            // The IEC members carry no "C" suffix, but the CL members do. The member name drops it
+            // again for an IEC class part of any other family.
             return family is SoftStarterFamily._3RW30 ? capped_ambientTemperature.ToString() : capped_ambientTemperature.ToString() + "C";
         }
     }
