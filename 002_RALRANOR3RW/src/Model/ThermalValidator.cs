@@ -250,7 +250,7 @@ namespace RALRANOR_3RW.Model
             PopulateCurrentTimeValues(starter);
             // The peak current is scaled by √2 after the inside-delta factor. For example, a peak
             // of 100 with a factor of 1 gives about 141.4.
-            double rmsMaximumCurrent = currentOverTime.Max(x => x.Item2) / starter.InsideDeltaCurrentFactor * Math.Sqrt(2);
+            double rmsMaximumCurrent = currentOverTime.Max(x => x.Item2) * Math.Sqrt(2);
 
             lpiv = lastsp_phas_iv.Generate(currentOverTime.Count, CountStoppingPhasePairs(starter), rmsMaximumCurrent);
             rbal = rb_allg_2.Generate(model, starter.IsInsideDelta, starter.AdditionalFunctions.MotorOverloadProtection,
