@@ -306,9 +306,9 @@ namespace Ralranor.Tests
 
             var output = app.Send("Update.MotorSelectionForm.Import");
 
-            var errors = DialogTests.Rows(output, "MotorSelectionForm.ImportErrors");
-            Assert.Contains("Frequency", errors[0].GetProperty("errorMessage").GetString());
-            Assert.All(errors, error => Assert.Equal("Motor B", error.GetProperty("motorName").GetString()));
+            var error = Assert.Single(DialogTests.Rows(output, "MotorSelectionForm.ImportErrors"));
+            Assert.Contains("Frequency", error.GetProperty("errorMessage").GetString());
+            Assert.Equal("Motor B", error.GetProperty("motorName").GetString());
             Assert.Contains(Notifications(output), n => n.Type == "Error" && n.Message.Contains("Motor B"));
             app.Send("Update.MotorSelectionForm.ActiveTab", "2");
             Assert.Empty(DialogTests.Rows(app.Elements(), "MotorSelectionForm.Motors"));

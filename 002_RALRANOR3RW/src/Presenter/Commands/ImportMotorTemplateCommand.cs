@@ -190,8 +190,11 @@ namespace RALRANOR_3RW.Presenter.Commands
             motor.UpdateProperty(m => m.OrderNo, Convert.ToString(dataList[4]));
             this.UpdateProperty<Motor>(motor, m => m.RatedTorque, dataList[6]);
             this.UpdateProperty<Motor>(motor, m => m.DOLRelStartingTorque, dataList[7]);
-            // Runs before CurveDesign is assigned from the row, so the switch sees the value
-            // MotorInput was constructed with, not the row's curve type.
+            // Spaces and slashes are stripped so the cell text can match an enum name such as
+            // DesignBCE.
+            motor.CurveDesign = dataList[5].ToString()!.Replace(" ", string.Empty).Replace("/", string.Empty)
+                .AsEnum<CurveDesignType>();
+            // Runs after CurveDesign is assigned from the row, so the switch sees the row's curve type.
             SetCurveTypeDependentProperties(motor, dataList);
             this.UpdateProperty<Motor>(motor, m => m.RatedCurrent, dataList[12]);
             this.UpdateProperty<Motor>(motor, m => m.DOLStartingCurrentFactor, dataList[13]);
@@ -203,10 +206,6 @@ namespace RALRANOR_3RW.Presenter.Commands
             motor.EfficiencyType = dataList[19].ToString()!.Replace(" ", string.Empty).AsEnum<EfficiencyClassType>();
             // Must follow the Frequency and RatedSpeed updates, which it reads.
             motor.NumberOfPoles = EstimateNumberOfPoles(motor.Frequency, motor.RatedSpeed);
-            // Spaces and slashes are stripped so the cell text can match an enum name such as
-            // DesignBCE.
-            motor.CurveDesign = dataList[5].ToString()!.Replace(" ", string.Empty).Replace("/", string.Empty)
-                .AsEnum<CurveDesignType>();
             motor.MotorName = dataList[2].ToString();
             return motor;
         }
@@ -254,7 +253,8 @@ namespace RALRANOR_3RW.Presenter.Commands
 
         /// <summary>
         /// Checks one row, showing a notification and logging an error for each failed check; all
-        /// checks run so every problem in the row is reported.
+        /// checks run so every problem in the row is reported. The rated speed is checked only
+        /// against a valid frequency.
         /// </summary>
         private bool IsDataValid(List<object> dataList)
         {
@@ -281,7 +281,8 @@ namespace RALRANOR_3RW.Presenter.Commands
                 result = false;
             }
 
-            if (!dataList[15].IsOptionOf<Motor>(motorReference, m => m.Frequency))
+            var isFrequencyValid = dataList[15].IsOptionOf<Motor>(motorReference, m => m.Frequency);
+            if (!isFrequencyValid)
             {
                 this.ShowNotification(
                     dataList.ElementAtOrDefault(2)?.ToString() ?? string.Empty,
@@ -305,7 +306,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 result = false;
             }
 
-            if (
+            if (isFrequencyValid &&
                 !this.IsRatedSpeedValid(
                     dataList[2]?.ToString() ?? string.Empty,
                     dataList[17],
