@@ -30,6 +30,20 @@ namespace Ralranor.Tests
         }
 
         [Fact]
+        public void AnAccessoryPickedInTheArticleListIsTheArticleNumberToOrder()
+        {
+            using var app = StartWithMotorAndPump(out _);
+            app.Send("Update.SelectionTab.SelectAdditionalFunctions");
+            app.Send("Update.AdditionalFunctionsForm.ExternalDisplay", "true");
+            app.Send("Update.AdditionalFunctionsForm.DisplayConnectionCable", "Round1");
+            app.Send("Update.AdditionalFunctionsForm.Ok");
+            app.Send("Update.SelectionTab.SelectedStarterId", StarterId(app, "3RW5224"));
+
+            var output = app.Send("Update.SelectionTab.ArticleNumber_old", "ExternalDisplayConnectionCableMLFB");
+            Assert.Equal("3UF7937-0BA00-0", Pushed(output, "SelectionTab.FinalMLFB"));
+        }
+
+        [Fact]
         public void TheOrderListOpensTheShopOfEachQueuedArticleNumber()
         {
             using var app = StartWithMotorAndPump(out _);

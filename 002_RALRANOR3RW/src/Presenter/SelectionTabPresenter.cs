@@ -1024,6 +1024,22 @@ namespace RALRANOR_3RW.Presenter
             {
                 view.FinalMLFB = mlfbCalculator.CalculateAccessoryMLFB(filterer.SelectedSoftStarter).AdditionalFanMLFB;
             }
+            else if (orderId == ComConnectionCableMLFB)
+            {
+                view.FinalMLFB = mlfbCalculator.CalculateAccessoryMLFB(filterer.SelectedSoftStarter).ComConnectionCableMLFB;
+            }
+            else if (orderId == IP65DoorMountingKitMLFB)
+            {
+                view.FinalMLFB = mlfbCalculator.CalculateAccessoryMLFB(filterer.SelectedSoftStarter).IP65DoorMountingKitMLFB;
+            }
+            else if (orderId == ExternalDisplayConnectionCableMLFB)
+            {
+                view.FinalMLFB = mlfbCalculator.CalculateAccessoryMLFB(filterer.SelectedSoftStarter).ExternalDisplayConnectionCableMLFB;
+            }
+            else if (orderId == PushInLugsForWallMountingMLFB)
+            {
+                view.FinalMLFB = mlfbCalculator.CalculateAccessoryMLFB(filterer.SelectedSoftStarter).PushInLugsForWallMountingMLFB;
+            }
         }
 
         public void ControlSupplyVoltageChanged()
