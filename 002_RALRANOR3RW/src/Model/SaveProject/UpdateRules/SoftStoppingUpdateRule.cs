@@ -17,8 +17,8 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
             {
                 AdditionalFunctions _AF = model.Filterer.AdditionalFunctions;
 
-                // Assumes a starter is selected. A null SelectedSoftStarter throws here.
-                if (model.Filterer.SelectedSoftStarter.Family == SoftStarterFamily._3RW44 && _AF.StoppingMode == StoppingMode.VoltageRamp)
+                // Without a selected starter nothing changes.
+                if (model.Filterer.SelectedSoftStarter?.Family == SoftStarterFamily._3RW44 && _AF.StoppingMode == StoppingMode.VoltageRamp)
                 {
                     _AF.StoppingMode = StoppingMode.TorqueControl;
                     model.Filterer.AdditionalFunctions = _AF;
