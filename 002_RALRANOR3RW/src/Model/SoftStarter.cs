@@ -16,16 +16,13 @@ namespace RALRANOR_3RW.Model
         /// </summary>
         private double supplyVoltage = double.NaN;
 
-        //AMBIENTTEMPERATURE_RANGE_SM
         private static readonly double[] AmbientTemperatureRange = new[]
         {
             -10.0d, -5.0d, 0, 5, 10, 15, 20, 25, 30, 35, 40, 45, 50, 55, 60
         };
 
-        //INSIDEDELTA_CURRENT_SCALE_CONSTANT_SM
         private static readonly double InsideDeltaCurrentScaleConstant = Math.Sqrt(3);
 
-        //AMBIENTTEMPERATURESCALE_SM
         private static readonly Dictionary<double, double> AltitudeScaleFactors = new Dictionary<double, double>
         {
             {1000, 1.000 },
@@ -93,7 +90,7 @@ namespace RALRANOR_3RW.Model
         /// member that reads thermal data needs it restored first.
         /// </summary>
         [NonSerialized]
-        private readonly ThermalDataBase thermalDetails; //Thermal_details
+        private readonly ThermalDataBase thermalDetails;
         private double serviceFactor;
         //NEEDED FOR OLD SAVE FILES
         [Obsolete("This field is kept for old save files only", error: true)]
@@ -340,7 +337,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD GetClassTypeEventSM
         public OverloadClassType VisualOverloadClassType
         {
             get
@@ -387,7 +383,6 @@ namespace RALRANOR_3RW.Model
 
         public TerminalsType Terminals { get; set; }
 
-        //METHOD SM06-GetTypeofTerminalEventSM
         public Dictionary<string, string> GetTypeOfTerminalsOptions()
         {
             // 3RW51 is offered screw terminals only. All other families also get spring-loaded
@@ -408,7 +403,6 @@ namespace RALRANOR_3RW.Model
 
         public ControlSupplyVoltageType ControlSupplyVoltage { get; set; }
 
-        //METHOD GetControlSupplyVoltageOptionsEventSM
 
         public Dictionary<string, string> GetControlSupplyVoltageOptions()
         {
@@ -537,7 +531,6 @@ namespace RALRANOR_3RW.Model
             return SupportedVoltages.Any(s => value.IsBetween(s.Lower, s.Upper));
         }
 
-        //METHOD GetListOfItemEventSM
         public IEnumerable<KeyValuePair<string, string>> GetAvailableVoltageRanges()
         {
             // SetSupplyVoltage must be called first. Before that, supplyVoltage is NaN and this
@@ -599,7 +592,6 @@ namespace RALRANOR_3RW.Model
 
         
 
-        //METHOD ModifiedPropertyEventSM(Current_select_tb)
         private double GetMinimumSuppoertedCurent(double bareValue)
         {
             switch (Family)
@@ -631,7 +623,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD ModifiedPropertyEventSM(Voltage_select_tb)
         public double MinimumSupportedRelVoltage
         {
             get
@@ -640,7 +631,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD ModifiedPropertyEventSM(Voltage_select_tb)
         private double GetMinimumSupportedRelVoltage()
         {
             switch (Family)
@@ -666,7 +656,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 11
         public object SupportsOperatingMeasuredValueDisplay
         {
             get
@@ -675,7 +664,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 11
         private object GetSupportsOperatingMeasuredValueDisplay()
         {
             // The returned values are HTML entities for the comparison view. A trailing '*' marks
@@ -701,7 +689,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //#INSIDEDELTA_TEXT
         public object SupportsInsideDelta
         {
             get
@@ -710,7 +697,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //#INSIDEDELTA_TEXT
         private object GetSupportsInsideDelta()
         {
             // 3RW44 has no case here, so asking a 3RW44 unit throws ArgumentOutOfRangeException.
@@ -736,7 +722,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 4
         public object SupportsLogBooks
         {
             get
@@ -745,7 +730,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 4
         private object GetSupportLogBooks()
         {
             switch (Family)
@@ -769,7 +753,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 46
         public object SupportsStatDataSlavePointer
         {
             get
@@ -778,7 +761,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 46
         private object GetSupportsStatDataSlavePointer()
         {
             switch (Family)
@@ -802,7 +784,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 48
         public object SupportsTraceFunction
         {
             get
@@ -811,7 +792,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 48
         private object DoesSupportsTraceFunction()
         {
             switch (Family)
@@ -835,7 +815,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 50
         public object SupportsProgrammableControlIpOp
         {
             get
@@ -844,7 +823,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 50
         private object DoesSupportsProgrammableControlIpOp()
         {
             switch (Family)
@@ -869,7 +847,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 52
         public object NumberOfParameterSets
         {
             get
@@ -878,7 +855,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 52
         private object GetNumberOfParameterSets()
         {
             switch (Family)
@@ -903,7 +879,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 56
         public object IsParameterizableViaSoftware
         {
             get
@@ -912,7 +887,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 56
         private object GetIsParameterizableViaSoftware()
         {
             switch (Family)
@@ -937,7 +911,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 58
         public object NumberOfControlledPhases
         {
             get
@@ -946,7 +919,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 58
         private object GetNumberOfControlledPhases()
         {
             switch (Family)
@@ -971,7 +943,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 60
         public object SupportsHeavyStartingClass
         {
             get
@@ -980,7 +951,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM04-DisplayingSoftStarterDetails: literal value 60
         private object DoesSupportsHeavyStartingClass()
         {
             switch (Family)
@@ -1025,7 +995,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM08-RequestData-BTClient_RequestCalculationObjectsReceived
         public double RatedCurrent
         {
             get
@@ -1034,7 +1003,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //METHOD SM08-RequestData-BTClient_RequestCalculationObjectsReceived
         private double CalculateRatedCurrent()
         {
             // The rated current is the base rating × the inside-delta factor × the altitude
@@ -1102,7 +1070,6 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        //SM10-SelectionPageLoad//CalculationLists_ObjectReceived(0 == i)
         public bool SupportsAdditionalFunctions(AdditionalFunctions af)
         {
             // This flag is true for the 3RW5x families. Only those families may pair an external
@@ -1123,10 +1090,9 @@ namespace RALRANOR_3RW.Model
             // rejected.
             var tmp3 = af.ExternalBypassOperation && af.IsSafetyFunctionalityActive;
 
-            //#FailSafe
 
             var isFailsafe = Family != SoftStarterFamily._3RW5F ||
-                             (!af.PumpCleaning || af.FullSpeedReverse);//4528 or 4470
+                             (!af.PumpCleaning || af.FullSpeedReverse);
 
             // Each feature clause reads as "not requested, or supported". An unrequested feature
             // never blocks the selection, and a requested one needs its flag set.
@@ -1156,13 +1122,12 @@ namespace RALRANOR_3RW.Model
                      isFailsafe;
         }
 
-        //METHOD SM14-
         private bool SupportsHMIType(HMIType hmiType)
         {
             // None always passes. An undefined enum value throws instead of returning false.
             switch (hmiType)
             {
-                case HMIType.None://BP 472
+                case HMIType.None:
                     return true;
                 case HMIType.Standard:
                     return supportsStandardHMI;
@@ -1184,7 +1149,7 @@ namespace RALRANOR_3RW.Model
                 case StoppingMode.ReverseBraking:
                     // Reverse braking is never allowed with inside-delta wiring, even if the unit
                     // supports it.
-                    return supportsReverseBraking && !IsInsideDelta; // ticket BP 511
+                    return supportsReverseBraking && !IsInsideDelta;
                 case StoppingMode.VoltageRamp:
                     return supportsSoftStopping && rampDownTime <= rampDownTimeUpperLimit;
                 case StoppingMode.PumpStop:
@@ -1458,39 +1423,39 @@ namespace RALRANOR_3RW.Model
 
                 // This builds the general rows for the comparison: each row pairs a value with a
                 // localized label, and units are appended to the label.
-                softStarterCompareObj.general.model = new PropertyDetail(GetModelText(), LocalizationHelper.GetString("Model_Text", null));//n48&model ID in excel.
+                softStarterCompareObj.general.model = new PropertyDetail(GetModelText(), LocalizationHelper.GetString("Model_Text", null));
 
                 softStarterCompareObj.general.maxCurrentValue = new PropertyDetail(getMaxCurrent(),
-                    LocalizationHelper.GetString("Max_Supported_Current_Text", null) + " [A]"); //n49&Maximum supported current
+                    LocalizationHelper.GetString("Max_Supported_Current_Text", null) + " [A]");
 
-                softStarterCompareObj.general.size = new PropertyDetail(Size, LocalizationHelper.GetString("Size_Text", null)); //n50&size
+                softStarterCompareObj.general.size = new PropertyDetail(Size, LocalizationHelper.GetString("Size_Text", null));
 
                 softStarterCompareObj.general.minimumSupportedRelStartingCurrent = new PropertyDetail(
                     getMinRelStartingCurrent(),
-                    LocalizationHelper.GetString("Min_Supported_Rel_Starting_Current_Text", null)); //&Min. Sup.Rel.Starting.Current
+                    LocalizationHelper.GetString("Min_Supported_Rel_Starting_Current_Text", null));
 
                 softStarterCompareObj.general.maxNumStartsPerHour = new PropertyDetail(MaxNumStartsPerHour,
-                    LocalizationHelper.GetString("SelectionTab_ColumnNumberOfStartsPerHour_Description", null)); //&n50
+                    LocalizationHelper.GetString("SelectionTab_ColumnNumberOfStartsPerHour_Description", null));
 
                 softStarterCompareObj.general.maxNumStartsPerHourAtAnyOnPeriod = new PropertyDetail(
                     MaxNumStartsPerHourAtAnyOnPeriod, LocalizationHelper.GetString("Max_No_Starts/h_AtAnyPeriod_Text", null));
 
                 softStarterCompareObj.general.isInsideDelta = new PropertyDetail(SupportsInsideDelta,
-                    LocalizationHelper.GetString("InsideDelta_Description", null)); //&n52, 11.ok
+                    LocalizationHelper.GetString("InsideDelta_Description", null));
 
                 // This shows whether a fan is available, not whether one is fitted. It is true
                 // only for small 3RW40 units.
                 softStarterCompareObj.general.hasAdditionalFan = new PropertyDetail(
                     GetLegend(Family == SoftStarterFamily._3RW40 && (Size < maxSize)),
-                    LocalizationHelper.GetString("AdditionalForm_AdditionalFan_Description", null)); //&##ADDITIONALFAN
+                    LocalizationHelper.GetString("AdditionalForm_AdditionalFan_Description", null));
 
 
                 softStarterCompareObj.general.terminalOptions = new PropertyDetail(
-                    GetTypeOfTerminalsOptions().ToList(), LocalizationHelper.GetString("Terminal_Options_Text", null)); //n56&
+                    GetTypeOfTerminalsOptions().ToList(), LocalizationHelper.GetString("Terminal_Options_Text", null));
 
                 softStarterCompareObj.general.controlSupplyVoltageOptions = new PropertyDetail(
                     GetControlSupplyVoltageOptions().ToList(),
-                    LocalizationHelper.GetString("SelectionTab_ControlSupplyVoltage_Description", null) + " [V]"); //&Ctrl supply voltage values
+                    LocalizationHelper.GetString("SelectionTab_ControlSupplyVoltage_Description", null) + " [V]");
 
                 // Imperial values are converted at 3.2808399 ft per metre and then truncated: 2000
                 // m gives 6561 ft.
@@ -1500,10 +1465,10 @@ namespace RALRANOR_3RW.Model
                     (metricSystem == MetricSystem.SI ? " [m]" : " [ft]"));
 
                 softStarterCompareObj.general.maxSupportedStartingTime = new PropertyDetail(MaxSupportedStartingTime,
-                    LocalizationHelper.GetString("Max_Supported_Starting_Time_Text", null) + " [s]"); //&n73
+                    LocalizationHelper.GetString("Max_Supported_Starting_Time_Text", null) + " [s]");
 
                 softStarterCompareObj.general.supportedVoltages = new PropertyDetail(SupportedVoltages,
-                    LocalizationHelper.GetString("Supported_Voltages_Text", null) + " [V]"); //&Supported voltages in 2 lines n74
+                    LocalizationHelper.GetString("Supported_Voltages_Text", null) + " [V]");
 
                 // This reads the thermal data, so it needs thermalDetails present. For 3RW30
                 // without motor overload protection, it also needs SiteAltitude set.
@@ -1511,10 +1476,10 @@ namespace RALRANOR_3RW.Model
                     LocalizationHelper.GetString("Min_Supported_Current_Text", null) + " [A]");
 
                 softStarterCompareObj.general.minimumSupportedRelVoltage = new PropertyDetail(MinimumSupportedRelVoltage,
-                    LocalizationHelper.GetString("Min_Supported_Rel_Voltage_Text", null)); //&n76
+                    LocalizationHelper.GetString("Min_Supported_Rel_Voltage_Text", null));
 
                 softStarterCompareObj.general.rampDownTimeUpperLimit = new PropertyDetail(rampDownTimeUpperLimit,
-                    LocalizationHelper.GetString("Ramp_Down_Time_Upper_Limit_Text", null) + " [s]"); //&n77
+                    LocalizationHelper.GetString("Ramp_Down_Time_Upper_Limit_Text", null) + " [s]");
 
                 // This row shows the unrounded rated current, unlike GetScaledValue.
                 softStarterCompareObj.general.ratedCurrent = new PropertyDetail(CalculateRatedCurrent(),
@@ -1533,9 +1498,9 @@ namespace RALRANOR_3RW.Model
             if (softStarterCompareObj != null)
             {
                 //general
-                softStarterCompareObj.startingMode.supportsTorqueControlStarting = new PropertyDetail(supportsTorqueControlStarting, LocalizationHelper.GetString("AdditionalForm_TorqueControl_Description", null)); //n57
-                softStarterCompareObj.startingMode.supportsBreakawayTorqueStarting = new PropertyDetail(supportsBreakawayTorqueStarting, LocalizationHelper.GetString("AdditionalForm_BreakawayTorque_Description", null)); //n58
-                softStarterCompareObj.startingMode.supportsSoftTorqueStarting = new PropertyDetail(supportsSoftTorqueStarting, LocalizationHelper.GetString("AdditionalForm_SoftTorque_Description", null)); //n59
+                softStarterCompareObj.startingMode.supportsTorqueControlStarting = new PropertyDetail(supportsTorqueControlStarting, LocalizationHelper.GetString("AdditionalForm_TorqueControl_Description", null));
+                softStarterCompareObj.startingMode.supportsBreakawayTorqueStarting = new PropertyDetail(supportsBreakawayTorqueStarting, LocalizationHelper.GetString("AdditionalForm_BreakawayTorque_Description", null));
+                softStarterCompareObj.startingMode.supportsSoftTorqueStarting = new PropertyDetail(supportsSoftTorqueStarting, LocalizationHelper.GetString("AdditionalForm_SoftTorque_Description", null));
 
             }
         }
@@ -1545,10 +1510,10 @@ namespace RALRANOR_3RW.Model
             if (softStarterCompareObj != null)
             {
                 //general
-                softStarterCompareObj.stoppingMode.supportsCoastDownStopping = new PropertyDetail(supportsCoastDownStopping, LocalizationHelper.GetString("Coast_Down_Stopping_Text", null)); //n61
-                softStarterCompareObj.stoppingMode.supportsSoftStopping = new PropertyDetail(supportsSoftStopping, LocalizationHelper.GetString("Soft_Stopping_Text", null)); //n62
-                softStarterCompareObj.stoppingMode.supportsPumpStopping = new PropertyDetail(supportsPumpStopping, LocalizationHelper.GetString("Pump_Stopping_Text", null)); //n63
-                softStarterCompareObj.stoppingMode.supportsTorqueControlStopping = new PropertyDetail(supportsTorqueControlStopping, LocalizationHelper.GetString("Torque_Control_Stopping_Text", null)); //n64
+                softStarterCompareObj.stoppingMode.supportsCoastDownStopping = new PropertyDetail(supportsCoastDownStopping, LocalizationHelper.GetString("Coast_Down_Stopping_Text", null));
+                softStarterCompareObj.stoppingMode.supportsSoftStopping = new PropertyDetail(supportsSoftStopping, LocalizationHelper.GetString("Soft_Stopping_Text", null));
+                softStarterCompareObj.stoppingMode.supportsPumpStopping = new PropertyDetail(supportsPumpStopping, LocalizationHelper.GetString("Pump_Stopping_Text", null));
+                softStarterCompareObj.stoppingMode.supportsTorqueControlStopping = new PropertyDetail(supportsTorqueControlStopping, LocalizationHelper.GetString("Torque_Control_Stopping_Text", null));
                 softStarterCompareObj.stoppingMode.supportsDCBrakingStopping = new PropertyDetail(supportsDCBrakingStopping && !IsInsideDelta, LocalizationHelper.GetString("StoppingMode.DCBraking_Description", null));
                 softStarterCompareObj.stoppingMode.supportsReverseBraking = new PropertyDetail(supportsReverseBraking && !IsInsideDelta, LocalizationHelper.GetString("StoppingMode.ReverseBraking_Description", null));
                 // The dynamic braking row also checks the currently chosen ramp-down time against
@@ -1563,12 +1528,12 @@ namespace RALRANOR_3RW.Model
             if (softStarterCompareObj != null)
             {
                 //CommunicationModule
-                softStarterCompareObj.communication.supportsProfibusDp = new PropertyDetail(GetLegend(supportsProfibusDp),LocalizationHelper.GetString("CommunicationModule.ProfibusDp_Description", null)); //supportsProfibusDP n90
-                softStarterCompareObj.communication.supportsProfinet = new PropertyDetail(GetLegend(supportsProfinet),LocalizationHelper.GetString("CommunicationModule.ProfinetHighFeature_Description", null)); //supportsProfinetHighfeature n91
-                softStarterCompareObj.communication.supportsProfinetStandard = new PropertyDetail(GetLegend(supportsProfinetStandard),LocalizationHelper.GetString("CommunicationModule.ProfinetStandard_Description", null)); //supportsProfinetStandard n92 #FailSafe
-                softStarterCompareObj.communication.supportsModbusTcp = new PropertyDetail(GetLegend(supportsModbusTcp),LocalizationHelper.GetString("CommunicationModule.ModbusTcp_Description", null)); //supportsModbusTCP n93
-                softStarterCompareObj.communication.supportsModbusRtu = new PropertyDetail(GetLegend(supportsModbusRtu), LocalizationHelper.GetString("CommunicationModule.ModbusRtu_Description", null)); //supportsModbusRTU n93
-                softStarterCompareObj.communication.supportsEthernetIP = new PropertyDetail(GetLegend(supportsEthernetIP), LocalizationHelper.GetString("CommunicationModule.EthernetIP_Description", null)); //supportsEthernetIP n94
+                softStarterCompareObj.communication.supportsProfibusDp = new PropertyDetail(GetLegend(supportsProfibusDp),LocalizationHelper.GetString("CommunicationModule.ProfibusDp_Description", null));
+                softStarterCompareObj.communication.supportsProfinet = new PropertyDetail(GetLegend(supportsProfinet),LocalizationHelper.GetString("CommunicationModule.ProfinetHighFeature_Description", null));
+                softStarterCompareObj.communication.supportsProfinetStandard = new PropertyDetail(GetLegend(supportsProfinetStandard),LocalizationHelper.GetString("CommunicationModule.ProfinetStandard_Description", null));
+                softStarterCompareObj.communication.supportsModbusTcp = new PropertyDetail(GetLegend(supportsModbusTcp),LocalizationHelper.GetString("CommunicationModule.ModbusTcp_Description", null));
+                softStarterCompareObj.communication.supportsModbusRtu = new PropertyDetail(GetLegend(supportsModbusRtu), LocalizationHelper.GetString("CommunicationModule.ModbusRtu_Description", null));
+                softStarterCompareObj.communication.supportsEthernetIP = new PropertyDetail(GetLegend(supportsEthernetIP), LocalizationHelper.GetString("CommunicationModule.EthernetIP_Description", null));
 
             }
         }
@@ -1576,18 +1541,18 @@ namespace RALRANOR_3RW.Model
          public void GetSpecialFunctions(SoftStarterCompareModel softStarterCompareObj, MetricSystem metricSystem)
         {
             if (softStarterCompareObj != null)
-            {   //BP 41	general
-                softStarterCompareObj.specialFunctions.supportsMotorHeating = new PropertyDetail(supportsMotorHeating,LocalizationHelper.GetString("AdditionalForm_MotorHeating_Description", null)); //n65
-                softStarterCompareObj.specialFunctions.supportsSlowSpeedMode = new PropertyDetail(supportsSlowSpeedMode, LocalizationHelper.GetString("Slow_Speed_Mode_Text", null)); //n66
-                softStarterCompareObj.specialFunctions.supportsAutoparameterization = new PropertyDetail(supportsAutoparameterization,LocalizationHelper.GetString("AdditionalForm_Autoparameterization_Description", null)); //n68
-                softStarterCompareObj.specialFunctions.supportsPumpCleaning = new PropertyDetail(supportsPumpCleaning,LocalizationHelper.GetString("AdditionalForm_PumpCleaning_Description", null)); //n69
-                softStarterCompareObj.specialFunctions.supportsAnalogOutput = new PropertyDetail(DoesSupportsAnalogOutput, LocalizationHelper.GetString("AdditionalForm_AnalogOutput_Description", null)); //DoesSupportsAnalogOutput n70#FailSafe
-                softStarterCompareObj.specialFunctions.supportsConditionMonitoring = new PropertyDetail(supportsConditionMonitoring,LocalizationHelper.GetString("AdditionalForm_ConditionMonitoring_Description", null)); //n71
-                softStarterCompareObj.specialFunctions.supportsFullSpeedReverse = new PropertyDetail(supportsFullSpeedReverse,LocalizationHelper.GetString("AdditionalForm_FullSpeedReverse_Description", null)); //n71
+            {
+                softStarterCompareObj.specialFunctions.supportsMotorHeating = new PropertyDetail(supportsMotorHeating,LocalizationHelper.GetString("AdditionalForm_MotorHeating_Description", null));
+                softStarterCompareObj.specialFunctions.supportsSlowSpeedMode = new PropertyDetail(supportsSlowSpeedMode, LocalizationHelper.GetString("Slow_Speed_Mode_Text", null));
+                softStarterCompareObj.specialFunctions.supportsAutoparameterization = new PropertyDetail(supportsAutoparameterization,LocalizationHelper.GetString("AdditionalForm_Autoparameterization_Description", null));
+                softStarterCompareObj.specialFunctions.supportsPumpCleaning = new PropertyDetail(supportsPumpCleaning,LocalizationHelper.GetString("AdditionalForm_PumpCleaning_Description", null));
+                softStarterCompareObj.specialFunctions.supportsAnalogOutput = new PropertyDetail(DoesSupportsAnalogOutput, LocalizationHelper.GetString("AdditionalForm_AnalogOutput_Description", null));
+                softStarterCompareObj.specialFunctions.supportsConditionMonitoring = new PropertyDetail(supportsConditionMonitoring,LocalizationHelper.GetString("AdditionalForm_ConditionMonitoring_Description", null));
+                softStarterCompareObj.specialFunctions.supportsFullSpeedReverse = new PropertyDetail(supportsFullSpeedReverse,LocalizationHelper.GetString("AdditionalForm_FullSpeedReverse_Description", null));
                 // This row is written into the stopping mode section, even though it is built with
                 // the special functions.
-                softStarterCompareObj.stoppingMode.supportsAlternativeStoppingFunction = new PropertyDetail(supportsAlternativeStoppingFunction, LocalizationHelper.GetString("AdditionalForm_AlternativeStoppingFunction_Description", null)); //n72
-                softStarterCompareObj.specialFunctions.supportsExternalBypassOperation = new PropertyDetail(supportsExternalBypassOperation, LocalizationHelper.GetString("AdditionalForm_ExternalBypassOperation_Description", null)); //n72
+                softStarterCompareObj.stoppingMode.supportsAlternativeStoppingFunction = new PropertyDetail(supportsAlternativeStoppingFunction, LocalizationHelper.GetString("AdditionalForm_AlternativeStoppingFunction_Description", null));
+                softStarterCompareObj.specialFunctions.supportsExternalBypassOperation = new PropertyDetail(supportsExternalBypassOperation, LocalizationHelper.GetString("AdditionalForm_ExternalBypassOperation_Description", null));
 
             }
         }
@@ -1596,23 +1561,23 @@ namespace RALRANOR_3RW.Model
         {
             if (softStarterCompareObj != null)
             {
-                softStarterCompareObj.hmi.supportsExternalDisplay = new PropertyDetail(GetLegend(supportsExternalDisplay),LocalizationHelper.GetString("AdditionalForm_ExternalDisplay_Description", null)); //n04
-                softStarterCompareObj.hmi.supportsIntegratedDisplay = new PropertyDetail(DoesSupportsIntegratedDisplay, LocalizationHelper.GetString("AdditionalForm_IntegratedDisplay_Description", null)); //n05, DoesSupportsIntegratedDisplay
-                softStarterCompareObj.hmi.supportsStandardHMI = new PropertyDetail(GetLegend(supportsStandardHMI),LocalizationHelper.GetString("Standard_HMI_Text", null)); //supportsStandardHMI n06
-                softStarterCompareObj.hmi.supportsHighFeatureHMI = new PropertyDetail(DoesSupportsHighFeatureHMI, "HMI " + LocalizationHelper.GetString("HMIType.HighFeature_Description", null));//DoesSupportsHighFeatureHMI n07
-                softStarterCompareObj.hmi.supportsIP65Kit = new PropertyDetail(GetLegend(supportsIP65Kit), LocalizationHelper.GetString("AdditionalForm_IP65DoorMountingKit_Description", null));//n08
+                softStarterCompareObj.hmi.supportsExternalDisplay = new PropertyDetail(GetLegend(supportsExternalDisplay),LocalizationHelper.GetString("AdditionalForm_ExternalDisplay_Description", null));
+                softStarterCompareObj.hmi.supportsIntegratedDisplay = new PropertyDetail(DoesSupportsIntegratedDisplay, LocalizationHelper.GetString("AdditionalForm_IntegratedDisplay_Description", null));
+                softStarterCompareObj.hmi.supportsStandardHMI = new PropertyDetail(GetLegend(supportsStandardHMI),LocalizationHelper.GetString("Standard_HMI_Text", null));
+                softStarterCompareObj.hmi.supportsHighFeatureHMI = new PropertyDetail(DoesSupportsHighFeatureHMI, "HMI " + LocalizationHelper.GetString("HMIType.HighFeature_Description", null));
+                softStarterCompareObj.hmi.supportsIP65Kit = new PropertyDetail(GetLegend(supportsIP65Kit), LocalizationHelper.GetString("AdditionalForm_IP65DoorMountingKit_Description", null));
             }
         }
         
         public void GetCertificationFunctions(SoftStarterCompareModel softStarterCompareObj, MetricSystem metricSystem)
         {
             if (softStarterCompareObj != null)
-            {   //BP 41	general
+            {
                 //supportsThermistorMotorProtection, supportsDeviceOverloadProtection check
-                softStarterCompareObj.certification.supportsMotorOverloadProtection = new PropertyDetail(supportsMotorOverloadProtection,LocalizationHelper.GetString("AdditionalFunctions_WithMotorOverloadProtection_Description", null)); //n72
+                softStarterCompareObj.certification.supportsMotorOverloadProtection = new PropertyDetail(supportsMotorOverloadProtection,LocalizationHelper.GetString("AdditionalFunctions_WithMotorOverloadProtection_Description", null));
                 softStarterCompareObj.certification.supportsThermistorMotorProtection = new PropertyDetail(DoesSupportThermistorMotorProtection,LocalizationHelper.GetString("AdditionalFunctions_WithThermistorMotorProtection_Description", null)); //DoesSupportThermistorMotorProtection #FailSafe
                 softStarterCompareObj.certification.supportsDeviceOverloadProtection = new PropertyDetail(DoesSupportsThermistorMotorProtection,LocalizationHelper.GetString("AdditionalFunctions_WithCompleteMotorProtection_Description", null)); //DoesSupportsThermistorMotorProtection -1
-                softStarterCompareObj.certification.supportsATEXCertification = new PropertyDetail(supportsATEXCertification, LocalizationHelper.GetString("ATEX_Certification_Text", null)); //ATEXCertification n75
+                softStarterCompareObj.certification.supportsATEXCertification = new PropertyDetail(supportsATEXCertification, LocalizationHelper.GetString("ATEX_Certification_Text", null));
 
             }
         }
@@ -1621,15 +1586,15 @@ namespace RALRANOR_3RW.Model
          {
              if (softStarterCompareObj != null)
              {
-                 softStarterCompareObj.miscellanious.supportsOperatingMeasuredValueDisplay = new PropertyDetail(SupportsOperatingMeasuredValueDisplay, LocalizationHelper.GetString("OperatingMeasuredValueDisplay_Description", null)); //n11
-                 softStarterCompareObj.miscellanious.supportsLogBooks = new PropertyDetail(SupportsLogBooks, LocalizationHelper.GetString("SupportsLogBooks_Description", null)); //n13
-                 softStarterCompareObj.miscellanious.supportsStatDataSlavePointer = new PropertyDetail(SupportsStatDataSlavePointer, LocalizationHelper.GetString("StatisticalDataSlavePointer_Description", null)); //n14
-                 softStarterCompareObj.miscellanious.supportsTraceFunction = new PropertyDetail(SupportsTraceFunction, LocalizationHelper.GetString("TraceFunction_Description", null)); //n15
-                 softStarterCompareObj.miscellanious.supportsProgrammableControlIpOp = new PropertyDetail(SupportsProgrammableControlIpOp, LocalizationHelper.GetString("ProgrammableControlIPOp_Description", null)); //n16
-                 softStarterCompareObj.miscellanious.numberOfParameterSets = new PropertyDetail(NumberOfParameterSets, LocalizationHelper.GetString("NumberOfParameterSets_Description", null)); //n17
-                 softStarterCompareObj.miscellanious.isParameterizableViaSoftware = new PropertyDetail(IsParameterizableViaSoftware, LocalizationHelper.GetString("ParameterizableViaSoftware_Description", null)); //n18
-                 softStarterCompareObj.miscellanious.numberOfControlledPhases = new PropertyDetail(NumberOfControlledPhases, LocalizationHelper.GetString("NumberOfControlledPhases_Description", null)); //n19
-                 softStarterCompareObj.miscellanious.supportsHeavyStartingClass = new PropertyDetail(SupportsHeavyStartingClass, LocalizationHelper.GetString("HeavyStartingClass_Description", null)); //n20
+                 softStarterCompareObj.miscellanious.supportsOperatingMeasuredValueDisplay = new PropertyDetail(SupportsOperatingMeasuredValueDisplay, LocalizationHelper.GetString("OperatingMeasuredValueDisplay_Description", null));
+                 softStarterCompareObj.miscellanious.supportsLogBooks = new PropertyDetail(SupportsLogBooks, LocalizationHelper.GetString("SupportsLogBooks_Description", null));
+                 softStarterCompareObj.miscellanious.supportsStatDataSlavePointer = new PropertyDetail(SupportsStatDataSlavePointer, LocalizationHelper.GetString("StatisticalDataSlavePointer_Description", null));
+                 softStarterCompareObj.miscellanious.supportsTraceFunction = new PropertyDetail(SupportsTraceFunction, LocalizationHelper.GetString("TraceFunction_Description", null));
+                 softStarterCompareObj.miscellanious.supportsProgrammableControlIpOp = new PropertyDetail(SupportsProgrammableControlIpOp, LocalizationHelper.GetString("ProgrammableControlIPOp_Description", null));
+                 softStarterCompareObj.miscellanious.numberOfParameterSets = new PropertyDetail(NumberOfParameterSets, LocalizationHelper.GetString("NumberOfParameterSets_Description", null));
+                 softStarterCompareObj.miscellanious.isParameterizableViaSoftware = new PropertyDetail(IsParameterizableViaSoftware, LocalizationHelper.GetString("ParameterizableViaSoftware_Description", null));
+                 softStarterCompareObj.miscellanious.numberOfControlledPhases = new PropertyDetail(NumberOfControlledPhases, LocalizationHelper.GetString("NumberOfControlledPhases_Description", null));
+                 softStarterCompareObj.miscellanious.supportsHeavyStartingClass = new PropertyDetail(SupportsHeavyStartingClass, LocalizationHelper.GetString("HeavyStartingClass_Description", null));
              }
          }
 
@@ -1701,7 +1666,6 @@ namespace RALRANOR_3RW.Model
             return model;
         }
 
-        //METHOD GetTemperatureText(?)
         int GetAmbientTemperature(int ambientTemperatureValue, MetricSystem metricSystem)
         {
             // Each step from -10 to 60 °C maps to its exact °F value: 40 becomes 104.

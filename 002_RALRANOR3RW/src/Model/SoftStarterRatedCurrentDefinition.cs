@@ -168,7 +168,6 @@ namespace RALRANOR_3RW.Model
         }
         private string RatedPowerMemberNameClassPart(SoftStarterFamily family, OverloadClassType overloadClass)
         {
-            // CL05 Fix
             if(overloadClass is OverloadClassType.Class_OFF 
                 && family is SoftStarterFamily._3RW52 or SoftStarterFamily._3RW51 or SoftStarterFamily._3RW55 or SoftStarterFamily._3RW5F or SoftStarterFamily._3RW50)
             {
