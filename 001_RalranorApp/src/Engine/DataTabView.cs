@@ -363,7 +363,7 @@ namespace Ralranor.Engine
             set => momentOfInertia.Enabled = value;
         }
 
-        public bool TorqeuAtRatedSpeedFieldEnabled
+        public bool TorqueAtRatedSpeedFieldEnabled
         {
             get => torqueAtRatedSpeed.Enabled;
             set => torqueAtRatedSpeed.Enabled = value;

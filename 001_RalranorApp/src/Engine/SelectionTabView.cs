@@ -359,16 +359,16 @@ namespace Ralranor.Engine
             articleNumberDetailsNew.Options = details.ToArray();
         }
 
-        public void UpdateFeederComponentsCoordinationType1Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnaled)
+        public void UpdateFeederComponentsCoordinationType1Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnabled)
         {
             feederComponentsCoordinationType1.Options = feederComponentsDetails.ToArray();
-            feederComponentsCoordinationType1.Enabled = isEnaled;
+            feederComponentsCoordinationType1.Enabled = isEnabled;
         }
 
-        public void UpdateFeederComponentsCoordinationType2Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnaled)
+        public void UpdateFeederComponentsCoordinationType2Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnabled)
         {
             feederComponentsCoordinationType2.Options = feederComponentsDetails.ToArray();
-            feederComponentsCoordinationType2.Enabled = isEnaled;
+            feederComponentsCoordinationType2.Enabled = isEnabled;
         }
 
         public void UpdateContactorsListDetails(IEnumerable<KeyValuePair<string, string>> contactorsDetails, bool isContactorMandatory)

@@ -55,8 +55,8 @@ namespace RALRANOR_3RW.Data
     public class CustomMotorRepository : WritableRepository<Motor>, ICustomMotorRepository
     {
         private readonly CustomMotorRepositoryReader customRepositoryReader;
-        public CustomMotorRepository(CustomMotorRepositoryReader reader, string dbFilePathstring, string repoVersion, string applicationVersion) 
-            : base(dbFilePathstring, repoVersion, applicationVersion)
+        public CustomMotorRepository(CustomMotorRepositoryReader reader, string dbFilePath, string repoVersion, string applicationVersion) 
+            : base(dbFilePath, repoVersion, applicationVersion)
         {
             // Shares the repository's own item list with the reader so both always see the same
             // motors.

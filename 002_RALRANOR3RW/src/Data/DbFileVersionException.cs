@@ -13,14 +13,14 @@ namespace RALRANOR_3RW.Data
 
         public DbFileVersionException() { }
         public DbFileVersionException(string message) : base(message) { }
-        public DbFileVersionException(string message, string minReqiredApplicationVersion) : base(message)
+        public DbFileVersionException(string message, string minRequiredApplicationVersion) : base(message)
         {
-            MinimumRequiredApplicationVersion = minReqiredApplicationVersion;
+            MinimumRequiredApplicationVersion = minRequiredApplicationVersion;
         }
         public DbFileVersionException(string message, Exception inner) : base(message, inner) { }
-        public DbFileVersionException(string message, string minReqiredApplicationVersion, Exception inner) : base(message, inner)
+        public DbFileVersionException(string message, string minRequiredApplicationVersion, Exception inner) : base(message, inner)
         {
-            MinimumRequiredApplicationVersion = minReqiredApplicationVersion;
+            MinimumRequiredApplicationVersion = minRequiredApplicationVersion;
         }
         /// <summary>
         /// Reads back the minimum version under the same key that GetObjectData writes; renaming

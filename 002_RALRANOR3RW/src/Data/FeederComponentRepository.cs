@@ -16,7 +16,7 @@ namespace RALRANOR_3RW.Data
         /// Every row is split on this character. A row made up only of this character counts as a
         /// blank separator line.
         /// </summary>
-        private const char SeperationChar = ';';
+        private const char SeparatorChar = ';';
         private const string NotImportantText = "X";
         private const string NotApplicableText = "N/A";
         private const string NoneText = "None";
@@ -81,7 +81,7 @@ namespace RALRANOR_3RW.Data
             componentListIEC = lines
                 .TakeWhile(NotEmptyLine)
                 .Skip(1 + 3)
-                .Select(s => s.Split(SeperationChar));
+                .Select(s => s.Split(SeparatorChar));
 
             // Skips the first block, then the blank line plus four header lines, and takes the
             // second block.
@@ -89,7 +89,7 @@ namespace RALRANOR_3RW.Data
                 .SkipWhile(NotEmptyLine)
                 .Skip(1 + 4)
                 .TakeWhile(NotEmptyLine)
-                .Select(s => s.Split(SeperationChar))
+                .Select(s => s.Split(SeparatorChar))
                 .ToArray();
 
             // The UL component table is the third block, reached by skipping two blocks, each with
@@ -100,7 +100,7 @@ namespace RALRANOR_3RW.Data
                 .SkipWhile(NotEmptyLine)
                 .Skip(1 + 4)
                 .TakeWhile(NotEmptyLine)
-                .Select(s => s.Split(SeperationChar))
+                .Select(s => s.Split(SeparatorChar))
                 .ToArray();
 
             // The circuit breaker table is the last block and runs to the end of the file with no
@@ -112,7 +112,7 @@ namespace RALRANOR_3RW.Data
                 .Skip(1 + 4)
                 .SkipWhile(NotEmptyLine)
                 .Skip(1 + 4)
-                .Select(s => s.Split(SeperationChar))
+                .Select(s => s.Split(SeparatorChar))
                 .ToArray();
         }
 
@@ -122,7 +122,7 @@ namespace RALRANOR_3RW.Data
         /// </summary>
         private static bool NotEmptyLine(string line)
         {
-            return line.Any(c => !c.Equals(SeperationChar));
+            return line.Any(c => !c.Equals(SeparatorChar));
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace RALRANOR_3RW.Data
     /// </summary>
     public class LineContactorRepository : Repository, ILineContactorRepository
     {
-        private const char SeperationChar = ';';
+        private const char SeparatorChar = ';';
         private IEnumerable<string[]> lineList;
 
         /// <summary>
@@ -82,12 +82,12 @@ namespace RALRANOR_3RW.Data
         {
             var lines = ReadLinesFromResourceStream().ToArray();
             // Skips one header line and stops at the first blank line.
-            lineList = lines.TakeWhile(NotEmptyLine).Skip(1).Select(s => s.Split(SeperationChar));
+            lineList = lines.TakeWhile(NotEmptyLine).Skip(1).Select(s => s.Split(SeparatorChar));
         }
 
         private bool NotEmptyLine(string line)
         {
-            return line.Any(c => !c.Equals(SeperationChar));
+            return line.Any(c => !c.Equals(SeparatorChar));
         }
 
         public string GetLineContactor([NotNull] SoftStarter starter, double supplyVoltage)
@@ -97,7 +97,7 @@ namespace RALRANOR_3RW.Data
             var lineData = lineList.Single(line => Match(line, starter, supplyVoltage));
             // Both contactors are returned joined by ';', for example "A;B", and callers split on
             // the same character.
-            return lineData[LineContactorIndex] + SeperationChar + lineData[InsideDeltaContactorIndex];
+            return lineData[LineContactorIndex] + SeparatorChar + lineData[InsideDeltaContactorIndex];
         }
 
         public string GetIecFailsafeContactor([NotNull] SoftStarter starter)

@@ -82,7 +82,7 @@ namespace RALRANOR_3RW.Data
                 RatedCurrentDefinition = StarterRatedCurrentDefinition(starterXml),
                 MaxSupportedAltitude = MaxSupportedAltitude(starterXml),
                 MaxSupportedStartingTime = MaxSupportedStartingTime(starterXml),
-                ThermalDetails = ThermaDataCreator(model, starterXml),
+                ThermalDetails = ThermalDataCreator(model, starterXml),
                 SupportedVoltages = SupportedVoltages(starterXml),
                 SupportsMotorOverloadProtection = starterXml.Element("SupportsMotorOverloadProtection").AsBoolean(),
                 SupportsThermistorMotorProtection =
@@ -155,7 +155,7 @@ namespace RALRANOR_3RW.Data
         /// The family is taken from the first five characters of the model with an underscore
         /// prefixed, e.g. a model starting "3RW40" maps to _3RW40.
         /// </summary>
-        private static ThermalDataBase ThermaDataCreator(string model, XElement starterXml)
+        private static ThermalDataBase ThermalDataCreator(string model, XElement starterXml)
         {
             // Enum.Parse throws for a prefix that is not a SoftStarterFamily name, and Substring
             // throws for models shorter than five characters.

@@ -20,7 +20,7 @@ namespace RALRANOR_3RW.Helpers
 
         #endregion
 
-        #region shlapi.dll
+        #region shlwapi.dll
 
         [DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
         public static extern bool PathIsNetworkPath(string pszPath);

@@ -62,7 +62,7 @@ namespace RALRANOR_3RW.Helpers
         /// True for values with nothing inside to look through: primitives (numbers, bool, char),
         /// enums and strings. Null is not one.
         /// </summary>
-        public static bool IsPrimate(this object value)
+        public static bool IsPrimitive(this object value)
         {
             return value != null && (value.GetType().IsPrimitive || value is Enum || value is string);
         }

@@ -507,7 +507,7 @@ namespace RALRANOR_3RW.Model
             // First throws InvalidOperationException when the property has no attribute for the
             // requested metric.
             return
-                GetAttributeX(propertyInfo, MetricDefinitions)
+                GetAttributes(propertyInfo, MetricDefinitions)
                     .Where(x => x.MetricSystem == metric)
                     .Select(metricSelector).First();
         }
@@ -520,7 +520,7 @@ namespace RALRANOR_3RW.Model
 
         public int GetMaxCharacterLimit<TValue>(Expression<Func<T, TValue>> selector)
         {
-            return GetAttributeX(GetPropertyInfo(selector), CharacterLimits)
+            return GetAttributes(GetPropertyInfo(selector), CharacterLimits)
                     .Select(x => x.LimitNumber)
                     .FirstOrDefault();
         }
@@ -533,7 +533,7 @@ namespace RALRANOR_3RW.Model
 
         public string GetDescription<TValue>(Expression<Func<T, TValue>> selector)
         {
-            return GetAttributeX(GetPropertyInfo(selector), LocalizationAttributes)
+            return GetAttributes(GetPropertyInfo(selector), LocalizationAttributes)
                     .Select(x => x.DescriptionId)
                     .FirstOrDefault();
         }
@@ -546,14 +546,14 @@ namespace RALRANOR_3RW.Model
 
         public virtual int GetScale<TValue>(Expression<Func<T, TValue>> selector)
         {
-            return GetAttributeX(GetPropertyInfo(selector), PrecisionAttributes)
+            return GetAttributes(GetPropertyInfo(selector), PrecisionAttributes)
                     .Select(x => x.Scale)
                     .FirstOrDefault();
         }
 
         public bool GetSign<TValue>(Expression<Func<T, TValue>> selector)
         {
-            return GetAttributeX(GetPropertyInfo(selector), PrecisionAttributes)
+            return GetAttributes(GetPropertyInfo(selector), PrecisionAttributes)
                     .Select(x => x.Sign)
                     .FirstOrDefault() == ValueSign.Signed;
         }
@@ -567,7 +567,7 @@ namespace RALRANOR_3RW.Model
         /// <param name="propInfo">Property info, used as dictionary key</param>
         /// <param name="dict">The dictionary to get/store stuff in</param>
         /// <returns>An array of attributes requested, or throws an exception</returns>
-        private static TAttribute[] GetAttributeX<TAttribute>(PropertyInfo propInfo, Dictionary<PropertyInfo, TAttribute[]> dict)
+        private static TAttribute[] GetAttributes<TAttribute>(PropertyInfo propInfo, Dictionary<PropertyInfo, TAttribute[]> dict)
             where TAttribute : Attribute
         {
             TAttribute[] attr;

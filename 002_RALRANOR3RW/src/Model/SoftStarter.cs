@@ -586,13 +586,13 @@ namespace RALRANOR_3RW.Model
                 var bareValue = thermalDetails.BareMinimumSupportedCurrent;
                 // With motor overload protection selected, the bare thermal minimum applies
                 // unchanged. Without it, the minimum is a family-specific fraction.
-                return additionalFunctions.MotorOverloadProtection ? bareValue : GetMinimumSuppoertedCurent(bareValue);
+                return additionalFunctions.MotorOverloadProtection ? bareValue : GetMinimumSupportedCurrent(bareValue);
             }
         }
 
         
 
-        private double GetMinimumSuppoertedCurent(double bareValue)
+        private double GetMinimumSupportedCurrent(double bareValue)
         {
             switch (Family)
             {

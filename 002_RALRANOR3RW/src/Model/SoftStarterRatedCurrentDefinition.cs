@@ -185,10 +185,10 @@ namespace RALRANOR_3RW.Model
             // The temperature is clamped to the range 40–60, so 25 reads the 40 values and 70
             // reads the 60 values. Values between the steps, such as 42, are not rounded, so they
             // produce a name with no matching member.
-            int capped_ambientTemperature = Math.Min(Math.Max(ambientTemperature, 40), 60);
+            int cappedAmbientTemperature = Math.Min(Math.Max(ambientTemperature, 40), 60);
             // The IEC members carry no "C" suffix, but the CL members do. The member name drops it
             // again for an IEC class part of any other family.
-            return family is SoftStarterFamily._3RW30 ? capped_ambientTemperature.ToString() : capped_ambientTemperature.ToString() + "C";
+            return family is SoftStarterFamily._3RW30 ? cappedAmbientTemperature.ToString() : cappedAmbientTemperature.ToString() + "C";
         }
     }
 }

@@ -254,7 +254,7 @@ namespace RALRANOR_3RW.Presenter
 
             // The torque of a custom load comes from its own data, and an estimated inertia from
             // the estimator, so those fields are then read-only.
-            view.TorqeuAtRatedSpeedFieldEnabled = hasLoadType && !load.IsUserDefined;
+            view.TorqueAtRatedSpeedFieldEnabled = hasLoadType && !load.IsUserDefined;
             view.EstimationMethodFieldEnabled = hasLoadType;
             view.MomentOfInertiaFieldEnabled = hasLoadType && load.MomentOfInertiaEstimatorType == MomentOfInertiaEstimatorType.None;
             view.StartingTimeSectionVisible = isLoadClassSimulation

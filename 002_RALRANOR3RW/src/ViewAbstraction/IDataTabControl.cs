@@ -93,10 +93,7 @@ namespace RALRANOR_3RW.ViewAbstraction
         bool IsDOLStartingType { get; set; }
 
         bool MomentOfInertiaFieldEnabled { get; set; }
-        /// <summary>
-        /// The property name keeps its spelling; renaming it breaks every implementation.
-        /// </summary>
-        bool TorqeuAtRatedSpeedFieldEnabled { get; set; }
+        bool TorqueAtRatedSpeedFieldEnabled { get; set; }
         bool EstimationMethodFieldEnabled { get; set; }
         bool StartingTimeSectionEnabled { get; set; }
         /// <summary>

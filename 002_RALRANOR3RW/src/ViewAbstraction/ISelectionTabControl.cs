@@ -84,8 +84,8 @@ namespace RALRANOR_3RW.ViewAbstraction
         void UpdateArticleNumbersOptions_old(IEnumerable<KeyValuePair<string, string>> values);
         void UpdateArticleNumbersOptions_new(IEnumerable<KeyValuePair<string, string>> values);
         void UpdateArticleNumbersOptionDetails_new(IEnumerable<KeyValuePair<string, string>> details);
-        void UpdateFeederComponentsCoordinationType1Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnaled);
-        void UpdateFeederComponentsCoordinationType2Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnaled);
+        void UpdateFeederComponentsCoordinationType1Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnabled);
+        void UpdateFeederComponentsCoordinationType2Details(IEnumerable<KeyValuePair<string, string>> feederComponentsDetails, bool isEnabled);
         /// <summary>
         /// The flag tells the view whether a contactor choice is mandatory.
         /// </summary>

@@ -82,10 +82,10 @@ namespace RALRANOR_3RW.Model.SoftStarterFilter
             additionalFunctions = filterer.AdditionalFunctions;
             // Keeps a starter only when its own RbId equals the one the table gives for its
             // family, size, fan and mounting; a -1 row never equals a real starter id.
-            return list.Where(RbaMathches);
+            return list.Where(RbaMatches);
         }
 
-        private bool RbaMathches(SoftStarter starter)
+        private bool RbaMatches(SoftStarter starter)
         {
             return starter.RbId.Equals(CalculateRbId(starter.Family, starter.Size, starter.HasAdditionalFan));
         }

@@ -4,18 +4,18 @@ namespace RALRANOR_3RW.Model.SoftStarterRecommendedSettings
     {
         protected override string CurrentLimitingSetting()
         {
-            return RecommendedRatedCurret();
+            return RecommendedRatedCurrent();
         }
 
         protected override string VoltageRampSetting()
         {
-            return RecommendedRatedCurret();
+            return RecommendedRatedCurrent();
         }
 
         /// <summary>
         /// Recommends the motor's scaled rated current; 3RW30 has no setting for it.
         /// </summary>
-        private string RecommendedRatedCurret()
+        private string RecommendedRatedCurrent()
         {
             if (starterInstance.Family == SoftStarterFamily._3RW30)
             {

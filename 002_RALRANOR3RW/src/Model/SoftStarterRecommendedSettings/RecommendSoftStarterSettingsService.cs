@@ -4,11 +4,11 @@ namespace RALRANOR_3RW.Model.SoftStarterRecommendedSettings
 
     public class RecommendSoftStarterSettingsService : IRecommendSoftStarterSettingsService
     {
-        private readonly IList<RecommendedSetting> recommendedSetttings;
+        private readonly IList<RecommendedSetting> recommendedSettings;
 
         public RecommendSoftStarterSettingsService(IList<RecommendedSetting> settingList)
         {
-            this.recommendedSetttings = settingList;
+            this.recommendedSettings = settingList;
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace RALRANOR_3RW.Model.SoftStarterRecommendedSettings
 
             for (int i = 0; i < scopedSettings.Length; i++)
             {
-                scopedSettings[i] = recommendedSetttings[i].GetRecommendedSetting(selectedStarter, model);
+                scopedSettings[i] = recommendedSettings[i].GetRecommendedSetting(selectedStarter, model);
             }
 
             return scopedSettings;

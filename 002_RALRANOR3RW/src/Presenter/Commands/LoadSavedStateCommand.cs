@@ -149,7 +149,7 @@ namespace RALRANOR_3RW.Presenter.Commands
         /// </summary>
         protected bool HasErrors(object obj)
         {
-            var fieldsToCheck = from f in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) where !f.GetValue(obj).IsPrimate() && !(f.GetValue(obj) is Delegate) select f;
+            var fieldsToCheck = from f in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) where !f.GetValue(obj).IsPrimitive() && !(f.GetValue(obj) is Delegate) select f;
             foreach (var field in fieldsToCheck)
             {
                 if (field.GetValue(obj) is Notification notification && notification.NotificationMessages != null && notification.HasErrors()) return true;

@@ -102,10 +102,10 @@ namespace RALRANOR_3RW.Presenter.Commands
         #endregion
 
         #region constructor
-        public OpenSaveFileCommandData(IProjectFileForm form, string filaPath)
+        public OpenSaveFileCommandData(IProjectFileForm form, string filePath)
         {
             View = form;
-            FilePath = filaPath;
+            FilePath = filePath;
         }
         #endregion
     }

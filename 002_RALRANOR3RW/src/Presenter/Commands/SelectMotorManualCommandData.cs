@@ -31,13 +31,13 @@ namespace RALRANOR_3RW.Presenter.Commands
         public Action<Motor> UpdateMotor { get; private set; }
 
         public SelectMotorManualCommandData(
-            Supply intialSupply,
+            Supply initialSupply,
             Motor initialMotor,
             Expression<Func<Motor, double>> selector,
             Action<NotificationMessage> showNotificationAction,
             Action<Motor> updateMotorAction )
         {
-            this.SupplyData = intialSupply;
+            this.SupplyData = initialSupply;
             this.ViewMotor = initialMotor;
             this.SelectorExpression = selector;
             this.ShowNotification = showNotificationAction;
