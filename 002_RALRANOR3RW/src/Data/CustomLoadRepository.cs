@@ -124,12 +124,12 @@ namespace RALRANOR_3RW.Data
             return result;
         }
 
-        private Curve GetDOLTorqueOverSpeedCurve(XElement motorElement)
+        private Curve GetDOLTorqueOverSpeedCurve(XElement loadElement)
         {
             // X and Y arrays are paired by index, so both elements must hold the same number of
             // values.
-            double[] xAxis = motorElement.Element(XmlTag.XAxis).AsArray(0);
-            double[] yAxis = motorElement.Element(XmlTag.DOLTorquePoints).AsArray(0);
+            double[] xAxis = loadElement.Element(XmlTag.XAxis).AsArray(0);
+            double[] yAxis = loadElement.Element(XmlTag.DOLTorquePoints).AsArray(0);
             return new Curve(xAxis, yAxis);
         }
         protected override Load GetNewInstance(Load source)

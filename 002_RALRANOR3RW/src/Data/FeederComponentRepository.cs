@@ -240,7 +240,7 @@ namespace RALRANOR_3RW.Data
             var semiconductorFuse = SemiConductorFusePossible(possibleComponents, articleNumbers);
             // Type 2 coordination without a semiconductor fuse suppresses the MSP and line fuse
             // articles.
-            var requireCLassSF = semiconductorFuse == "" && cType == CoordinationType.Type2;
+            var isSemiconductorFuseMissing = semiconductorFuse == "" && cType == CoordinationType.Type2;
 
             var isStoppingModeReverseBrakingOrDCBraking = starter.AdditionalFunctions.StoppingMode == StoppingMode.DCBraking ||
                                                           starter.AdditionalFunctions.StoppingMode == StoppingMode.DynamicBraking ||
@@ -250,9 +250,9 @@ namespace RALRANOR_3RW.Data
             // component row when neither MSP Iq flag is "1".
             arrayResult[0] = IqForMotorStarterProtector(possibleComponents, articleNumbers, starter.SupplyVoltage);
             arrayResult[1] = IqForAllFuses(possibleComponents, articleNumbers, starter.SupplyVoltage);
-            arrayResult[2] = MotorStarterProtector(possibleComponents, articleNumbers, starter.SupplyVoltage, requireCLassSF, isStoppingModeReverseBrakingOrDCBraking);
+            arrayResult[2] = MotorStarterProtector(possibleComponents, articleNumbers, starter.SupplyVoltage, isSemiconductorFuseMissing, isStoppingModeReverseBrakingOrDCBraking);
             arrayResult[3] = semiconductorFuse;
-            arrayResult[4] = LineProtectionFuse(possibleComponents, articleNumbers, requireCLassSF);
+            arrayResult[4] = LineProtectionFuse(possibleComponents, articleNumbers, isSemiconductorFuseMissing);
             arrayResult[5] = AllRangeFusePossible(possibleComponents, articleNumbers, starter.SupplyVoltage);
 
             return arrayResult;
@@ -332,17 +332,17 @@ namespace RALRANOR_3RW.Data
 
             // The article chosen depends on voltage: 400 V or less uses column 2 of the article
             // row, and anything higher uses column 3.
-            var semiconductorFuseText = (mspExists && !isSemiconductorMissing) ? ((voltage <= 400.0) ? articleNumbers[MspArticleIndexVoltageLessThanOrEqual400] : articleNumbers[MspArticleIndexVoltageGreaterThan400]) : "";
+            var mspArticle = (mspExists && !isSemiconductorMissing) ? ((voltage <= 400.0) ? articleNumbers[MspArticleIndexVoltageLessThanOrEqual400] : articleNumbers[MspArticleIndexVoltageGreaterThan400]) : "";
 
             // With a DC-related stopping mode, any article containing "MN" is dropped.
-            var tempText = isStoppingModeDCRelated && semiconductorFuseText.Contains("MN") ? "" : semiconductorFuseText;
-            var tempText2 = IqForMotorStarterProtector(componentArray, articleNumbers, voltage, false);
+            var filteredMspArticle = isStoppingModeDCRelated && mspArticle.Contains("MN") ? "" : mspArticle;
+            var mspIq = IqForMotorStarterProtector(componentArray, articleNumbers, voltage, false);
             
             // There might be cases where Iq value is empty in the look up table.
             // In such cases we don't display fuses either.
-            if (!NoOpValue(tempText) && tempText2 != "")
+            if (!NoOpValue(filteredMspArticle) && mspIq != "")
             {
-                return tempText;
+                return filteredMspArticle;
             }
 
             return "";

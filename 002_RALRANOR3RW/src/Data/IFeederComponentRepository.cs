@@ -11,8 +11,8 @@ namespace RALRANOR_3RW.Data
     {
         string[] GetIECComponents(SoftStarter starter, CoordinationType cType);
 
-        string[] GetULComponents(SoftStarter starter, SCCRType cType, double operationalVoltage);
+        string[] GetULComponents(SoftStarter starter, SCCRType sccrType, double operationalVoltage);
 
-        string[] GetCircuitBreakers(SoftStarter starter, SCCRType cType, double operationalVoltage);
+        string[] GetCircuitBreakers(SoftStarter starter, SCCRType sccrType, double operationalVoltage);
     }
 }

@@ -121,16 +121,16 @@ namespace RALRANOR_3RW.Data
             // both flags must agree, with "X" above 480 meaning that side is not checked.
             if (line[Upto400VIndex] != "X")
             {
-                var isClosedLowerVoltage = line[Above480VIndex] == "X";
+                var ignoresAbove480 = line[Above480VIndex] == "X";
                 var isSameLowerVoltage = line[Upto400VIndex] == (supplyVoltage <= 400.0 ? "1" : "0");
                 var isSameAbove480 = (line[Above480VIndex] == (supplyVoltage > 480.0 ? "1" : "0"));
-                var isApplicableLowerSide = isClosedLowerVoltage || isSameAbove480;
+                var isApplicableUpperSide = ignoresAbove480 || isSameAbove480;
 
-                return isSameFamily && isSameDeltaPosition && isSameLowerVoltage && isApplicableLowerSide;
+                return isSameFamily && isSameDeltaPosition && isSameLowerVoltage && isApplicableUpperSide;
             }
 
-            var isSameAbove400 = (line[Above480VIndex] == (supplyVoltage > 480.0 ? "1" : "0"));
-            return isSameFamily && isSameDeltaPosition && isSameAbove400;
+            var matchesAbove480 = (line[Above480VIndex] == (supplyVoltage > 480.0 ? "1" : "0"));
+            return isSameFamily && isSameDeltaPosition && matchesAbove480;
         }
     }
 }

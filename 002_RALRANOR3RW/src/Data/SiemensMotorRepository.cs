@@ -66,7 +66,7 @@ namespace RALRANOR_3RW.Data
             return CreateAnOverSpeedCurve(motorElement, XmlTag.DOLTorquePoints, XmlTag.RatedTorque);
         }
 
-        private Curve CreateAnOverSpeedCurve(XElement motorElement, string curveTag, string elTag)
+        private Curve CreateAnOverSpeedCurve(XElement motorElement, string curveTag, string ratedValueTag)
         {
             var speedPoints = AbsoluteSpeedPoints(motorElement);
             IEnumerable<Double> curveYVals;
@@ -79,11 +79,11 @@ namespace RALRANOR_3RW.Data
             var curve = new Curve(speedPoints, curveYVals);
 
             var ratedSpeed = motorElement.Element(XmlTag.RatedSpeed).AsDouble();
-            var ratedCurrent = motorElement.Element(elTag).AsDouble();
+            var ratedValue = motorElement.Element(ratedValueTag).AsDouble();
             // Adds the rated operating point unless a speed point already lies within 0.01 of
             // rated speed.
             if (!speedPoints.Any(s => Math.Abs(s - ratedSpeed) < 0.01))
-                curve.AddPoint(new CurvePoint(ratedSpeed, ratedCurrent));
+                curve.AddPoint(new CurvePoint(ratedSpeed, ratedValue));
 
             return curve;
         }

@@ -47,23 +47,23 @@ namespace RALRANOR_3RW.Data
         {
             // Throws XmlException when the file holds no SoftStarter elements, so an empty
             // catalogue is treated as a broken file rather than an empty result.
-            var startGroup = CryptoHelper.DecryptXmlFile(DbFilePath, false).Root.Elements("SoftStarter").ToList();
-            if (startGroup.Count <= 0)
+            var starterElements = CryptoHelper.DecryptXmlFile(DbFilePath, false).Root.Elements("SoftStarter").ToList();
+            if (starterElements.Count <= 0)
             {
                 throw new XmlException();
             }
             // Test models are removed here, before cloning, so no fan-enabled copy of a test
             // starter is ever produced.
-            var list1 = startGroup.Select(AsSoftStarter).Where(s => s != null).Where(IsNotTestSoftStarter).ToList();
+            var softStarters = starterElements.Select(AsSoftStarter).Where(s => s != null).Where(IsNotTestSoftStarter).ToList();
 
             // Only models that pass AdditionalFanPossible get a second entry with HasAdditionalFan
             // set; the originals stay in the list.
-            var starterIdsToBeCloned = list1.Where(AdditionalFanPossible).Select(s => s.Model).ToList();
-            var clones = GetAllAsFanEnabled(list1, starterIdsToBeCloned);
+            var starterIdsToBeCloned = softStarters.Where(AdditionalFanPossible).Select(s => s.Model).ToList();
+            var clones = GetAllAsFanEnabled(softStarters, starterIdsToBeCloned);
 
             // Union drops items that compare equal under SoftStarter's equality, so a clone that
             // equals its original would not be added.
-            var all = list1.Union(clones);
+            var all = softStarters.Union(clones);
             starters = new List<SoftStarter>(all);
         }
 

@@ -316,12 +316,12 @@ namespace RALRANOR_3RW.Data
             {
                 return;
             }
-            var emptyGuids = ItemElements.Elements(XmlTag.Guid).ToList();
-            if (emptyGuids.All(s => s.AsGuid() != Guid.Empty))
+            var guidElements = ItemElements.Elements(XmlTag.Guid).ToList();
+            if (guidElements.All(s => s.AsGuid() != Guid.Empty))
             {
                 return;
             }
-            emptyGuids.ForEach(el =>
+            guidElements.ForEach(el =>
             {
                 el.Value = Guid.NewGuid().ToString();
             });

@@ -58,28 +58,28 @@ namespace RALRANOR_3RW.Model.SoftStarterFilter
         {
             int maxOnPeriod = min;
             int skipCount = 0;
-            var noOverloadClassChange = starter.OverloadClass;
-            for (int loop = min + 1; loop < max + 1; loop++)
+            var originalOverloadClass = starter.OverloadClass;
+            for (int onPeriod = min + 1; onPeriod < max + 1; onPeriod++)
             {
-                starter.OnPeriod = loop;
+                starter.OnPeriod = onPeriod;
                 var isValid = thermalValidator.ValidateAndSearchForMaximum(calculationModel, starter, filtererInstance.RampDownTime, starter.OverloadClass);
                 if (!isValid)
                 {
                     continue;
                 }
-                if (calculationModel.simulationType == SimulationType.BasedOnLoadClass && starter.OverloadClass != noOverloadClassChange)
+                if (calculationModel.simulationType == SimulationType.BasedOnLoadClass && starter.OverloadClass != originalOverloadClass)
                 {
                     // Steps back to the last on-period that kept the overload class and validates
                     // again, so the starter's values match that period.
                     starter.OnPeriod--;
-                    starter.OverloadClass = noOverloadClassChange;
+                    starter.OverloadClass = originalOverloadClass;
                     thermalValidator.ValidateAndSearchForMaximum(calculationModel, starter, filtererInstance.RampDownTime, starter.OverloadClass);
                     break;
                 }
                 if (starter.MaxNumStartsPerHour > maximumStartsPerHour)
                 {
                     skipCount = 0;
-                    maxOnPeriod = loop;
+                    maxOnPeriod = onPeriod;
                     maximumStartsPerHour = starter.MaxNumStartsPerHour;
                 }
                 if (starter.MaxNumStartsPerHour == maximumStartsPerHour)

@@ -11,8 +11,7 @@ namespace RALRANOR_3RW.Model.SoftStarterFilter
         public IEnumerable<SoftStarter> ApplyFilter(SoftStarterFilterer filterer, CalculationModel model, IEnumerable<SoftStarter> list)
         {
             return list
-                .OrderBy(s => s, new FamilyComparer())
-                .Select(s => s);
+                .OrderBy(s => s, new FamilyComparer());
         }
 
         private class FamilyComparer : IComparer<SoftStarter>

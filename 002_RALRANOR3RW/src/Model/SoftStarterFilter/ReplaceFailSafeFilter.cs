@@ -20,9 +20,9 @@ namespace RALRANOR_3RW.Model.SoftStarterFilter
             // Materialised once so the list is not enumerated twice by the check and the filter.
             var all = list.ToList();
 
-            var title = all.Where(s => s.Family == SoftStarterFamily._3RW5F).ToList();
+            var failsafeStarters = all.Where(s => s.Family == SoftStarterFamily._3RW5F).ToList();
 
-            if (title.Count > 0)
+            if (failsafeStarters.Count > 0)
             {
                 return all.Where(s => s.Family != SoftStarterFamily._3RW55);
             }

@@ -90,9 +90,7 @@ namespace RALRANOR_3RW.Model.ThermalData
 
 			for (int i = 0; i < stringItems.Length; i++)
 			{
-				var itemValue = double.Parse(stringItems[i]);
-
-				result[i] = itemValue;
+				result[i] = double.Parse(stringItems[i]);
 			}
 
 			return result;
@@ -153,9 +151,7 @@ namespace RALRANOR_3RW.Model.ThermalData
 				double x1 = double.Parse(txfield1);
 				double x2 = double.Parse(txfield2);
 
-				var rItem = new Tuple<double, double>(x1, x2);
-
-				result.Add(rItem);
+				result.Add(new Tuple<double, double>(x1, x2));
 			}
 
 			return result;

@@ -37,8 +37,8 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
                     return NotificationMessage.Empty;
 
                 // The repository is queried with all spaces stripped from the order number.
-                var trimmedString = model.CalculationModel.Motor.OrderNo.Replace(" ", "");
-                var rightMotor = siemensRepository.GetByOrderNo(trimmedString);
+                var orderNoWithoutSpaces = model.CalculationModel.Motor.OrderNo.Replace(" ", "");
+                var rightMotor = siemensRepository.GetByOrderNo(orderNoWithoutSpaces);
                 // Converts the replacement to the project's unit system before copying, so values
                 // are not mixed across metric and imperial.
                 rightMotor.ChangeMetric(model.CalculationModel.Metric);

@@ -9,11 +9,11 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
     {
         protected override bool AppliesTo(string modelVersion)
         {
-            var savedVersionsBeforeHmiTypeValue = new[] { "01.01", "01.02", "01.03", "01.04", "01.05", "01.06", "01.07", "01.08",
+            var savedVersionsBeforeLoadClassSimulation = new[] { "01.01", "01.02", "01.03", "01.04", "01.05", "01.06", "01.07", "01.08",
                                                             "01.09", "01.10", "01.11", "01.12", "01.13", "01.14", "01.15", "01.16",
                                                                         "01.17", "01.18" };
 
-            return savedVersionsBeforeHmiTypeValue.Any(s => s == modelVersion);
+            return savedVersionsBeforeLoadClassSimulation.Any(s => s == modelVersion);
         }
 
         protected override UpdateRule OperateRule(SaveModel model)

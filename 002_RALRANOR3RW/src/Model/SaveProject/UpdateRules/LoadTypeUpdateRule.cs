@@ -23,8 +23,8 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
     {
         protected override bool AppliesTo(string modelVersion)
         {
-            var savedVersionsBeforeHmiTypeValue = new[] { "01.01", "01.02", "01.03", "01.04", "01.05" };
-            return savedVersionsBeforeHmiTypeValue.Any(s => s == modelVersion);
+            var savedVersionsWithOldLoadTypes = new[] { "01.01", "01.02", "01.03", "01.04", "01.05" };
+            return savedVersionsWithOldLoadTypes.Any(s => s == modelVersion);
         }
 
         private void UpdateDataQualityModel(DataQualityModel qualityModel)

@@ -42,11 +42,11 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
 
         private static void DisableModelChangeOnFilterer(SoftStarterFilterer filterer)
         {
-            var modelChanged = typeof(SoftStarterFilterer).GetField("isModelChanged", BindingFlags.NonPublic |
+            var isModelChangedField = typeof(SoftStarterFilterer).GetField("isModelChanged", BindingFlags.NonPublic |
                                      BindingFlags.DeclaredOnly | BindingFlags.Instance);
-            if (modelChanged != null)
+            if (isModelChangedField != null)
             {
-                modelChanged.SetValue(filterer, false);
+                isModelChangedField.SetValue(filterer, false);
             }
         }
 
@@ -69,13 +69,13 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
 
         private void UpdateViewMotor(Motor viewMotor)
         {
-            var ratedPower = typeof(Motor).GetField("ratedPower", BindingFlags.NonPublic | BindingFlags.DeclaredOnly |
+            var ratedPowerField = typeof(Motor).GetField("ratedPower", BindingFlags.NonPublic | BindingFlags.DeclaredOnly |
                                     BindingFlags.Instance);
-            if (ratedPower != null)
+            if (ratedPowerField != null)
             {
                 // The raw backing field is read, bypassing the property getter, and then stored
                 // again through UpdateProperty.
-                double value = (double)ratedPower.GetValue(viewMotor);
+                double value = (double)ratedPowerField.GetValue(viewMotor);
 
                 viewMotor.UpdateProperty(s => s.RatedPower, value);
             }

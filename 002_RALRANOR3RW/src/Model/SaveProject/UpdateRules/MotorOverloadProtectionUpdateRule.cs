@@ -19,14 +19,14 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         {
             return () =>
             {
-                AdditionalFunctions _AF = model.Filterer.AdditionalFunctions;
+                AdditionalFunctions additionalFunctions = model.Filterer.AdditionalFunctions;
 
-                if (_AF.ATEXCertification && !_AF.MotorOverloadProtection)
+                if (additionalFunctions.ATEXCertification && !additionalFunctions.MotorOverloadProtection)
                 {
-                    _AF.MotorOverloadProtection = true;
+                    additionalFunctions.MotorOverloadProtection = true;
                     // Assigns the settings back, so the change also applies if AdditionalFunctions
                     // is a copy.
-                    model.Filterer.AdditionalFunctions = _AF;
+                    model.Filterer.AdditionalFunctions = additionalFunctions;
                     return NotificationMessage.MotorOverloadProtectionUpdateRuleNotice;
                 }
 

@@ -15,27 +15,27 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         {
             // Captured once when the rule is built, so later changes to the filterer's settings
             // are not seen by the closure.
-            AdditionalFunctions _AF = model.Filterer.AdditionalFunctions;
+            AdditionalFunctions additionalFunctions = model.Filterer.AdditionalFunctions;
             return () =>
             {
                 // Only when both protocols are set is the user notified, because one of the two
                 // selections is dropped. Profinet wins.
-                if (GetPropertyValue(_AF, "Profinet") && GetPropertyValue(_AF, "ProfibusDp"))
+                if (GetPropertyValue(additionalFunctions, "Profinet") && GetPropertyValue(additionalFunctions, "ProfibusDp"))
                 {
-                    _AF.CommunicationModule = CommunicationModule.ProfinetHighFeature;
-                    model.Filterer.AdditionalFunctions = _AF;
+                    additionalFunctions.CommunicationModule = CommunicationModule.ProfinetHighFeature;
+                    model.Filterer.AdditionalFunctions = additionalFunctions;
                     return NotificationMessage.MultipleAccessorySelectionRuleNotice;
                 }
-                else if (GetPropertyValue(_AF, "ProfibusDp"))
+                else if (GetPropertyValue(additionalFunctions, "ProfibusDp"))
                 {
-                    _AF.CommunicationModule = CommunicationModule.ProfibusDp;
-                    model.Filterer.AdditionalFunctions = _AF;
+                    additionalFunctions.CommunicationModule = CommunicationModule.ProfibusDp;
+                    model.Filterer.AdditionalFunctions = additionalFunctions;
                     return NotificationMessage.Empty;
                 }
-                else if (GetPropertyValue(_AF, "Profinet"))
+                else if (GetPropertyValue(additionalFunctions, "Profinet"))
                 {
-                    _AF.CommunicationModule = CommunicationModule.ProfinetHighFeature;
-                    model.Filterer.AdditionalFunctions = _AF;
+                    additionalFunctions.CommunicationModule = CommunicationModule.ProfinetHighFeature;
+                    model.Filterer.AdditionalFunctions = additionalFunctions;
                     return NotificationMessage.Empty;
                 }
 

@@ -14,14 +14,14 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         {
             return () =>
             {
-                AdditionalFunctions _AF = model.Filterer.AdditionalFunctions;
+                AdditionalFunctions additionalFunctions = model.Filterer.AdditionalFunctions;
 
                 // Only a missing full-speed reverse is added. A project that already has it
                 // produces no notice.
-                if (_AF.PumpCleaning && !_AF.FullSpeedReverse)
+                if (additionalFunctions.PumpCleaning && !additionalFunctions.FullSpeedReverse)
                 {
-                    _AF.FullSpeedReverse = true;
-                    model.Filterer.AdditionalFunctions = _AF;
+                    additionalFunctions.FullSpeedReverse = true;
+                    model.Filterer.AdditionalFunctions = additionalFunctions;
                     return NotificationMessage.FullSpeedReverseAutomaticallySelected;
                 }
 

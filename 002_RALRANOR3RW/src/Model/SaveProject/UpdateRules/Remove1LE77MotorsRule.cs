@@ -39,9 +39,9 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         /// Copies the empty motor into the view. It then blanks whichever value is derived rather
         /// than entered, depending on the selection mode.
         /// </summary>
-        private void UpdateViewMotor(Motor viewMotor, Motor correctMotor, bool isAutoSelectionWrtRatedCurrent)
+        private void UpdateViewMotor(Motor viewMotor, Motor emptyMotor, bool isAutoSelectionWrtRatedCurrent)
         {
-            viewMotor.CopyFrom(correctMotor);
+            viewMotor.CopyFrom(emptyMotor);
 
             if (isAutoSelectionWrtRatedCurrent)
             {

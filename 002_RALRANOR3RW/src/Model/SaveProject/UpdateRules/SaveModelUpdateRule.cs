@@ -23,18 +23,18 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         /// A missing property reads as false. An existing property that is not a bool throws on the
         /// cast.
         /// </summary>
-        protected static bool GetPropertyValue<T>(T af, string propertyName)
+        protected static bool GetPropertyValue<T>(T instance, string propertyName)
         {
             var type = typeof(T);
             var property = type.GetProperty(propertyName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
-            return property != null && (bool)property.GetValue(af)!;
+            return property != null && (bool)property.GetValue(instance)!;
         }
 
         /// <summary>
         /// Looks up public fields only. A missing field throws ArgumentNullException naming
         /// propertyName.
         /// </summary>
-        protected static object? GetFieldValue<T>(T af, string propertyName)
+        protected static object? GetFieldValue<T>(T instance, string propertyName)
         {
             var type = typeof(T);
             var field = type.GetField(propertyName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
@@ -44,7 +44,7 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
                 throw new ArgumentNullException(nameof(propertyName));
             }
 
-            return field.GetValue(af);
+            return field.GetValue(instance);
         }
 
         protected static object? GetPrivateFieldValue<T>(T instance, string propertyName)

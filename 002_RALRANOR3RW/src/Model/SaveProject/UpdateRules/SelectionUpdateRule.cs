@@ -27,8 +27,8 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
 
                 // If the private field is not found, the flag is skipped, but the notice is still
                 // returned.
-                var softStarterFilterer = typeof(SoftStarterFilterer).GetField("isModelChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                softStarterFilterer?.SetValue(model.Filterer, true);
+                var isModelChangedField = typeof(SoftStarterFilterer).GetField("isModelChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                isModelChangedField?.SetValue(model.Filterer, true);
 
                 return NotificationMessage.SelectionUpdateRuleNotice;
             };

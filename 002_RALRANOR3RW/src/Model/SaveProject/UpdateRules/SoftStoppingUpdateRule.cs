@@ -15,13 +15,13 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         {
             return () =>
             {
-                AdditionalFunctions _AF = model.Filterer.AdditionalFunctions;
+                AdditionalFunctions additionalFunctions = model.Filterer.AdditionalFunctions;
 
                 // Without a selected starter nothing changes.
-                if (model.Filterer.SelectedSoftStarter?.Family == SoftStarterFamily._3RW44 && _AF.StoppingMode == StoppingMode.VoltageRamp)
+                if (model.Filterer.SelectedSoftStarter?.Family == SoftStarterFamily._3RW44 && additionalFunctions.StoppingMode == StoppingMode.VoltageRamp)
                 {
-                    _AF.StoppingMode = StoppingMode.TorqueControl;
-                    model.Filterer.AdditionalFunctions = _AF;
+                    additionalFunctions.StoppingMode = StoppingMode.TorqueControl;
+                    model.Filterer.AdditionalFunctions = additionalFunctions;
                     return NotificationMessage.SoftStoppingUpdateRuleNotice;
                 }
 

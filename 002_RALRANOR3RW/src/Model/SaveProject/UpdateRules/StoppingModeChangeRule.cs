@@ -20,9 +20,9 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
         {
             return () =>
             {
-                AdditionalFunctions _AF = model.Filterer.AdditionalFunctions;
+                AdditionalFunctions additionalFunctions = model.Filterer.AdditionalFunctions;
 
-                if (GetPropertyValue(_AF, "SoftStopping") || GetPropertyValue(_AF, "PumpStopping") || GetPropertyValue(_AF, "DCBraking"))
+                if (GetPropertyValue(additionalFunctions, "SoftStopping") || GetPropertyValue(additionalFunctions, "PumpStopping") || GetPropertyValue(additionalFunctions, "DCBraking"))
                 {
                     return NotificationMessage.StoppingModeUpdateRuleNotice;
                 }

@@ -43,8 +43,7 @@ namespace RALRANOR_3RW.Model.SaveProject.UpdateRules
             {
                 // Rounds up to the next step. Example: with a minimum of 0, a step of 5 and 23,
                 // this gives 25. The upper clamp is not applied after rounding.
-                double d = minValue + (Math.Ceiling((oldTemperature - minValue) / steps) * steps);
-                newValue = d;
+                newValue = minValue + (Math.Ceiling((oldTemperature - minValue) / steps) * steps);
             }
 
             // The new value is computed when the rule is built. The action only writes it.
