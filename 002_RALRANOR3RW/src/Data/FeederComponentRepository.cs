@@ -305,12 +305,12 @@ namespace RALRANOR_3RW.Data
             }
 
             return
-                VoltageRangeMatch(0.0, 400.0, componentArray[VoltageLessThan400Index], voltage) ||
-                VoltageRangeMatch(400.0, 440.0, componentArray[VoltageBetween400And440Index], voltage) ||
-                VoltageRangeMatch(440.0, 480.0, componentArray[VoltageBetween440And480Index], voltage) ||
-                VoltageRangeMatch(480.0, 500.0, componentArray[VoltageBetween480And500Index], voltage) ||
-                VoltageRangeMatch(500.0, 600.0, componentArray[VoltageBetween500And600Index], voltage) ||
-                VoltageRangeMatch(600.0, 690.0, componentArray[VoltageBetween600And690Index], voltage);
+                VoltageRangeMatch(0.0, Constants.Voltage400, componentArray[VoltageLessThan400Index], voltage) ||
+                VoltageRangeMatch(Constants.Voltage400, Constants.Voltage440, componentArray[VoltageBetween400And440Index], voltage) ||
+                VoltageRangeMatch(Constants.Voltage440, Constants.Voltage480, componentArray[VoltageBetween440And480Index], voltage) ||
+                VoltageRangeMatch(Constants.Voltage480, Constants.Voltage500, componentArray[VoltageBetween480And500Index], voltage) ||
+                VoltageRangeMatch(Constants.Voltage500, 600.0, componentArray[VoltageBetween500And600Index], voltage) ||
+                VoltageRangeMatch(600.0, Constants.Voltage690, componentArray[VoltageBetween600And690Index], voltage);
         }
 
         /// <summary>
@@ -332,7 +332,7 @@ namespace RALRANOR_3RW.Data
 
             // The article chosen depends on voltage: 400 V or less uses column 2 of the article
             // row, and anything higher uses column 3.
-            var mspArticle = (mspExists && !isSemiconductorMissing) ? ((voltage <= 400.0) ? articleNumbers[MspArticleIndexVoltageLessThanOrEqual400] : articleNumbers[MspArticleIndexVoltageGreaterThan400]) : "";
+            var mspArticle = (mspExists && !isSemiconductorMissing) ? ((voltage <= Constants.Voltage400) ? articleNumbers[MspArticleIndexVoltageLessThanOrEqual400] : articleNumbers[MspArticleIndexVoltageGreaterThan400]) : "";
 
             // With a DC-related stopping mode, any article containing "MN" is dropped.
             var filteredMspArticle = isStoppingModeDCRelated && mspArticle.Contains("MN") ? "" : mspArticle;

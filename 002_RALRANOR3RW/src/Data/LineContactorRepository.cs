@@ -122,14 +122,14 @@ namespace RALRANOR_3RW.Data
             if (line[Upto400VIndex] != "X")
             {
                 var ignoresAbove480 = line[Above480VIndex] == "X";
-                var isSameLowerVoltage = line[Upto400VIndex] == (supplyVoltage <= 400.0 ? "1" : "0");
-                var isSameAbove480 = (line[Above480VIndex] == (supplyVoltage > 480.0 ? "1" : "0"));
+                var isSameLowerVoltage = line[Upto400VIndex] == (supplyVoltage <= Constants.Voltage400 ? "1" : "0");
+                var isSameAbove480 = (line[Above480VIndex] == (supplyVoltage > Constants.Voltage480 ? "1" : "0"));
                 var isApplicableUpperSide = ignoresAbove480 || isSameAbove480;
 
                 return isSameFamily && isSameDeltaPosition && isSameLowerVoltage && isApplicableUpperSide;
             }
 
-            var matchesAbove480 = (line[Above480VIndex] == (supplyVoltage > 480.0 ? "1" : "0"));
+            var matchesAbove480 = (line[Above480VIndex] == (supplyVoltage > Constants.Voltage480 ? "1" : "0"));
             return isSameFamily && isSameDeltaPosition && matchesAbove480;
         }
     }

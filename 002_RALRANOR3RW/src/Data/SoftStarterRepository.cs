@@ -192,7 +192,7 @@ namespace RALRANOR_3RW.Data
         /// Only 3RW40 starters below size 48 that do not already have a fan get a fan variant.
         /// </summary>
         private bool AdditionalFanPossible(SoftStarter starter) =>
-            starter.Family == SoftStarterFamily._3RW40 && starter.Size < 48 && !starter.HasAdditionalFan;
+            starter.Family == SoftStarterFamily._3RW40 && starter.Size < Constants.StarterSize48 && !starter.HasAdditionalFan;
 
         /// <summary>
         /// The clone is changed, not the original, so both variants remain in the catalogue.
