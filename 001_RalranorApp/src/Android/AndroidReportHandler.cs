@@ -44,8 +44,7 @@ namespace Ralranor.App.Android
 
             WebView.Settings.AllowFileAccess = true;
             WebView.Settings.AllowContentAccess = true;
-            var url = "file:///" + ReportTemplatePath;
-            WebView.LoadUrl(url);
+            WebView.LoadUrl("file:///" + ReportTemplatePath);
         }
 
         protected override void CreatePdf(string reportDisplayName)

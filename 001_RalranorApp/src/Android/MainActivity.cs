@@ -263,8 +263,7 @@ namespace Ralranor.App.Android
                 dispatcher.RunOnUiThread(() =>
                 {
                     var clipboard = (ClipboardManager)this.GetSystemService(ClipboardService);
-                    var clipdata = ClipData.NewPlainText(null, s);
-                    clipboard.PrimaryClip = clipdata;
+                    clipboard.PrimaryClip = ClipData.NewPlainText(null, s);
                 });
 
                 return true;

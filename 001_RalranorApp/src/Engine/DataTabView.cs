@@ -112,9 +112,9 @@ namespace Ralranor.Engine
             SetOptions(voltage, unit, values);
         }
 
-        public void InitRelStartingCurrentLimitList(string v, IEnumerable<KeyValuePair<string, string>> values)
+        public void InitRelStartingCurrentLimitList(string unit, IEnumerable<KeyValuePair<string, string>> values)
         {
-            SetOptions(relStartingCurrentLimit, v, values);
+            SetOptions(relStartingCurrentLimit, unit, values);
         }
 
         public string Frequency

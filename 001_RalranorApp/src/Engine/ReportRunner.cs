@@ -508,7 +508,7 @@ namespace Ralranor.Engine
             /// </summary>
             public void Chart(string title, IReadOnlyCollection<ChartSeriePoint> points, string xUnit, string yUnit)
             {
-                var drawn = (points ?? (IReadOnlyCollection<ChartSeriePoint>)Array.Empty<ChartSeriePoint>())
+                var drawn = (points ?? Array.Empty<ChartSeriePoint>())
                     .Where(p => double.IsFinite(p.XValue) && double.IsFinite(p.YValue)).ToList();
                 if (drawn.Count == 0)
                 {

@@ -183,7 +183,7 @@ namespace Ralranor.App.Shared
         {
             return Task.Run(() =>
             {
-                return (object)ralranorEngine.GetStarterInfo(starterId);
+                return ralranorEngine.GetStarterInfo(starterId);
             });
         }
 

@@ -64,11 +64,11 @@ namespace RALRANOR_3RW.Presenter
             // If parsing fails, curveType keeps its default value; a null curve from GetCurve then
             // leaves the current points untouched.
             CurveType.TryParse(view.CurveType, out CurveType curveType);
-            var p = Model.Curve.GetCurve(curveType);
-            if (p != null)
+            var curve = Model.Curve.GetCurve(curveType);
+            if (curve != null)
             {
-                UpdateInternalStructures(p);
-                UpdateView(p);
+                UpdateInternalStructures(curve);
+                UpdateView(curve);
             }
             RaiseNotifyEvent();
         }

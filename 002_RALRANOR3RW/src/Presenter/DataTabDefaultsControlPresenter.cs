@@ -44,7 +44,7 @@ namespace RALRANOR_3RW.Presenter
         private void InitializeView(ApplicationDefaults initialDefaults, KeyValuePair<string, string>[] initialLoads)
         {
             EnvironmentalCondition envCond = initialDefaults.EnvironmentalCondition;
-            Supply supplyVoltage = initialDefaults.Supply;
+            Supply supply = initialDefaults.Supply;
             view.IsSI = initialDefaults.Metric == MetricSystem.SI;
             view.UpdateTemperatureOptions(
                 envCond.GetUnit(s => s.Temperature),
@@ -53,11 +53,11 @@ namespace RALRANOR_3RW.Presenter
                 envCond.GetUnit(s => s.Altitude),
                 envCond.GetValueDictionary(s => s.Altitude));
             view.UpdateVoltageOptions(
-                supplyVoltage.GetUnit(s => s.Voltage),
-                supplyVoltage.GetVoltageValueDictionaryAtAltitude(envCond.Altitude));
+                supply.GetUnit(s => s.Voltage),
+                supply.GetVoltageValueDictionaryAtAltitude(envCond.Altitude));
             view.UpdateFrequencyOptions(
-                supplyVoltage.GetUnit(s => s.Frequency),
-                supplyVoltage.GetValueDictionary(s => s.Frequency));
+                supply.GetUnit(s => s.Frequency),
+                supply.GetValueDictionary(s => s.Frequency));
             view.UpdateLoadTypeOptions(LoadTypeOptions(initialDefaults, initialLoads));
             RefreshView(initialDefaults);
         }

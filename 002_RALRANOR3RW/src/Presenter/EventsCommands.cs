@@ -470,11 +470,10 @@ namespace RALRANOR_3RW.Presenter.Events
         /// <summary>
         /// Constructor method.
         /// </summary>
-        /// <param name="selectedMotor">Selected motor.</param>
-        public ItemCreated(T selectedMotor)
+        /// <param name="createdItem">Created item.</param>
+        public ItemCreated(T createdItem)
         {
-            // The argument is the created item of type T, not necessarily a motor.
-            CreatedItem = selectedMotor;
+            CreatedItem = createdItem;
         }
     }
 

@@ -47,11 +47,10 @@ namespace RALRANOR_3RW.Presenter
             InitLoadInput();
 
             InitializeForm();
-            // The result is Cancel until OK succeeds, so closing the dialog any other way reports
-            // Cancel.
-            result = new FormResult<Load>(ResultState.Cancel);
             RefreshView();
 
+            // The result is Cancel until OK succeeds, so closing the dialog any other way reports
+            // Cancel.
             result = new FormResult<Load>(ResultState.Cancel);
             await view.Run();
             return result;
@@ -238,8 +237,8 @@ namespace RALRANOR_3RW.Presenter
         {
             // An unparsable entry leaves the default curve type; a null curve keeps the current
             // one, but notifications are still raised.
-            Enum.TryParse(view.LoadCurveType, out CurveType select);
-            Curve curve = Curve.GetCurve(select);
+            Enum.TryParse(view.LoadCurveType, out CurveType curveType);
+            Curve curve = Curve.GetCurve(curveType);
             if (curve != null)
             {
                 inputLoad.DOLTorqueOverSpeedCurve = curve;
@@ -309,7 +308,7 @@ namespace RALRANOR_3RW.Presenter
 
         public void RatedPowerTypeChecked()
         {
-            // Reassigning the view flag to itself is kept as written.
+            // Assigns the view flag to itself; the value stays as it is.
             view.IsRatedPowerValueBeingTyped = view.IsRatedPowerValueBeingTyped;
             inputLoad.IsRatedPowerBenchmarkForLoadCreation = view.IsRatedPowerValueBeingTyped;
             if (view.IsRatedPowerValueBeingTyped)
@@ -479,8 +478,7 @@ namespace RALRANOR_3RW.Presenter
 
         private bool FieldHasOutOfRangeNotification(System.Linq.Expressions.Expression<Func<Load, double>> selectorExpression)
         {
-            var hasNotification = inputLoad.NotificationMessages.Any(s => s.NotificationId == NotificationMessage.ValueOutOfRangeNotificationId && s.FieldId == inputLoad.GetDescription<double>(selectorExpression));
-            return hasNotification;
+            return inputLoad.NotificationMessages.Any(s => s.NotificationId == NotificationMessage.ValueOutOfRangeNotificationId && s.FieldId == inputLoad.GetDescription<double>(selectorExpression));
         }
 
         private bool IsRatedPowerSetOutOfRangeByLoadTorqueAtRatedSpeed()

@@ -54,7 +54,6 @@ namespace RALRANOR_3RW.Presenter
             initialMotor = currentMotor;
             formType = type;
             motorIsSelected = isSelected;
-            result = new FormResult<Motor>(ResultState.Cancel);
             InitMotorInput(currentMotor);
             result = new FormResult<Motor>(ResultState.Cancel);
             await PromptForm();
@@ -426,14 +425,14 @@ namespace RALRANOR_3RW.Presenter
         {
             inputMotor.VoltageRange = new Collection<double>(new[] { Convert.ToDouble(view.Voltage) });
             this.UpdateModel((Motor) inputMotor, s => s.SupplyVoltage, view.Voltage, RefreshView, RefreshView);
-            Info(s => s.SupplyVoltage);
+            NotifyIfChangedFromInitialMotor(s => s.SupplyVoltage);
         }
 
         /// <summary>
         /// Raises a notice when the edited supply value, compared in metric, differs from the
         /// initial motor's value.
         /// </summary>
-        private void Info(Expression<Func<Motor, double>> selector)
+        private void NotifyIfChangedFromInitialMotor(Expression<Func<Motor, double>> selector)
         {
             if (!inputMotor.GetValueInMetric(selector).Equals(initialMotor.GetValueInMetric(selector)))
             {
@@ -445,7 +444,7 @@ namespace RALRANOR_3RW.Presenter
         public void FrequencyValueChanged()
         {
             this.UpdateModel((Motor) inputMotor, s => s.Frequency, view.Frequency, RefreshView, RefreshView);
-            Info(s => s.Frequency);
+            NotifyIfChangedFromInitialMotor(s => s.Frequency);
         }
 
         public void EfficiencyClassValueChanged()
@@ -715,7 +714,7 @@ namespace RALRANOR_3RW.Presenter
         /// </summary>
         public bool ValidateMotorsData(IEnumerable<MotorInput> motorsDataList, Motor initialInputMotor)
         {
-            var wrongMotors = true;
+            var allMotorsValid = true;
             initialMotor = initialInputMotor;
             foreach (var motorData in motorsDataList)
             {
@@ -731,7 +730,7 @@ namespace RALRANOR_3RW.Presenter
                 {
                     if (!inputMotor.NotificationMessages.All(s => !(s.Type == NotificationType.Error)))
                     {
-                        wrongMotors = false;
+                        allMotorsValid = false;
                         foreach (var notificationMessage in inputMotor.NotificationMessages)
                         {
                             importErrorContainer.AddError(new MotorImportError(inputMotor.MotorName, notificationMessage.Message));
@@ -758,7 +757,7 @@ namespace RALRANOR_3RW.Presenter
 
             }
 
-            return wrongMotors;
+            return allMotorsValid;
         }
 
         private bool Validate()

@@ -1432,36 +1432,35 @@ namespace RALRANOR_3RW.Presenter
         }
         public void ResetAdditionalFunctions(string simulationBasedOnLoadClass)
         {
-            Model.AdditionalFunctions add;
-            add = new Model.AdditionalFunctions();
+            var additionalFunctions = new Model.AdditionalFunctions();
 
             // Only the exact text "false", in any letter case, resets to plain defaults. Null,
             // empty or any other value also turns on motor overload protection and ATEX with
             // overload protection.
             if (!string.IsNullOrEmpty(simulationBasedOnLoadClass) && simulationBasedOnLoadClass.Equals("false", StringComparison.OrdinalIgnoreCase))
             {
-                applicationController.Execute(new SelectAdditionalFunctionsCommandData(add, filterer.RampUpTime, shouldValidateAddFunc));
-                EventAggregator.Instance.Publish(new AdditionalFunctionsSelected(add));
+                applicationController.Execute(new SelectAdditionalFunctionsCommandData(additionalFunctions, filterer.RampUpTime, shouldValidateAddFunc));
+                EventAggregator.Instance.Publish(new AdditionalFunctionsSelected(additionalFunctions));
                 UpdateView();
             }
             else
             {
-                add.MotorOverloadProtection = true;
-                add.AtexCertificationWithMotorOverloadProtection = true;
+                additionalFunctions.MotorOverloadProtection = true;
+                additionalFunctions.AtexCertificationWithMotorOverloadProtection = true;
 
-                applicationController.Execute(new SelectAdditionalFunctionsCommandData(add, filterer.RampUpTime, shouldValidateAddFunc));
-                EventAggregator.Instance.Publish(new AdditionalFunctionsSelected(add));
+                applicationController.Execute(new SelectAdditionalFunctionsCommandData(additionalFunctions, filterer.RampUpTime, shouldValidateAddFunc));
+                EventAggregator.Instance.Publish(new AdditionalFunctionsSelected(additionalFunctions));
                 UpdateView();
             }
         }
-        public bool AddToOrderList(string mLFB)
+        public bool AddToOrderList(string mlfb)
         {
             // Returns false for an article number already queued.
-            return orderList.Add(mLFB);
+            return orderList.Add(mlfb);
         }
-        public bool RemoveFromOrderList(string mLFB)
+        public bool RemoveFromOrderList(string mlfb)
         {
-            return orderList.Remove(mLFB);
+            return orderList.Remove(mlfb);
         }
     }
 }

@@ -19,10 +19,7 @@ namespace RALRANOR_3RW.ViewAbstraction
 
         void InitFrequency(string unit, IEnumerable<KeyValuePair<string, string>> values);
         void InitVoltage(string unit, IEnumerable<KeyValuePair<string, string>> values);
-        /// <summary>
-        /// Takes the unit in its first parameter, like the other Init methods.
-        /// </summary>
-        void InitRelStartingCurrentLimitList(string v, IEnumerable<KeyValuePair<string, string>> values);
+        void InitRelStartingCurrentLimitList(string unit, IEnumerable<KeyValuePair<string, string>> values);
         string Frequency { get; set; }
         string Voltage { get; set; }
         string RelStartingCurrentLimit { get; set; }

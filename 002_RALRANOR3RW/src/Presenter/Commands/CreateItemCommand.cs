@@ -47,7 +47,7 @@ namespace RALRANOR_3RW.Presenter.Commands
         {
             // The id is read before the service runs, so the update event refers to the item as it
             // was before editing.
-            Guid selectedMotorId = commandData.InitialItem.Id;
+            Guid initialItemId = commandData.InitialItem.Id;
             FormResult<T> result = await creationService.CreateItem(commandData.Type, commandData.InitialItem, commandData.CoupledItemSpeed, commandData.IsSelectedOnDataTab);
 
             // A cancelled form or a null result publishes nothing.
@@ -62,7 +62,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 // Any other form type publishes no event.
                 if (commandData.Type == FormType.Edit)
                 {
-                    EventAggregator.Instance.Publish(new ItemUpdated<T>(selectedMotorId, result.Data));
+                    EventAggregator.Instance.Publish(new ItemUpdated<T>(initialItemId, result.Data));
                 }
             }
 
@@ -101,13 +101,13 @@ namespace RALRANOR_3RW.Presenter.Commands
         /// Constructor method.
         /// </summary>
         /// <param name="type">Type of editor selection.</param>
-        /// <param name="initialMotor">Initial properties for motor.</param>
+        /// <param name="initialItem">Initial properties of the item.</param>
         /// <param name="coupledItemSpeed">Speed of the coupled item.</param>
-        public CreateItemCommandData(FormType type, T initialMotor, Double coupledItemSpeed=Double.NaN, bool isSelectedOnDataTab = false)
+        public CreateItemCommandData(FormType type, T initialItem, Double coupledItemSpeed=Double.NaN, bool isSelectedOnDataTab = false)
         {
             // CoupledItemSpeed defaults to NaN when no coupled item speed is supplied.
             IsSelectedOnDataTab = isSelectedOnDataTab;
-            InitialItem = initialMotor;
+            InitialItem = initialItem;
             Type = type;
             CoupledItemSpeed = coupledItemSpeed;
         }

@@ -254,10 +254,8 @@ namespace RALRANOR_3RW.Presenter.Commands
             var formattedTorqueCurveType =
                 reportMotorInstance.GetCurveDesignType().GetDescription(reportModel.Culture).Split(' ');
 
-            var torqueCurveTypeString = formattedTorqueCurveType[0] + " " +
+            motorData.TorqueCurveType = formattedTorqueCurveType[0] + " " +
                                         string.Join("", formattedTorqueCurveType.Skip(1));
-
-            motorData.TorqueCurveType = torqueCurveTypeString;
             motorData.RelStartingTorque = reportMotorInstance.GetScaledValueAsString(s => s.DOLRelStartingTorque);
             motorData.RelBreakdownTorque =
                 HandleNotApplicableString(reportMotorInstance.GetScaledValueAsString(s => s.DOLRelBreakdownTorque));
@@ -587,7 +585,7 @@ namespace RALRANOR_3RW.Presenter.Commands
 
             starterDto.ExternalBypassContactor = BypassOrFailsafeContactorString(selectedSoftStarter);
             starterDto.RequiredLineContactor =
-                AppendReversingOptionIfValidAndExits(selectedSoftStarter,
+                AppendReversingOptionIfValidAndExists(selectedSoftStarter,
                     RequiredLineContactorString(selectedSoftStarter));
             // A failsafe contactor is needed whenever safety functionality is active, except on
             // _3RW5F with FailsafeBypassOFF.
@@ -666,12 +664,12 @@ namespace RALRANOR_3RW.Presenter.Commands
 
             var contactorInsideTheDelta = HandleTechSupportString(contactorCombinationArray[1]);
 
-            string deltaTheAdvancedPrefix =
+            string insideDeltaPrefix =
                 starter.IsInsideDelta && !contactorCombinationArray[1].Equals("Report_ContactTechnical_Notice")
                 ? advancedPrefix
                 : "";
 
-            string primaryAdvancedPrefix =
+            string infeedPrefix =
                 !contactorCombinationArray[0].Equals("Report_ContactTechnical_Notice") ? advancedPrefix : "";
 
             var contactInfeedSpace = starter.IsInsideDelta && !string.IsNullOrWhiteSpace(contactorInTheInfeed)
@@ -691,7 +689,7 @@ namespace RALRANOR_3RW.Presenter.Commands
                 starter.AdditionalFunctions.SafetyLevel != SafetyLevel.FailsafeBypassOFF &&
                 starter.IsInsideDelta)
             {
-                return deltaTheAdvancedPrefix + contactorInsideTheDelta + contactDeltaSpace;
+                return insideDeltaPrefix + contactorInsideTheDelta + contactDeltaSpace;
             }
 
             // For full-speed reverse with safety on families other than _3RW5F, the reversing
@@ -753,12 +751,12 @@ namespace RALRANOR_3RW.Presenter.Commands
                            reportModel.Culture) + ")";
             }
 
-            return deltaTheAdvancedPrefix + contactorInsideTheDelta + contactDeltaSpace +
+            return insideDeltaPrefix + contactorInsideTheDelta + contactDeltaSpace +
                    (string.IsNullOrWhiteSpace(contactorInsideTheDelta) ? "" : Environment.NewLine) +
-                   primaryAdvancedPrefix + contactorInTheInfeed + contactInfeedSpace;
+                   infeedPrefix + contactorInTheInfeed + contactInfeedSpace;
         }
 
-        private string AppendReversingOptionIfValidAndExits(SoftStarter starter, string text)
+        private string AppendReversingOptionIfValidAndExists(SoftStarter starter, string text)
         {
             // The reversing combination is offered as option 1, and the normal contactor text as
             // option 2. This applies only when reversing is used and the repository returns a
@@ -806,13 +804,13 @@ namespace RALRANOR_3RW.Presenter.Commands
 
             // For reversing or reverse braking, the inside-delta part is dropped and the infeed
             // contactor is doubled, unless the infeed is a tech-support notice.
-            bool currentLimiterReversing = starter.AdditionalFunctions.FullSpeedReverse ||
+            bool isReverseRelated = starter.AdditionalFunctions.FullSpeedReverse ||
                                            starter.AdditionalFunctions.StoppingMode == StoppingMode.ReverseBraking;
             var contactInsideTheDeltaAsText =
-                currentLimiterReversing ? "" : HandleTechSupportString(lineContactorSplit[1]);
+                isReverseRelated ? "" : HandleTechSupportString(lineContactorSplit[1]);
 
             var advancedPrefix =
-                currentLimiterReversing && !lineContactorSplit[0].Equals("Report_ContactTechnical_Notice")
+                isReverseRelated && !lineContactorSplit[0].Equals("Report_ContactTechnical_Notice")
                     ? "2 x "
                     : "";
 
@@ -830,7 +828,7 @@ namespace RALRANOR_3RW.Presenter.Commands
 
             // For _3RW5F with FailsafeBypassOFF and no reversing, a line contactor is listed only
             // when ATEX applies inside-delta.
-            if (!currentLimiterReversing)
+            if (!isReverseRelated)
             {
                 if (starter.AdditionalFunctions.IsSafetyFunctionalityActive &&
                     starter.Family == SoftStarterFamily._3RW5F &&
@@ -1245,12 +1243,12 @@ namespace RALRANOR_3RW.Presenter.Commands
             // Clears the filterer's private "isModelChanged" field by reflection after the
             // recommended settings are read. If the field is renamed or removed, GetField returns
             // null and the reset is skipped silently, with no error at compile time or run time.
-            var isModelChanged =
+            var isModelChangedField =
                 typeof(SoftStarterFilterer).GetField("isModelChanged",
                     BindingFlags.NonPublic | BindingFlags.Instance);
-            if (isModelChanged != null)
+            if (isModelChangedField != null)
             {
-                isModelChanged.SetValue(starterFilterer, false);
+                isModelChangedField.SetValue(starterFilterer, false);
             }
 
             return recommendDto;

@@ -185,17 +185,17 @@ namespace RALRANOR_3RW.Presenter.Commands
         private void UpdateCurve(Load inputLoad, List<object> dataList)
         {
             Curve dolCurve;
-            // Exactly 11 torque values are taken, while the speed values run to the end of the
+            // Exactly 11 speed values are taken, while the torque values run to the end of the
             // row.
-            object[] torqueValues = dataList.Skip((int)LoadImportDataIndices.TorqueSpeedCurveXAxisFirstPoint)
+            object[] speedValues = dataList.Skip((int)LoadImportDataIndices.TorqueSpeedCurveXAxisFirstPoint)
                 .Take(11).ToArray();
-            object[] speedValues = dataList.Skip((int)LoadImportDataIndices.TorqueSpeedCurveYAxisFirstPoint).ToArray();
+            object[] torqueValues = dataList.Skip((int)LoadImportDataIndices.TorqueSpeedCurveYAxisFirstPoint).ToArray();
 
             // A user curve is used only when every point rounds to a value from 0 to 100;
             // otherwise the predefined curve for the load type is used.
-            if(AllPointsProvided(torqueValues, speedValues))
+            if(AllPointsProvided(speedValues, torqueValues))
             {
-                dolCurve = new Curve(torqueValues.Select(o => o.AsDouble()), speedValues.Select(o => o.AsDouble()));
+                dolCurve = new Curve(speedValues.Select(o => o.AsDouble()), torqueValues.Select(o => o.AsDouble()));
             }
             else
             {
@@ -310,9 +310,7 @@ namespace RALRANOR_3RW.Presenter.Commands
             
             var estimationService = new MomentOfInertiaEstimationService(motor, load);
 
-            double estimatedMomentOfInertia = estimationService.EstimationResult;
-
-            return estimatedMomentOfInertia;
+            return estimationService.EstimationResult;
         }
         
         /// <summary>

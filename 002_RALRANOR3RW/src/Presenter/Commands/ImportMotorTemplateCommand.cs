@@ -143,14 +143,14 @@ namespace RALRANOR_3RW.Presenter.Commands
                 // The first row holds the template version at index 0; int cells are mapped to
                 // null before the check.
                 var list = dataList.First() as IEnumerable<object>;
-                var enumerable = list?.Select(
+                var versionRow = list?.Select(
                     l => l is int ? null : l);
-                if (!this.IsVersionValid(enumerable.First()))
+                if (!this.IsVersionValid(versionRow.First()))
                 {
-                    var folderInfo = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                    var fileDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     this.userInteractionService.ShowNotification(NotificationMessage.ImportTemplateFileVersionIsWrong(
-                        Convert.ToString(enumerable.FirstOrDefault()),
-                        Convert.ToString(enumerable.ElementAtOrDefault(1)), folderInfo));
+                        Convert.ToString(versionRow.FirstOrDefault()),
+                        Convert.ToString(versionRow.ElementAtOrDefault(1)), fileDirectory));
                     return Enumerable.Empty<object>();
                 }
 
@@ -406,9 +406,9 @@ namespace RALRANOR_3RW.Presenter.Commands
             // 12 poles and 0.1 % above.
             var increaseFactor = roughEstimate < 12 ? 1.010 : 1.001;
 
-            var noLoadSpeedEstimate = roughEstimate * increaseFactor;
+            var poleCountEstimate = roughEstimate * increaseFactor;
             // 4.14 * 1.010 ≈ 4.18 floors to 4 poles; the result never exceeds 16.
-            return Math.Min(16, noLoadSpeedEstimate.FloorToEvenNumber());
+            return Math.Min(16, poleCountEstimate.FloorToEvenNumber());
         }
     }
 }

@@ -203,8 +203,7 @@ namespace RALRANOR_3RW.Presenter.Commands
             var updater = new SaveModelUpdater(updateRules);
             updater.UpdateModel(model);
 
-            var notes = updater.UpdateNotes;
-            return notes;
+            return updater.UpdateNotes;
         }
 
         #endregion

@@ -87,8 +87,7 @@ namespace RALRANOR_3RW.Presenter.Commands
             using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 var deserializer = new BinaryFormatter();
-                var model = (SaveModel)deserializer.Deserialize(stream);
-                return model;
+                return (SaveModel)deserializer.Deserialize(stream);
             }
         }
         #endregion
