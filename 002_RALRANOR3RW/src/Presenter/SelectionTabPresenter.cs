@@ -1315,8 +1315,8 @@ namespace RALRANOR_3RW.Presenter
             // An upper value other than 480, 600 or 690 always returns true.
             return uVoltage switch
             {
-                480 => selectedSoftStarter.SupplyVoltage > 440,
-                600 => selectedSoftStarter.SupplyVoltage > 500,
+                480 => selectedSoftStarter.SupplyVoltage > Model.Constants.Voltage440,
+                600 => selectedSoftStarter.SupplyVoltage > Model.Constants.Voltage500,
                 690 => selectedSoftStarter.SupplyVoltage > 560,
                 _ => true
             };

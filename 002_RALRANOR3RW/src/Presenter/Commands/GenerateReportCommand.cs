@@ -946,9 +946,9 @@ namespace RALRANOR_3RW.Presenter.Commands
             switch (upper)
             {
                 case 480:
-                    return calculationModel.Supply.Voltage > 440;
+                    return calculationModel.Supply.Voltage > Constants.Voltage440;
                 case 600:
-                    return calculationModel.Supply.Voltage > 500;
+                    return calculationModel.Supply.Voltage > Constants.Voltage500;
                 case 690:
                     return calculationModel.Supply.Voltage > 560;
                 default:
