@@ -456,11 +456,11 @@ namespace RALRANOR_3RW.Model {
         }
 
         private void ResetCalculatorIfNotificationExists() {
-            string[] nots = {NotificationMessage.ValueIsRequiredNotificationId
+            string[] notificationIds = {NotificationMessage.ValueIsRequiredNotificationId
                 , NotificationMessage.ValueOutOfRangeNotificationId};
 
             bool notificationShouldBeRemoved = this.NotificationMessages.Any(s =>
-                nots.Any(k => k == s.NotificationId && PlausibilityDescriptionText != s.FieldId));
+                notificationIds.Any(k => k == s.NotificationId && PlausibilityDescriptionText != s.FieldId));
             if (notificationShouldBeRemoved) {
                 switch (calculator.Type) {
                     case CalculatorType.CurrentLimiting:

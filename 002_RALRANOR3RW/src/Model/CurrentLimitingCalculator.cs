@@ -54,11 +54,9 @@ namespace RALRANOR_3RW.Model
 
             CalculationLogger.Log(model);
 
-            bool isRealStartingTimeGreaterThan360 = false;
-
             // The time is rounded to 2 decimals before the comparison, so 360.004 counts as not
             // over the limit.
-            isRealStartingTimeGreaterThan360 = (result.RealStartingTime.RoundAwayFromZero(2) > realStartingTimeUpperLimit);
+            bool isRealStartingTimeGreaterThan360 = (result.RealStartingTime.RoundAwayFromZero(2) > realStartingTimeUpperLimit);
 
             if (willMotorStart && model.relStartingCurrentIsAdjustedManualy && isRealStartingTimeGreaterThan360)
             {
@@ -81,8 +79,8 @@ namespace RALRANOR_3RW.Model
             {
                 willMotorStart = true;
                 Reset();
-                double userInputRelStartingCurrent = model.GetUpperLimit(x => x.SOSTRelStartingCurrent);
-                model.UpdateProperty(x => x.SOSTRelStartingCurrent, userInputRelStartingCurrent);
+                double upperLimitRelStartingCurrent = model.GetUpperLimit(x => x.SOSTRelStartingCurrent);
+                model.UpdateProperty(x => x.SOSTRelStartingCurrent, upperLimitRelStartingCurrent);
                 DoTypeICalculation(result, ref willMotorStart);
                 isRealStartingTimeGreaterThan360 = (result.RealStartingTime.RoundAwayFromZero(2) > realStartingTimeUpperLimit);
                 // The property is set back at once. The search below starts from this original

@@ -300,10 +300,9 @@ namespace RALRANOR_3RW.Model
 			}
 			// Linear interpolation, y1 + t * (y2 - y1). For the Pump curve at x 52, between (50,
 			// 25) and (55, 30), t is 0.4, giving 27.
-			double x = minimumYValueCorrespondingToMinXValue -
+			return minimumYValueCorrespondingToMinXValue -
 			       ((xValue - minXValue) / (maxXValue - minXValue)) *
 			       (minimumYValueCorrespondingToMinXValue - maximumYValueCorrespondingToMaxXValue);
-			return x;
 		}
 
 		/// <summary>
@@ -489,7 +488,7 @@ namespace RALRANOR_3RW.Model
 				// significantDecimalDigits, below both the starting point and the maximum. The
 				// search runs backward, so the match nearest the maximum wins. The Pump curve (Y
 				// 5, 3, 2, 3, ...) gives index 2, the point (10, 2).
-				bool hasMaximaInMiddle = this[iterator].YValue < this[iterator - 1].YValue;
+				bool isLowerThanPrevious = this[iterator].YValue < this[iterator - 1].YValue;
 
 
 
@@ -502,7 +501,7 @@ namespace RALRANOR_3RW.Model
 
 				bool iteratorValueSmallerThanMaximumValue = iteratorRatio.IsSmallerThan(maximaRatio, significantDecimalDigits);
 
-				if (hasMaximaInMiddle && iteratorValueSmallerThanInitialValue && iteratorValueSmallerThanMaximumValue)
+				if (isLowerThanPrevious && iteratorValueSmallerThanInitialValue && iteratorValueSmallerThanMaximumValue)
 				{
 					return iterator;
 				}

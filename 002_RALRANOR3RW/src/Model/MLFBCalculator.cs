@@ -197,14 +197,13 @@ namespace RALRANOR_3RW.Model
             // Single again: exactly one row per family, size band and thermistor flag must exist.
             // For families whose two rows carry the same string, the thermistor flag has no effect
             // on the result.
-            string additionalFunctionDigit = AdditionalFunctionsStringCatalog.Single(s => AdditionalFunctionsStringCatalogMatch(starter, s)).Digit;
+            string additionalFunctionsCode = AdditionalFunctionsStringCatalog.Single(s => AdditionalFunctionsStringCatalogMatch(starter, s)).Code;
             string controlSupplyVoltageDigit = ControlSupplyVoltageDigit(starter.ControlSupplyVoltage);
             // The order number is the model tag, a dash, the terminal digit, the two-letter
             // function string, the control voltage digit, then the voltage affix. For example, a
             // 3RW52 of size 27 with screw terminals, thermistor protection and 24 V control, and a
             // model tag of "3RW5227", gives "3RW5227-1TC0" followed by the affix.
-            string mlfb = starter.ModelAsTag + "-" + terminalsDigit + additionalFunctionDigit + controlSupplyVoltageDigit + starter.VoltageConfiguration.MlfbAffix;
-            return mlfb;
+            return starter.ModelAsTag + "-" + terminalsDigit + additionalFunctionsCode + controlSupplyVoltageDigit + starter.VoltageConfiguration.MlfbAffix;
 
         }
 
@@ -447,24 +446,23 @@ namespace RALRANOR_3RW.Model
         }
 
         /// <summary>
-        /// One row of AdditionalFunctionsStringCatalog. Digit holds a two-letter string despite its
-        /// name.
+        /// One row of AdditionalFunctionsStringCatalog.
         /// </summary>
         private class AdditionalFunctionsStringConfiguration
         {
-            public AdditionalFunctionsStringConfiguration(SoftStarterFamily family, bool isThermistorProtectionEnabled, int minSize, int maxSize, string digit)
+            public AdditionalFunctionsStringConfiguration(SoftStarterFamily family, bool isThermistorProtectionEnabled, int minSize, int maxSize, string code)
             {
                 StarterFamily = family;
                 ThermistorProtectionEnabled = isThermistorProtectionEnabled;
                 MaxSize = maxSize;
                 MinSize = minSize;
-                Digit = digit;
+                Code = code;
             }
             public SoftStarterFamily StarterFamily { get; }
             public bool ThermistorProtectionEnabled { get; }
             public int MaxSize { get; }
             public int MinSize { get; }
-            public string Digit { get; }
+            public string Code { get; }
 
         }
 

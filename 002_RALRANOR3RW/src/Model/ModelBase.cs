@@ -89,15 +89,15 @@ namespace RALRANOR_3RW.Model
         /// (Key = possible value, Value = value string</returns>
         public Dictionary<string, string> GetValueDictionary<TValue>(Expression<Func<T, TValue>> selector)
         {
-            Dictionary<string, string> _pvd = new Dictionary<string, string>();
-            double[] _pv = GetPossibleValues(selector);
-            string[] _pvs = GetPossibleValueStrings(selector);
+            Dictionary<string, string> valueDictionary = new Dictionary<string, string>();
+            double[] possibleValues = GetPossibleValues(selector);
+            string[] possibleValueStrings = GetPossibleValueStrings(selector);
             // Keys are the numeric values as text, paired by index with the strings.
             // PossibleValues needs at least as many entries as PossibleValueStrings. Two values
             // that format alike make Add throw.
-            for (int i = 0; i < _pvs.Length; i++)
-                _pvd.Add(_pv[i].ToStringCultureSpecific(), _pvs[i]);
-            return _pvd;
+            for (int i = 0; i < possibleValueStrings.Length; i++)
+                valueDictionary.Add(possibleValues[i].ToStringCultureSpecific(), possibleValueStrings[i]);
+            return valueDictionary;
         }
 
         #endregion
@@ -452,7 +452,7 @@ namespace RALRANOR_3RW.Model
         {
             if (selector == null)
                 throw new ArgumentNullException("selector");
-            var body = selector as Expression;
+            Expression body = selector;
             if (body is LambdaExpression)
                 body = ((LambdaExpression)body).Body;
             if (body.NodeType == ExpressionType.MemberAccess)

@@ -417,19 +417,19 @@ namespace RALRANOR_3RW.Model {
       // (above 0) forces index 10 instead of searching the curve.
       var breakdownIndex = DOLTorqueOverSpeedCurve.FindBreakdownIndex(RatedTorque, RatedTorqueScale);
       var pullupIndex = PullupTorque > 0 ? 10 : DOLTorqueOverSpeedCurve.FindPullUpIndex(RatedTorque, RatedTorqueScale);
-      var velocityIndex = 1;
+      var startingTorqueLabelIndex = 1;
       // If pullup or breakdown falls at index 1 or 2, the starting-torque label moves to point 0.
       // This skips the vertical segment drawn when those points share x = 0 with the start.
       if (pullupIndex == 1 || pullupIndex == 2 || breakdownIndex == 1 || breakdownIndex == 2) //when DesignD, breakdownIndex returns 2
       {
-        velocityIndex = 0;
+        startingTorqueLabelIndex = 0;
       }
       for (var i = 0; i < DOLTorqueOverSpeedCurve.Points.Count(); i++) {
-        if (i == velocityIndex) {// Skip vertical line drawing in case when breakdown and pullup point are set to 0 x value.
+        if (i == startingTorqueLabelIndex) {// Skip vertical line drawing in case when breakdown and pullup point are set to 0 x value.
           addPointAction(DOLTorqueOverSpeedCurve[i].XValue,
                          DOLTorqueOverSpeedCurve[i].YValue,
-                         labelIsVisible: false,
-                         pointIsVisible: true,
+                         showMarker: false,
+                         showValue: true,
                          pointLabel: GetScaledValueAsString(m => m.DOLRelStartingTorque));
         }
         else if (i == breakdownIndex) {
@@ -454,7 +454,7 @@ namespace RALRANOR_3RW.Model {
           // never added. The same rule applies to the current curve.
           if (DOLTorqueOverSpeedCurve[i].XValue > RatedSpeed && !typicalPointsSet) {
             typicalPointsSet = true;
-            addPointAction(RatedSpeed, RatedTorque, labelIsVisible: true, pointIsVisible: true, pointLabel: $"{GetScaledValueAsString(s => s.RatedTorque)} {GetUnit(m => m.RatedTorque)}");
+            addPointAction(RatedSpeed, RatedTorque, showMarker: true, showValue: true, pointLabel: $"{GetScaledValueAsString(s => s.RatedTorque)} {GetUnit(m => m.RatedTorque)}");
           }
           addPointAction(DOLTorqueOverSpeedCurve[i].XValue, DOLTorqueOverSpeedCurve[i].YValue, false, false, "");
         }
@@ -492,19 +492,19 @@ namespace RALRANOR_3RW.Model {
       }
       var typicalPointsSet = false;
       for (var i = 0; i < DOLCurrentOverSpeedCurve.Points.Count(); i++) {
-        // Index 1, not 0, gets the starting-current-factor label, matching the velocityIndex
-        // default in GenerateTorqueCurve.
+        // Index 1, not 0, gets the starting-current-factor label, matching the
+        // startingTorqueLabelIndex default in GenerateTorqueCurve.
         if (i == 1) {
           addPointAction(DOLCurrentOverSpeedCurve[i].XValue,
                          DOLCurrentOverSpeedCurve[i].YValue,
-                         labelIsVisible: false,
-                         pointIsVisible: true,
+                         showMarker: false,
+                         showValue: true,
                          pointLabel: GetScaledValueAsString(m => m.DOLStartingCurrentFactor));
         }
         else {
           if (DOLCurrentOverSpeedCurve[i].XValue > RatedSpeed && !typicalPointsSet) {
             typicalPointsSet = true;
-            addPointAction(RatedSpeed, RatedCurrent, labelIsVisible: true, pointIsVisible: true, pointLabel: $"{GetScaledValueAsString(m => m.RatedCurrent)} {GetUnit(m => m.RatedCurrent)}");
+            addPointAction(RatedSpeed, RatedCurrent, showMarker: true, showValue: true, pointLabel: $"{GetScaledValueAsString(m => m.RatedCurrent)} {GetUnit(m => m.RatedCurrent)}");
           }
           addPointAction(DOLCurrentOverSpeedCurve[i].XValue, DOLCurrentOverSpeedCurve[i].YValue, false, false, "");
         }

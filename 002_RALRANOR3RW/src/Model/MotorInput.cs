@@ -740,11 +740,11 @@ namespace RALRANOR_3RW.Model
                 throw new ArgumentException("Inconsistent curve data have occurred!");
             }
 
-            var region = new Motor(this.Metric);
+            var motor = new Motor(this.Metric);
 
-            region.CopyFrom(this);
+            motor.CopyFrom(this);
             
-            return region;
+            return motor;
         }
         #endregion
 
@@ -1072,43 +1072,43 @@ namespace RALRANOR_3RW.Model
 
         private double EstimatePointForTorque(System.Collections.Generic.List<CurvePoint> list, double speed)
         {
-            var speedA = list.Last().YValue;
-            var speedB = list.Last().YValue;
+            var yValueA = list.Last().YValue;
+            var yValueB = list.Last().YValue;
             var speedRatio = 0.0;
             for (int i = 0; i < list.Count - 1; i++)
             {
                 if (speed < list[i + 1].XValue)
                 {
                     speedRatio = (speed - list[i].XValue) / (list[i + 1].XValue - list[i].XValue);
-                    speedA = list[i].YValue;
-                    speedB = list[i + 1].YValue;
+                    yValueA = list[i].YValue;
+                    yValueB = list[i + 1].YValue;
                     
                     // First In, Exponential Formula
                     if (i == 0 && this.CurveDesign == CurveDesignType.DesignD)
                     {
-                        return this.InterpolateByExponential(list[i].XValue, speedA, list[i + 1].XValue, speedB, speed);
+                        return this.InterpolateByExponential(list[i].XValue, yValueA, list[i + 1].XValue, yValueB, speed);
                     }
 
                     // Last In, Exponential Formula
                     if (i == list.Count - 3 && this.CurveDesign != CurveDesignType.DesignD)
                     {
-                        return this.InterpolateByExponential(list[i].XValue, speedA, list[i + 1].XValue, speedB, speed);
+                        return this.InterpolateByExponential(list[i].XValue, yValueA, list[i + 1].XValue, yValueB, speed);
                     }
                     
-                    // Any other segment breaks out with speedA, speedB and speedRatio set and uses
+                    // Any other segment breaks out with yValueA, yValueB and speedRatio set and uses
                     // the cosine blend below. A speed at or above the last X keeps both Y values
                     // at the last point, so the result is that Y value.
                     break;
                 }
             }
 
-            return this.InterpolateByCosine(speedA, speedB, speedRatio);
+            return this.InterpolateByCosine(yValueA, yValueB, speedRatio);
         }
 
         private double EstimatePointForCurrent(System.Collections.Generic.List<CurvePoint> list, double speed, bool useInterpolateThreePointsAsArc = true)
         {
-            var speedA = list.Last().YValue;
-            var speedB = list.Last().YValue;
+            var yValueA = list.Last().YValue;
+            var yValueB = list.Last().YValue;
             var speedRatio = 0.0;
 
             // Helper points for the three-point arc: the second milestone, a point midway in speed
@@ -1127,18 +1127,18 @@ namespace RALRANOR_3RW.Model
                 if (speed < list[i + 1].XValue)
                 {
                     speedRatio = (speed - list[i].XValue) / (list[i + 1].XValue - list[i].XValue);
-                    speedA = list[i].YValue;
-                    speedB = list[i + 1].YValue;
+                    yValueA = list[i].YValue;
+                    yValueB = list[i + 1].YValue;
 
                     // First Segment
                     if (i == 0)
                     {
                         if (this.CurveDesign == CurveDesignType.DesignD)
                         {
-                            return this.InterpolateByExponential(list[i].XValue, speedA, list[i + 1].XValue, speedB, speed);
+                            return this.InterpolateByExponential(list[i].XValue, yValueA, list[i + 1].XValue, yValueB, speed);
                         }
 
-                        return this.InterpolateAsArc(list[i].XValue, speedA, list[i + 1].XValue, speedB, speed);
+                        return this.InterpolateAsArc(list[i].XValue, yValueA, list[i + 1].XValue, yValueB, speed);
                     }
 
                     // Last Segment
@@ -1146,7 +1146,7 @@ namespace RALRANOR_3RW.Model
                     {
                         if (this.CurveDesign == CurveDesignType.DesignD)
                         {
-                            return this.InterpolateByExponential(list[i].XValue, speedA, list[i + 1].XValue, speedB, speed);
+                            return this.InterpolateByExponential(list[i].XValue, yValueA, list[i + 1].XValue, yValueB, speed);
                         }
                         
                         if (useInterpolateThreePointsAsArc)
@@ -1154,14 +1154,14 @@ namespace RALRANOR_3RW.Model
                             return this.InterpolateThreePointsAsArc(list[i].XValue, list[i].YValue, list[i + 1].XValue, list[i + 1].YValue, speed, mileStonePointsCurveDesignBAndE);
                         }
 
-                        return this.InterpolateAsArc(list[i].XValue, speedA, list[i + 1].XValue, speedB, speed);
+                        return this.InterpolateAsArc(list[i].XValue, yValueA, list[i + 1].XValue, yValueB, speed);
                     }     
                     
                     break;
                 }
             }
 
-            return this.InterpolateByCosine(speedA, speedB, speedRatio);
+            return this.InterpolateByCosine(yValueA, yValueB, speedRatio);
         }
 
         /// <summary>

@@ -1074,21 +1074,21 @@ namespace RALRANOR_3RW.Model
         {
             // This flag is true for the 3RW5x families. Only those families may pair an external
             // display with the Round5 cable.
-            var isSizeMoreThenMax = Family == SoftStarterFamily._3RW52 || Family == SoftStarterFamily._3RW51 ||
+            var is3RW5xFamily = Family == SoftStarterFamily._3RW52 || Family == SoftStarterFamily._3RW51 ||
                                     Family == SoftStarterFamily._3RW50 || Family == SoftStarterFamily._3RW5F ||
                                     Family == SoftStarterFamily._3RW55;
 
-            var tmp = !af.ExternalDisplay || af.DisplayConnectionCable != DisplayConnectionCable.Round5 ||
-                                      isSizeMoreThenMax;
+            var round5CableAllowed = !af.ExternalDisplay || af.DisplayConnectionCable != DisplayConnectionCable.Round5 ||
+                                      is3RW5xFamily;
 
             // Analog output together with thermistor motor protection is allowed only on 3RW55 and
             // 3RW5F.
-            var tmp2 = !af.AnalogOutput || !af.ThermistorMotorProtection ||
+            var analogOutputWithThermistorAllowed = !af.AnalogOutput || !af.ThermistorMotorProtection ||
                     Family == SoftStarterFamily._3RW55 || Family == SoftStarterFamily._3RW5F;
 
             // External bypass operation together with active safety functionality is always
             // rejected.
-            var tmp3 = af.ExternalBypassOperation && af.IsSafetyFunctionalityActive;
+            var bypassWithSafetyRequested = af.ExternalBypassOperation && af.IsSafetyFunctionalityActive;
 
 
             var isFailsafe = Family != SoftStarterFamily._3RW5F ||
@@ -1117,7 +1117,7 @@ namespace RALRANOR_3RW.Model
                      (!af.ExternalBypassOperation || supportsExternalBypassOperation == af.ExternalBypassOperation) &&
                      SupportsHMIType(af.HMIType) &&
                      (!af.ATEXCertification || supportsATEXCertification == af.ATEXCertification) &&
-                     tmp && tmp2 && !tmp3 && SupportsStoppingMode(af.StoppingMode, af.RampDownTime) &&
+                     round5CableAllowed && analogOutputWithThermistorAllowed && !bypassWithSafetyRequested && SupportsStoppingMode(af.StoppingMode, af.RampDownTime) &&
                      SupportsCommunicationModel(af.CommunicationModule) &&
                      isFailsafe;
         }

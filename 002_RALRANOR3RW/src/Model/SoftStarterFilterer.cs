@@ -257,10 +257,10 @@ namespace RALRANOR_3RW.Model
 
         private double MaxPossibleStartsPerHourAt()
         {
-            double minOnPhaseCopy = MinimumOnPhaseInSeconds();
+            double minOnPhase = MinimumOnPhaseInSeconds();
             // No limit is derived when the on phase is zero or NaN, or when OnPeriod still needs a
             // value. This also prevents dividing by zero.
-            if (minOnPhaseCopy.Equals(0) || (IsRequired(s => s.OnPeriod) || double.IsNaN(minOnPhaseCopy)))
+            if (minOnPhase.Equals(0) || (IsRequired(s => s.OnPeriod) || double.IsNaN(minOnPhase)))
             {
                 return double.NaN;
             }
@@ -268,12 +268,12 @@ namespace RALRANOR_3RW.Model
             // This is the whole cycle length needed, not only the off time: with 5 s on at 50 % it
             // is 10 s, giving floor(3600 / 10) = 360 starts per hour. A cycle longer than one hour
             // allows no valid start, so NaN is returned.
-            double minimumOffPeriod = (minOnPhaseCopy * 100) / OnPeriod;
-            if (minimumOffPeriod > 3600)
+            double minimumCycleLength = (minOnPhase * 100) / OnPeriod;
+            if (minimumCycleLength > 3600)
             {
                 return double.NaN;
             }
-            return Convert.ToInt32(Math.Floor(3600 / minimumOffPeriod));
+            return Convert.ToInt32(Math.Floor(3600 / minimumCycleLength));
         }
 
         private double LowerLimitForOnPeriod()
@@ -289,8 +289,8 @@ namespace RALRANOR_3RW.Model
 
         private double MinPossibleOnPeriod()
         {
-            double minOnPhaseCopy = MinimumOnPhaseInSeconds();
-            if (minOnPhaseCopy.Equals(0) || (IsRequired(s => s.MinimumStartsPerHour) || double.IsNaN(minOnPhaseCopy)))
+            double minOnPhase = MinimumOnPhaseInSeconds();
+            if (minOnPhase.Equals(0) || (IsRequired(s => s.MinimumStartsPerHour) || double.IsNaN(minOnPhase)))
             {
                 return double.NaN;
             }
@@ -298,12 +298,12 @@ namespace RALRANOR_3RW.Model
             // Cycle length for each start. Example: 60 starts per hour gives 60 s, and with a 6 s
             // on phase the minimum on period is ceil(600 / 60) = 10 %. If the cycle is shorter
             // than the on phase, no percentage can fit, so NaN is returned.
-            double minimumOffPeriod = 3600 / MinimumStartsPerHour;
-            if (minimumOffPeriod < minOnPhaseCopy)
+            double cycleLength = 3600 / MinimumStartsPerHour;
+            if (cycleLength < minOnPhase)
             {
                 return double.NaN; ;
             }
-            return Math.Ceiling((minOnPhaseCopy * 100) / minimumOffPeriod);
+            return Math.Ceiling((minOnPhase * 100) / cycleLength);
         }
 
         private void EventSubs()
@@ -484,14 +484,14 @@ namespace RALRANOR_3RW.Model
             {
                 if (calculationModel.CalculatorType == CalculatorType.VoltageRamp && SelectedSoftStarter != null)
                 {
-                    bool test1 = (SelectedSoftStarter.Family == SoftStarterFamily._3RW30);
+                    bool is3RW30Selected = (SelectedSoftStarter.Family == SoftStarterFamily._3RW30);
                     // The warning applies only to voltage ramp starts with a starting time in the
                     // range (10, 20] s, and only while a device from another family is also
                     // available.
-                    bool test2 = (calculationModel.RealStartingTime > 10) && (calculationModel.RealStartingTime <= 20);
-                    bool test3 = FilteredSoftStarters.Any(s => s.Family != SoftStarterFamily._3RW30);
+                    bool isStartingTimeIn10To20s = (calculationModel.RealStartingTime > 10) && (calculationModel.RealStartingTime <= 20);
+                    bool hasNon3RW30Starter = FilteredSoftStarters.Any(s => s.Family != SoftStarterFamily._3RW30);
 
-                    return test1 && test2 && test3;
+                    return is3RW30Selected && isStartingTimeIn10To20s && hasNon3RW30Starter;
                 }
                 return false;
             }

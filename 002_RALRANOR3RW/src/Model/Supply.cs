@@ -1,4 +1,3 @@
-using it = RALRANOR_3RW.Properties.Language;
 using System;
 using System.Collections.Generic;
 using System.Linq;

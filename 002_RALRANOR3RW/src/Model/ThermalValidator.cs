@@ -137,7 +137,7 @@ namespace RALRANOR_3RW.Model
             // This is the number of starts whose starting time fits in the on-period of one hour.
             // For example, OnPeriod 50 with RealStartingTime 10 s gives 3600 × 0.5 / 10 = 180. It
             // is capped at 200.
-            int value = (int)DoubleExtensions.RoundAwayFromZero((uint)3600 * (starter.OnPeriod / 100d) / model.RealStartingTime, 0);
+            int value = (int)DoubleExtensions.RoundAwayFromZero(3600 * (starter.OnPeriod / 100d) / model.RealStartingTime, 0);
             return value > StartsPerHourLimit ? StartsPerHourLimit : value;
         }
         private bool IsModelInvalid(SoftStarter starter)
@@ -313,16 +313,16 @@ namespace RALRANOR_3RW.Model
 
             // This is one full cycle at the given number of starts. For example, 10 starts gives
             // 360 s, and OnPeriod 50 gives 180 s on and 180 s off.
-            double halfHourLimitSeconds = 3600.0 / startsPerHour;
-            double uptimeInTheHalfHour = halfHourLimitSeconds * starter.OnPeriod / 100.0;
-            double cooldownTimeInTheHalfHour = halfHourLimitSeconds - uptimeInTheHalfHour;
+            double cycleSeconds = 3600.0 / startsPerHour;
+            double onTimeInCycle = cycleSeconds * starter.OnPeriod / 100.0;
+            double offTimeInCycle = cycleSeconds - onTimeInCycle;
             double stoppingTime = this.rampDownTime;
             // This is the operating time left after the start and stop. For example, 180 − 10 − 5
             // gives 165 s. If the start and stop exceed the on-time, the value is negative, and it
             // is passed on unchanged.
-            double startupTimeAndLoadTimeDifference = uptimeInTheHalfHour - model.RealStartingTime - stoppingTime;
+            double operatingTime = onTimeInCycle - model.RealStartingTime - stoppingTime;
 
-            softStartCycleData.Add(new Tuple<double, double>(startupTimeAndLoadTimeDifference, OperationalPhaseCurrent(starter)));
+            softStartCycleData.Add(new Tuple<double, double>(operatingTime, OperationalPhaseCurrent(starter)));
             if (HasStoppingPhase(starter))
             {
                 if (starter.AdditionalFunctions.StoppingMode == StoppingMode.ReverseBraking)
@@ -345,7 +345,7 @@ namespace RALRANOR_3RW.Model
 
             // The cooldown is added last with zero current. It closes the cycle so that the
             // segment durations add up to 3600 / startsPerHour.
-            softStartCycleData.Add(new Tuple<double, double>(cooldownTimeInTheHalfHour, 0));
+            softStartCycleData.Add(new Tuple<double, double>(offTimeInCycle, 0));
         }
 
         private double OperationalPhaseCurrent(SoftStarter starter)

@@ -168,11 +168,11 @@ namespace RALRANOR_3RW.Model
                     calcResult.TimeValues.Add(timeInterval);
                 }
 
-                var sostCurrentFor3RW30AtCurrentPoint = Math.Min(CalculateCurrentAtPoint(speed, currentVoltage), maxSoftStarterCurrent);
+                var sostCurrentAtCurrentPoint = Math.Min(CalculateCurrentAtPoint(speed, currentVoltage), maxSoftStarterCurrent);
 
                 var sostTorqueAtCurrentPoint = CalculateSostTorqueAtPoint(speed, currentVoltage);
 
-                AddPointsIntoResultCurves(calcResult, speed, sostTorqueAtCurrentPoint, sostCurrentFor3RW30AtCurrentPoint);
+                AddPointsIntoResultCurves(calcResult, speed, sostTorqueAtCurrentPoint, sostCurrentAtCurrentPoint);
             }
 
             // The time to reach the first speed point is folded into the first interval, so the
@@ -291,15 +291,15 @@ namespace RALRANOR_3RW.Model
 
         private double CalculateSostTorqueAtPoint(double speed, double currentVoltage)
         {
-            var currentToSpeedCurveForCurrentVoltage = motor.DOLCurrentOverSpeedCurve.GetYValue(speed);
+            var dolCurrent = motor.DOLCurrentOverSpeedCurve.GetYValue(speed);
 
             var resultantCurrent = CalculateCurrentAtPoint(speed, currentVoltage);
 
-            var torqueToSpeedCurveForCurrentVoltage = motor.DOLTorqueOverSpeedCurve.GetYValue(speed);
+            var dolTorque = motor.DOLTorqueOverSpeedCurve.GetYValue(speed);
 
             var sostCurrent = Math.Min(resultantCurrent, maxSoftStarterCurrent);
 
-            return CalculateSostTorqueAtPointWrtCurrent(currentToSpeedCurveForCurrentVoltage, sostCurrent, torqueToSpeedCurveForCurrentVoltage);
+            return CalculateSostTorqueAtPointWrtCurrent(dolCurrent, sostCurrent, dolTorque);
         }
 
         private double CalculateVoltageRatioAtPoint(double currentVoltage)
@@ -366,14 +366,14 @@ namespace RALRANOR_3RW.Model
         {
             // TimeTolerance stops floating-point noise from counting as the simulated time
             // exceeding the set starting time.
-            var calculationTimeWithAddedDelay = result.RealStartingTime - model.StartingTime > TimeTolerance;
+            var realTimeExceedsStartingTime = result.RealStartingTime - model.StartingTime > TimeTolerance;
 
             var startingTimeIsLessThan20 =
                 model.GetScaledValue(s => s.StartingTime) < 20;
 
-            var ratedCurrentOperationalLessOrEqualThan106 = model.Motor.GetScaledValue(s => s.RatedCurrent) <= 106;
+            var motorRatedCurrentAtMost106 = model.Motor.GetScaledValue(s => s.RatedCurrent) <= 106;
 
-            if (calculationTimeWithAddedDelay && startingTimeIsLessThan20 && ratedCurrentOperationalLessOrEqualThan106)
+            if (realTimeExceedsStartingTime && startingTimeIsLessThan20 && motorRatedCurrentAtMost106)
             {
                 AddNotificationIntoModel(NotificationMessage.CanNotCalculateFor3RW30);
             }
