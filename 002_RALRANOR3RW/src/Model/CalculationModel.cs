@@ -151,8 +151,8 @@ namespace RALRANOR_3RW.Model {
         }
 
 
-        [MetricDefinition(MetricSystem.SI, "Nm", double.NaN, double.MaxValue, double.MinValue, 1.3558179483314003)]
-        [MetricDefinition(MetricSystem.ASMS, "lb-ft", double.NaN, double.MaxValue, double.MinValue, 0.7375621492772654)]
+        [MetricDefinition(MetricSystem.SI, "Nm", double.NaN, double.MaxValue, double.MinValue, MetricConversionConstants.LbftToNm)]
+        [MetricDefinition(MetricSystem.ASMS, "lb-ft", double.NaN, double.MaxValue, double.MinValue, MetricConversionConstants.NmToLbft)]
         [Localization("ModelPropertyDescription_AbsoluteStartingTorque")]
         [Precision(2, ValueSign.Unsigned)]
         public double SOSTAbsStartingTorque {
@@ -200,8 +200,8 @@ namespace RALRANOR_3RW.Model {
         }
 
 
-        [MetricDefinition(MetricSystem.SI, "Nm", double.NaN, 50000, 1, 1.3558179483314003)]
-        [MetricDefinition(MetricSystem.ASMS, "lb-ft", double.NaN, 36878.11, 0.74, 0.7375621492772654)]
+        [MetricDefinition(MetricSystem.SI, "Nm", double.NaN, 50000, 1, MetricConversionConstants.LbftToNm)]
+        [MetricDefinition(MetricSystem.ASMS, "lb-ft", double.NaN, 36878.11, 0.74, MetricConversionConstants.NmToLbft)]
         [Precision(2, ValueSign.Unsigned)]
         double MaxTorqueOperational {
             get {
@@ -739,8 +739,8 @@ namespace RALRANOR_3RW.Model {
         }
 
 
-        [MetricDefinition(MetricSystem.SI, "Nm", 0.01, 10000, 0.01, 1.3558179483314003)]
-        [MetricDefinition(MetricSystem.ASMS, "lb-ft", 0.007, 7375, 0.007, 0.7375621492772654)]
+        [MetricDefinition(MetricSystem.SI, "Nm", 0.01, 10000, 0.01, MetricConversionConstants.LbftToNm)]
+        [MetricDefinition(MetricSystem.ASMS, "lb-ft", 0.007, 7375, 0.007, MetricConversionConstants.NmToLbft)]
         [Precision(1, ValueSign.Unsigned)]
         public double RatedTorqueOperational {
             get {

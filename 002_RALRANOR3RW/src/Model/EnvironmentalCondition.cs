@@ -56,7 +56,7 @@ namespace RALRANOR_3RW.Model
                 case nameof(Altitude):
                     // Altitude is stored in metres. The foot value is rounded to a whole number,
                     // for example 1000 m * 3.2808399 = 3280.84, which rounds to 3281 ft.
-                    return this.Metric == MetricSystem.SI ? this.altitude : Round(this.altitude * 3.2808399, MidpointRounding.AwayFromZero);
+                    return this.Metric == MetricSystem.SI ? this.altitude : Round(this.altitude * MetricConversionConstants.MetersToFeet, MidpointRounding.AwayFromZero);
                 default:
                     return base.GetValueInMetric(propertySelector);
             }
@@ -76,7 +76,7 @@ namespace RALRANOR_3RW.Model
                     // The foot input is rounded to whole metres, for example 3281 ft * 0.3048 =
                     // 1000.05, which rounds to 1000 m. A round trip from metres to feet and back
                     // can therefore shift the value by a metre.
-                    var valAltitude = this.Metric == MetricSystem.SI ? value :Round(value * 0.3048, MidpointRounding.AwayFromZero);
+                    var valAltitude = this.Metric == MetricSystem.SI ? value :Round(value * MetricConversionConstants.FeetToMeters, MidpointRounding.AwayFromZero);
                     this.SetField(ref this.altitude, valAltitude, () => this.Altitude);
                     break;
                 default:

@@ -192,8 +192,8 @@ namespace RALRANOR_3RW.Model
         /// </summary>
         public bool IsRatedPowerBenchmarkForLoadCreation { get; set; }
 
-        [MetricDefinition(MetricSystem.SI, "kW", double.NaN, 5635926.03, 0.01, 0.745699871357078)]
-        [MetricDefinition(MetricSystem.ASMS, "hp", double.NaN, 7557901.3, 0.01, 1.34102209)]
+        [MetricDefinition(MetricSystem.SI, "kW", double.NaN, 5635926.03, 0.01, MetricConversionConstants.HpToKw)]
+        [MetricDefinition(MetricSystem.ASMS, "hp", double.NaN, 7557901.3, 0.01, MetricConversionConstants.KwToHp)]
         [Precision(2, ValueSign.Unsigned)]
         [Localization("RatedPower_Description")]
         public double RatedPower
@@ -226,8 +226,8 @@ namespace RALRANOR_3RW.Model
             }
         }
 
-        [MetricDefinition(MetricSystem.SI, "Nm", double.NaN, 179950000, 0.02, 1.3558179483314003)]
-        [MetricDefinition(MetricSystem.ASMS, "lb-ft", double.NaN, 132724308.76, 0.01, 0.7375621492772654)]
+        [MetricDefinition(MetricSystem.SI, "Nm", double.NaN, 179950000, 0.02, MetricConversionConstants.LbftToNm)]
+        [MetricDefinition(MetricSystem.ASMS, "lb-ft", double.NaN, 132724308.76, 0.01, MetricConversionConstants.NmToLbft)]
         [Localization("AbsLoadTorque_Description")]
         [Precision(2, ValueSign.Unsigned)]
         public double AbsTorqueAtRatedSpeed
@@ -357,8 +357,8 @@ namespace RALRANOR_3RW.Model
             set { this.SetField(ref this.torqueAtRatedSpeed, value, () => this.TorqueAtRatedSpeed); }
         }
 
-        [MetricDefinition(MetricSystem.SI, "kgm²", double.NaN, 999999.999, 0.001, 0.04214011009)]
-        [MetricDefinition(MetricSystem.ASMS, "lb-ft²", double.NaN, 23730360.383, 0.024, 23.73036040637453)]
+        [MetricDefinition(MetricSystem.SI, "kgm²", double.NaN, 999999.999, 0.001, MetricConversionConstants.Lbft2ToKgm2)]
+        [MetricDefinition(MetricSystem.ASMS, "lb-ft²", double.NaN, 23730360.383, 0.024, MetricConversionConstants.Kgm2ToLbft2)]
         [Localization("ModelPropertyDescription_MomentOfInertiaLoad")]
         [Precision(3, ValueSign.Unsigned)]
         public double MomentOfInertia

@@ -54,7 +54,7 @@ namespace RALRANOR_3RW.Model
 
             // The larger of RatedPowerInKW and the scaled RatedPowerInHp feeds the table lookups.
             // A NaN in RatedPowerInKW makes the comparison false, and the hp figure is taken.
-            this.ratedPowerForEstimation = motor.RatedPowerInKW > 0.745699871357078 * motor.RatedPowerInHp ? motor.RatedPowerInKW : 0.745699871357078 * motor.RatedPowerInHp;
+            this.ratedPowerForEstimation = motor.RatedPowerInKW > MetricConversionConstants.HpToKw * motor.RatedPowerInHp ? motor.RatedPowerInKW : MetricConversionConstants.HpToKw * motor.RatedPowerInHp;
 
             // Same tolerance rule as the service, against 710.1, which is also the largest table
             // key. With scale 1, 710.2 throws.

@@ -274,7 +274,7 @@ namespace RALRANOR_3RW.Model {
         SetField(ref ratedPowerInKW, value);
         // Setting RatedPower also refreshes hp from the fixed ratio, which overwrites any hp value
         // taken from a catalog.
-        ratedPowerInHp = value * 1.34102209;
+        ratedPowerInHp = value * MetricConversionConstants.KwToHp;
       }
     }
 
@@ -346,8 +346,8 @@ namespace RALRANOR_3RW.Model {
     /// <value>
     /// The moment of inertia.
     /// </value>
-    [MetricDefinition(MetricSystem.SI, @"kgm²", double.NaN, 100, 1E-4, 0.04214011009)]
-    [MetricDefinition(MetricSystem.ASMS, @"lb-ft²", double.NaN, 2373.036, 0.0024, 23.73036040637453)]
+    [MetricDefinition(MetricSystem.SI, @"kgm²", double.NaN, 100, 1E-4, MetricConversionConstants.Lbft2ToKgm2)]
+    [MetricDefinition(MetricSystem.ASMS, @"lb-ft²", double.NaN, 2373.036, 0.0024, MetricConversionConstants.Kgm2ToLbft2)]
     [Precision(4, ValueSign.Unsigned)]
     [Localization("MomentOfInertiaColumn_Description")]
     public double MomentOfInertia {
@@ -533,10 +533,10 @@ namespace RALRANOR_3RW.Model {
           RatedPowerInKW = value;
           // The kW/hp ratios are reciprocal. Example: 10 kW * 1.34102209 ≈ 13.41 hp, and 13.41 hp
           // * 0.7457 ≈ 10 kW. Both fields are always written together.
-          RatedPowerInHp = value * 1.34102209;
+          RatedPowerInHp = value * MetricConversionConstants.KwToHp;
         }
         else {
-          RatedPowerInKW = value * 0.745699871357078;
+          RatedPowerInKW = value * MetricConversionConstants.HpToKw;
           RatedPowerInHp = value;
         }
       }

@@ -159,11 +159,11 @@ namespace RALRANOR_3RW.Model
             // derived from it (1 kW = 1.34102209 hp).
             if (initialMotor.Metric == MetricSystem.SI)
             {
-                this.RatedPowerInHp = this.RatedPowerInKW * 1.34102209;
+                this.RatedPowerInHp = this.RatedPowerInKW * MetricConversionConstants.KwToHp;
             }
             else
             {
-                this.RatedPowerInKW = this.RatedPowerInHp * 0.745699871357078;
+                this.RatedPowerInKW = this.RatedPowerInHp * MetricConversionConstants.HpToKw;
             }
         }
 

@@ -1460,7 +1460,7 @@ namespace RALRANOR_3RW.Model
                 // Imperial values are converted at 3.2808399 ft per metre and then truncated: 2000
                 // m gives 6561 ft.
                 softStarterCompareObj.general.maxSupportedAltitude = new PropertyDetail(
-                    (int) (maxSupportedAltitude * (metricSystem == MetricSystem.SI ? 1 : 3.28083990)),
+                    (int) (maxSupportedAltitude * (metricSystem == MetricSystem.SI ? 1 : MetricConversionConstants.MetersToFeet)),
                     LocalizationHelper.GetString("Max_Supported_Altitude_Text", null) +
                     (metricSystem == MetricSystem.SI ? " [m]" : " [ft]"));
 

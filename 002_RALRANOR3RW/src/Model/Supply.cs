@@ -15,8 +15,8 @@ namespace RALRANOR_3RW.Model
         /// Item1 is the voltage limit and Item2 is the altitude limit in metres. The ASMS altitude
         /// limit of 6562.0 is about 2000 m expressed in feet.
         /// </summary>
-        private static readonly System.Tuple<double, double> VoltageLimitAtAltitudeSI = new(480, 2000.0);
-        private static readonly System.Tuple<double, double> VoltageLimitAtAltitudeASMS = new(480, 6562.0);
+        private static readonly System.Tuple<double, double> VoltageLimitAtAltitudeSI = new(Constants.Voltage480, 2000.0);
+        private static readonly System.Tuple<double, double> VoltageLimitAtAltitudeASMS = new(Constants.Voltage480, 6562.0);
 
         /// <summary>
         /// Gets a tuple (voltage limit, altitude limit) representing that above the altitude (numeric part of item 2), 
