@@ -40,7 +40,7 @@ namespace RALRANOR_3RW.Presenter
             // Current limiting follows the calculator type at startup; later it changes only
             // through the checkbox or a load-class simulation.
             isCurrentLimiting = calculationModel.CalculatorType == CalculatorType.CurrentLimiting;
-            // Absolute starting current is editable when the motor has no rated current (NaN) or
+            // Absolute starting current is disabled when the motor has no rated current (NaN) or
             // the simulation is based on load class.
             view.SetAbsStartingCurrentEnability
                 (
