@@ -93,7 +93,7 @@ namespace Ralranor.Tests
         {
             // A blank row ends the motors; the note below it is no motor.
             var template = Xlsx.Write(new object[] { 2.0, "2.0" }, MotorRow("Motor A", "AC-1", "Design A", 50.0), MotorRow("Motor B", "AC-2", "Design B/C/E", 50.0),
-                new object[0], new object[] { "Values in SI units" });
+                MotorRow("Motor C", "AC-3", "Design B/C/E", 50.0, 980.0), new object[0], new object[] { "Values in SI units" });
             using var app = AppHost.Start(environment: new Dictionary<string, string> { ["ANDROID_PICK_FILE"] = template });
             app.Call("UIReady");
             app.Send("Update.DataTab.SelectMotor");
@@ -104,6 +104,7 @@ namespace Ralranor.Tests
             Assert.Equal("2", Pushed(output, "MotorSelectionForm.ActiveTab"));
             Assert.Empty(Rows(app.Elements(), "MotorSelectionForm.ImportErrors"));
             Assert.DoesNotContain(Rows(app.Elements(), "Engine.Notifications"), n => n.GetProperty("message").GetString() == "");
+            Assert.Equal(new[] { "AC-3" }, Keys(app.Send("Update.MotorSelectionForm.NumberOfPoles", "6"), "MotorSelectionForm.Motors", "orderNo"));
             File.Delete(template);
         }
 
@@ -267,11 +268,11 @@ namespace Ralranor.Tests
         }
 
         /// <summary>
-        /// A motor of the template: 7.5 kW, 400 V, 1460 rpm.
+        /// A motor of the template: 7.5 kW, 400 V, 1460 rpm unless another rated speed is given.
         /// </summary>
-        internal static object[] MotorRow(string name, string orderNo, string design, object frequency)
+        internal static object[] MotorRow(string name, string orderNo, string design, object frequency, double ratedSpeed = 1460.0)
         {
-            return new object[] { null, null, name, "Acme", orderNo, design, 49.1, 2.3, 3.0, 85.0, 2.0, 30.0, 14.2, 7.0, 7.5, frequency, 400.0, 1460.0, 0.035, "IE3" };
+            return new object[] { null, null, name, "Acme", orderNo, design, 49.1, 2.3, 3.0, 85.0, 2.0, 30.0, 14.2, 7.0, 7.5, frequency, 400.0, ratedSpeed, 0.035, "IE3" };
         }
 
         /// <summary>

@@ -206,6 +206,9 @@ namespace RALRANOR_3RW.Presenter.Commands
             motor.EfficiencyType = dataList[19].ToString()!.Replace(" ", string.Empty).AsEnum<EfficiencyClassType>();
             // Must follow the Frequency and RatedSpeed updates, which it reads.
             motor.NumberOfPoles = EstimateNumberOfPoles(motor.Frequency, motor.RatedSpeed);
+            // Setting the design again re-evaluates the fields, the rated speed among them, against
+            // the estimated poles and rebuilds the curves.
+            motor.CurveDesign = motor.CurveDesign;
             motor.MotorName = dataList[2].ToString();
             return motor;
         }
