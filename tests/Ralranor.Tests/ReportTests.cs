@@ -1,3 +1,4 @@
+using RALRANOR_3RW.Model;
 using Xunit;
 using static Ralranor.Tests.EngineTests;
 using static Ralranor.Tests.ReportTests;
@@ -104,6 +105,13 @@ namespace Ralranor.Tests
             var file = print.Substring(print.IndexOf("): ", StringComparison.Ordinal) + 3);
             Assert.StartsWith(Path.Combine(app.Storage, "external"), file);
             Assert.Equal(app.Call("GetReportContent").GetString(), File.ReadAllText(file));
+
+            // A template that can't be written is told, and nothing is printed.
+            File.Delete(file);
+            Directory.CreateDirectory(file);
+            output = app.Send("Update.ReportTab.GenerateReport");
+            Assert.Contains(Notifications(output), n => n.Message == NotificationMessage.CanNotRunReport.Message);
+            Assert.DoesNotContain(output, line => line.StartsWith("android:"));
         }
 
         /// <summary>

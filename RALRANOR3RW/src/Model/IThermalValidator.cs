@@ -12,6 +12,6 @@ namespace RALRANOR_3RW.Model
             SoftStarter starter, double rampDownTimeEstimated,
             OverloadClassType expectedOverloadClass = OverloadClassType.Class_OFF);
 
-        bool Validate(CalculationModel calculationModel, SoftStarter starter, int startsPerHour);
+        bool Validate(CalculationModel calculationModel, SoftStarter starter, int startsPerHour, double rampDownTimeEstimated);
     }
 }

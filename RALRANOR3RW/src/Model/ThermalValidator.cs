@@ -117,8 +117,10 @@ namespace RALRANOR_3RW.Model
         /// <param name="calculationModel">The instance of calculation.</param>
         /// <param name="starter">The starter.</param>
         /// <param name="startsPerHour">Number of starts needed to be validated.</param>
-        public bool Validate(CalculationModel calculationModel, SoftStarter starter, int startsPerHour)
+        /// <param name="rampDownTimeEstimated">The ramp down time already calculated.</param>
+        public bool Validate(CalculationModel calculationModel, SoftStarter starter, int startsPerHour, double rampDownTimeEstimated)
         {
+            rampDownTime = rampDownTimeEstimated;
             model = calculationModel;
             ConfigureCalculator(starter);
             if (IsModelInvalid(starter))

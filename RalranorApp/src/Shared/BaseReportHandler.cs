@@ -39,8 +39,8 @@ namespace Ralranor.App.Shared
 
         /// <summary>
         /// Starts at zero with a maximum of one, so HandleReportContent blocks until
-        /// WebViewFinishedLoading releases it. A second release before the next wait exceeds the
-        /// maximum and throws.
+        /// WebViewFinishedLoading releases it, or until writing the template or creating the web
+        /// view fails. A second release before the next wait exceeds the maximum and throws.
         /// </summary>
         private readonly System.Threading.Semaphore mutex = new System.Threading.Semaphore(0, 1);
 
@@ -54,25 +54,46 @@ namespace Ralranor.App.Shared
                 this.projectName = Regex.Replace(projName, @"([<>/\\])", "");
             }
 
+            this.reportFailed = false;
             this.Dispatcher.RunOnUiThread(() =>
             {
-                // The old template is deleted and the new one written before the web view is
-                // created, so the view loads the current report.
-                this.RemoveOldTemplateFile();
-                this.WriteTemplateToFile(reportContent);
-                this.CreateWebView();
+                try
+                {
+                    // The old template is deleted and the new one written before the web view is
+                    // created, so the view loads the current report.
+                    this.RemoveOldTemplateFile();
+                    this.WriteTemplateToFile(reportContent);
+                    this.CreateWebView();
+                }
+                catch (Exception)
+                {
+                    // No page will load, so the wait is ended here.
+                    this.reportFailed = true;
+                    this.mutex.Release();
+                }
             });
 
             this.mutex.WaitOne();
+            if (this.reportFailed)
+            {
+                errorAction?.Invoke();
+            }
         }
 
         protected void WebViewFinishedLoading(object sender, EventArgs args)
         {
             this.Dispatcher.RunOnUiThread(() =>
             {
-                // The name is rebuilt here, so its minute comes from when the PDF is written, not
-                // when the request was made.
-                CreatePdf(this.ReportDisplayName);
+                try
+                {
+                    // The name is rebuilt here, so its minute comes from when the PDF is written,
+                    // not when the request was made.
+                    CreatePdf(this.ReportDisplayName);
+                }
+                catch (Exception)
+                {
+                    this.reportFailed = true;
+                }
                 this.mutex.Release();
             });
         }
@@ -101,6 +122,7 @@ namespace Ralranor.App.Shared
         protected abstract void CreatePdf(string displayName);
 
         private string projectName = "";
+        private bool reportFailed;
         #region Dispose
 
         public void Dispose()

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading.Tasks;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using RALRANOR_3RW.Core;
 using RALRANOR_3RW.Model;
@@ -86,11 +89,39 @@ namespace RALRANOR_3RW.Presenter.Commands
         {
             using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                var deserializer = new BinaryFormatter();
+                var deserializer = new BinaryFormatter { Binder = new SaveModelBinder() };
                 return (SaveModel)deserializer.Deserialize(stream);
             }
         }
         #endregion
+
+        /// <summary>
+        /// Binds only the types a saved project is made of: those of this program, Guid, and lists
+        /// of them. Any other type in the file fails the opening. Assemblies are found by their
+        /// simple name, so files of other program versions still bind.
+        /// </summary>
+        private sealed class SaveModelBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName, name => Assembly.Load(name.Name), null, true);
+                if (!IsSaveModelType(type))
+                {
+                    throw new SerializationException("A project file does not hold " + type + ".");
+                }
+                return type;
+            }
+
+            private static bool IsSaveModelType(Type type)
+            {
+                if (type.IsGenericType)
+                {
+                    var definition = type.GetGenericTypeDefinition();
+                    return (definition == typeof(List<>) || definition == typeof(Collection<>)) && type.GetGenericArguments().All(IsSaveModelType);
+                }
+                return type.Assembly == typeof(SaveModel).Assembly || type.IsPrimitive || type == typeof(Guid);
+            }
+        }
     }
 
     public class OpenSaveFileCommandData
